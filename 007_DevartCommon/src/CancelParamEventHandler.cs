@@ -1,0 +1,13 @@
+using System;
+
+namespace Devart.Common
+{
+	/// <summary>
+	/// Represents the method that will handle the event with <see cref="CancelParamEventArgs{TParam}"/>.
+	/// </summary>
+	/// <typeparam name="TParam">Type of args.</typeparam>
+	/// <param name="sender">Sender object.</param>
+	/// <param name="e">Event argument.</param>
+	[CLSCompliant(true)]
+	public delegate void CancelParamEventHandler<TParam>(Object sender, CancelParamEventArgs<TParam> e);
+}

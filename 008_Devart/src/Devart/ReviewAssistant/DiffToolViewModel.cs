@@ -1,0 +1,128 @@
+using Devart.ReviewAssistant.Common;
+using Devart.ReviewAssistant.Resources;
+using Devart.ReviewAssistant.Store;
+using Devart.ReviewAssistant.Models;
+
+namespace Devart.ReviewAssistant
+{
+    /// <summary>
+    /// View model for the file comparison settings page.
+    /// </summary>
+    public class DiffToolViewModel : StorageEntityViewModelBase<DiffToolOptions>
+    {
+        private readonly OptionsViewModel optionsViewModel;
+        private bool isWaingTextBoxVisible;
+
+        public DiffToolViewModel(OptionsViewModel optionsViewModel)
+            : base(ReviewAssistantOptions.Instance.DiffToolOptions)
+        {
+            this.optionsViewModel = optionsViewModel;
+        }
+
+        public OptionsViewModel Options
+        {
+            get { return optionsViewModel; }
+        }
+
+        public DiffToolOptions.ComparerType ComparerType
+        {
+            get { return Editable.ComparisonType; }
+            set
+            {
+                if (ComparerType != value)
+                {
+                    // The warning shows for an external tool, or for the VisualStudio11 comparer
+                    // when the host reports version 10; && binds tighter than ||.
+                    IsWarningTextBoxVisible = value == DiffToolOptions.ComparerType.ExternalDiffTool || value == DiffToolOptions.ComparerType.VisualStudio11 && GlobalServiceProvider.GetService<IResourceManager>().GetVsVersion() == 10;
+                    BeginUpdate();
+                    try
+                    {
+                        Editable.ComparisonType = value;
+                    }
+                    finally
+                    {
+                        EndUpdate();
+                    }
+                }
+            }
+        }
+
+        public bool IsWarningTextBoxVisible
+        {
+            get { return isWaingTextBoxVisible; }
+            set
+            {
+                if (IsWarningTextBoxVisible != value)
+                {
+                    isWaingTextBoxVisible = value;
+                    OnPropertyChanged("IsWarningTextBoxVisible");
+                }
+            }
+        }
+
+        public string ThirdPartyComparisonCommand
+        {
+            get { return Editable.ThirdPartyComparisonCommand; }
+            set
+            {
+                BeginUpdate();
+                try
+                {
+                    Editable.ThirdPartyComparisonCommand = value;
+                }
+                finally
+                {
+                    EndUpdate();
+                }
+            }
+        }
+
+        public string ThirdPartyComparisonArgs
+        {
+            get { return Editable.ThirdPartyComparisonArgs; }
+            set
+            {
+                BeginUpdate();
+                try
+                {
+                    Editable.ThirdPartyComparisonArgs = value;
+                }
+                finally
+                {
+                    EndUpdate();
+                }
+            }
+        }
+
+        public override bool Validate()
+        {
+            bool isNoErrors = base.Validate();
+            // An external diff tool needs a command that is not empty or whitespace.
+            if (this.Editable.ComparisonType == DiffToolOptions.ComparerType.ExternalDiffTool && string.IsNullOrWhiteSpace(this.Editable.ThirdPartyComparisonCommand))
+            {
+                this.Errors.Add(new EntityViewModelError(Strings.ThirdPartyError));
+                isNoErrors = false;
+            }
+
+            return isNoErrors;
+            
+        }
+
+        protected override Contracts.OperationResult ApplyEntity()
+        {
+            // Both strings may be null; only non-null values are trimmed before copying to the
+            // entity.
+            if (ThirdPartyComparisonArgs != null)
+                ThirdPartyComparisonArgs = ThirdPartyComparisonArgs.Trim();
+
+            if (ThirdPartyComparisonCommand != null)
+                ThirdPartyComparisonCommand = ThirdPartyComparisonCommand.Trim();
+
+            Entity.Assign(Editable);
+
+            UpdateAllProperties();
+
+            return Contracts.OperationResult.Ok;
+        }
+    }
+}

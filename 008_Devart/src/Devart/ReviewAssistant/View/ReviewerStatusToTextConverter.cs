@@ -1,0 +1,46 @@
+using System;
+using System.Globalization;
+using System.Windows.Data;
+using Devart.ReviewAssistant.Common;
+using Devart.ReviewAssistant.Models;
+
+namespace Devart.ReviewAssistant.View
+{
+	/// <summary>
+	/// Maps a reviewer status, raw or wrapped in EnumDescription, to a short action word; any other
+	/// input or status yields null.
+	/// </summary>
+	public sealed class ReviewerStatusToTextConverter : IValueConverter
+	{
+		public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+		{
+			ReviewerStatus status;
+			if (value is ReviewerStatus)
+			{
+				status = (ReviewerStatus)value;
+			}
+			else if (value is EnumDescription<ReviewerStatus>)
+			{
+				status = ((EnumDescription<ReviewerStatus>)value).Value;
+			}
+			else
+			{
+				return null;
+			}
+			// Only Accepted and Rejected get a word, so every other status binds to null.
+			switch (status)
+			{
+				case ReviewerStatus.Accepted:
+					return "Accept";
+				case ReviewerStatus.Rejected:
+					return "Reject";
+				default:
+					return null;
+			}
+		}
+		public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+		{
+			throw new NotSupportedException();
+		}
+	}
+}

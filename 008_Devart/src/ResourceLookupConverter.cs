@@ -1,0 +1,81 @@
+using System;
+using System.Linq;
+using System.Text;
+using System.Windows;
+using System.Windows.Data;
+
+/// <summary>
+/// Looks up a resource whose key is computed from the bound value.
+/// </summary>
+internal sealed class ResourceLookupConverter: IMultiValueConverter
+{
+  IValueConverter _converter;
+  object _converterParameter;
+  string _format;
+
+  public ResourceLookupConverter()
+  {
+    
+  }
+
+  public IValueConverter GetConverter()
+  {
+    return _converter;
+  }
+
+  public void SetConverter(IValueConverter value)
+  {
+    _converter = value;
+  }
+
+  public object GetConverterParameter()
+  {
+    return _converterParameter;
+  }
+
+  public void SetConverterParameter(object value)
+  {
+    _converterParameter = value;
+  }
+
+  public string GetStringFormat()
+  {
+    return _format;
+  }
+
+  public void SetStringFormat(string value)
+  {
+    _format = value;
+  }
+
+  #region IMultiValueConverter Members
+
+  public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+  {
+    if (values.Length < 2)
+      return null;
+    var frameworkElement = values[0] as FrameworkElement;
+    var count = values[1];
+    if (GetConverter() != null)
+    {
+      count = GetConverter().Convert(count, targetType, GetConverterParameter(), culture);
+    }
+    else if (GetStringFormat() != null && count is string)
+    {
+      count = string.Format(GetStringFormat(), count);
+    }
+
+    if (count == null)
+      return null;
+
+    var result = frameworkElement.TryFindResource(count);
+    return result;
+  }
+
+  public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)
+  {
+    throw new NotSupportedException();
+  }
+
+  #endregion
+}

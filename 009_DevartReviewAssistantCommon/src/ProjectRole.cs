@@ -1,0 +1,17 @@
+using System.ComponentModel;
+
+namespace Devart.ReviewAssistant.Common
+{
+	/// <summary>
+	/// Declared from least to most rights, so numeric comparison follows that order.
+	/// </summary>
+	public enum ProjectRole
+	{
+		[Description("Viewer")]
+		Viewer,
+		[Description("Member")]
+		Member,
+		[Description("Owner")]
+		Owner,
+	}
+}
