@@ -95,7 +95,7 @@ namespace Devart.Common {
     }
 
     public static bool IsEmptyDirectory(string directoryPath) {
-      return FastDirectoryEnumerator.IsEmptyDirectory(directoryPath);
+      return FastDirectoryEnumerator.IsDirectoryEmpty(directoryPath);
     }
 
     public static string GetCanonicalFilePath(string path) {

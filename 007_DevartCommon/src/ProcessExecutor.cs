@@ -5,15 +5,9 @@ using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 
 namespace Devart.Common {
-  public enum ProcessExecutorResult {
-    Ok,
-    Cancelled,
-    TimeOut,
-    Error,
-  }
-
   [CLSCompliant(true)]
   public class ProcessExecutorParameters {
     private string path;
@@ -352,10 +346,42 @@ namespace Devart.Common {
     private sealed partial class BinaryOutputReader {
       public BinaryExecuteState State;
       public ReadingMonitor Monitor;
+
+      public void StartFillingBuffer() {
+        try {
+          Process process = State.Process;
+          Task<string> error = process.StandardError.ReadToEndAsync();
+          using (MemoryStream buffer = new MemoryStream()) {
+            byte[] block = new byte[4096];
+            int count;
+            while ((count = process.StandardOutput.BaseStream.Read(block, 0, block.Length)) > 0) {
+              Monitor.SetReading();
+              buffer.Write(block, 0, count);
+            }
+            State.Output = buffer.ToArray();
+          }
+          process.WaitForExit();
+          if (error.Result.Length > 0)
+            State.Parameters.ErrorData = error.Result;
+        }
+        catch (Exception exc) {
+          State.Error = exc;
+        }
+      }
     }
 
     private sealed partial class ReadingMonitor {
       private bool reading;
+
+      public void SetReading() {
+        lock (this)
+          reading = true;
+      }
+
+      public bool IsReadingInProgress() {
+        lock (this)
+          return reading;
+      }
     }
   }
 }

@@ -5,8 +5,8 @@ using System.Runtime.InteropServices;
 namespace Devart.Common {
 
   /// <summary>
-  /// Static wrapper around the MAPISendMail entry point of the system mail client; the RECIPIENT,
-  /// MESSAGE_TYPE and FILE_TYPE layouts it marshals are declared elsewhere.
+  /// Static wrapper around the MAPISendMail entry point of the system mail client, with the RECIPIENT,
+  /// MESSAGE_TYPE and FILE_TYPE layouts it marshals.
   /// </summary>
   public static class SendMail
   {
@@ -86,5 +86,40 @@ namespace Devart.Common {
 
     #endregion
 
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
+    private struct RECIPIENT {
+      public uint ulReserved;
+      public uint ulRecipClass;
+      public string lpszName;
+      public string lpszAddress;
+      public uint ulEIDSize;
+      public IntPtr lpEntryID;
+    }
+
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
+    private struct MESSAGE_TYPE {
+      public uint ulReserved;
+      public string lpszSubject;
+      public string lpszNoteText;
+      public string lpszMessageType;
+      public string lpszDateReceived;
+      public string lpszConversationID;
+      public uint flFlags;
+      public IntPtr lpOriginator;
+      public uint ulRecipCount;
+      public IntPtr lpRecips;
+      public uint nFileCount;
+      public IntPtr ptrFiles;
+    }
+
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
+    private struct FILE_TYPE {
+      public uint ulReserved;
+      public uint flFlags;
+      public uint nPosition;
+      public string lpszPathName;
+      public string lpszTitle;
+      public IntPtr lpFileType;
+    }
   }
 }

@@ -9,6 +9,8 @@ namespace Devart.Common {
 
   [CLSCompliant(true)]
   public partial class ReadOnlyCollection<TItem>: ICollection<TItem>, IList<TItem>, IEnumerable<TItem>, Collections_IEnumerable {
+    private readonly IList<TItem> lb;
+
     /// <summary>
     /// A null list is stored as is; the first member call then fails, not the constructor.
     /// </summary>

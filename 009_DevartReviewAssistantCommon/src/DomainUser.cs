@@ -27,16 +27,16 @@ namespace Devart.ReviewAssistant.Common
 
       // objectGUID is read as its raw 16-byte value; Guid stays unset when the attribute is
       // missing.
-      var userId = DomainUtils.GetProperty<byte[]>(searchResult, "objectguid");
+      var userId = DomainUtils.GetPropertyWithCast<byte[]>(searchResult, "objectguid");
 
       if (userId != null)
       {
         this.Guid = new Guid(userId);
       }
 
-      this.LogOn = DomainUtils.GetProperty<string>(searchResult, "userprincipalname");
+      this.LogOn = DomainUtils.GetPropertyWithCast<string>(searchResult, "userprincipalname");
 
-      this.ShortLogOn = DomainUtils.GetProperty<string>(searchResult, "samaccountname");
+      this.ShortLogOn = DomainUtils.GetPropertyWithCast<string>(searchResult, "samaccountname");
 
       // userPrincipalName falls back to sAMAccountName, and the short name falls back to the part
       // of the UPN before '@'.
@@ -59,24 +59,24 @@ namespace Devart.ReviewAssistant.Common
       }
 
       // Full name falls back from displayName to name to cn; it may stay null.
-      this.FullName = DomainUtils.GetProperty<string>(searchResult, "displayname");
+      this.FullName = DomainUtils.GetPropertyWithCast<string>(searchResult, "displayname");
       if (this.FullName == null)
       {
-        this.FullName = DomainUtils.GetProperty<string>(searchResult, "name");
+        this.FullName = DomainUtils.GetPropertyWithCast<string>(searchResult, "name");
         if (this.FullName == null)
         {
-          this.FullName = DomainUtils.GetProperty<string>(searchResult, "cn");
+          this.FullName = DomainUtils.GetPropertyWithCast<string>(searchResult, "cn");
         }
       }
 
-      this.Mail = DomainUtils.GetProperty<string>(searchResult, "mail");
+      this.Mail = DomainUtils.GetPropertyWithCast<string>(searchResult, "mail");
 
       // Bit 2 of userAccountControl is the ACCOUNTDISABLE flag, so the account is enabled when
       // that bit is clear.
-      this.IsEnabled = (DomainUtils.GetProperty<int>(searchResult, "useraccountcontrol") & 2) == 0;
+      this.IsEnabled = (DomainUtils.GetPropertyWithCast<int>(searchResult, "useraccountcontrol") & 2) == 0;
 
       var groupsString = new StringBuilder();
-      var groups = DomainUtils.GetList<string>(searchResult, "memberof");
+      var groups = DomainUtils.GetPropertyWithCastList<string>(searchResult, "memberof");
       foreach (var group in groups)
       {
         if (group == null)

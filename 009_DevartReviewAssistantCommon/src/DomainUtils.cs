@@ -118,7 +118,7 @@ namespace Devart.ReviewAssistant.Common
     	public static DomainUser FindUser(Guid principalId)
     	{
     		string query = string.Format(CultureInfo.InvariantCulture, "(&(objectGuid={0}))", ConvertGuidToFilterValue(principalId));
-    		return FindUser(query, null);
+    		return FindUserByFilter(query, null);
     	}
 
     	public static DomainUser FindUser(string logOn, string password)
@@ -135,7 +135,7 @@ namespace Devart.ReviewAssistant.Common
     			query.Append(string.Format(CultureInfo.InvariantCulture, "(userPrincipalName={0})", escapedLogOn));
     			// Null is replaced by an empty password so that FindUser always validates
     			// credentials. Only the Guid overload passes null, which skips validation.
-    			return FindUser(query.ToString(), password ?? string.Empty);
+    			return FindUserByFilter(query.ToString(), password ?? string.Empty);
     		}
 
     		return null;
@@ -584,7 +584,7 @@ namespace Devart.ReviewAssistant.Common
     		return builder.ToString();
     	}
 
-    	private static DomainUser FindUser(string filter, string password)
+    	private static DomainUser FindUserByFilter(string filter, string password)
     	{
     		foreach (DomainDirectoryUnit unit in AllUnits)
     			using (DirectoryEntry searchEntry = new DirectoryEntry("LDAP://" + unit.DistinguishedName))

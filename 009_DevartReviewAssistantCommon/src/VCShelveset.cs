@@ -18,6 +18,13 @@ namespace Devart.ReviewAssistant.Common
 		#region Private Fields
 
 		/// <summary>
+		/// Revision id prefixes of a shelveset and of its base, and the owner field that means any user.
+		/// </summary>
+		private const string PrefixShelveset = "shelveset";
+		private const string PrefixBase = "shelvesetbase";
+		private const string QueryAllUsers = "*";
+
+		/// <summary>
 		/// These characters are encoded as "(0x&lt;decimal code&gt;)" so that ':' keeps its role as
 		/// the field separator in revision ids.
 		/// </summary>
