@@ -18,11 +18,11 @@ namespace Devart.ReviewAssistant.Contracts
     }
 
     /// <summary>
-    /// true selects all projects, false selects none (Empty).
+    /// true selects all projects, false selects none.
     /// </summary>
     public ProjectFilter(bool all)
     {
-      FilterType = all ? ProjectFilterType.All : ProjectFilterType.Empty;
+      FilterType = all ? ProjectFilterType.All : ProjectFilterType.None;
     }
 
     public ProjectFilter(Guid projectId)

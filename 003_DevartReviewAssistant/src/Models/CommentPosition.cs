@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.Serialization;
+using Devart.ReviewAssistant.Common;
 
 namespace Devart.ReviewAssistant.Models
 {

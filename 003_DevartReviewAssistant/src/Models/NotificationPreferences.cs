@@ -38,9 +38,9 @@ namespace Devart.ReviewAssistant.Models
 			}
 		}
 		/// <summary>
-		/// New reviews default to WhenNotAuthor, while every other kind defaults to Always.
+		/// New reviews default to OnlyUserIsInvolved, while every other kind defaults to AllEvents.
 		/// </summary>
-		NotificationLevel _notifyNewReviews = NotificationLevel.WhenNotAuthor;
+		NotificationLevel _notifyNewReviews = NotificationLevel.OnlyUserIsInvolved;
 		
 		[DataMember]	
 		public NotificationLevel NotifyOldReviews
@@ -66,7 +66,7 @@ namespace Devart.ReviewAssistant.Models
 				}
 			}
 		}
-		NotificationLevel _notifyOldReviews = NotificationLevel.Always;
+		NotificationLevel _notifyOldReviews = NotificationLevel.AllEvents;
 		
 		[DataMember]	
 		public NotificationLevel NotifyComments
@@ -92,7 +92,7 @@ namespace Devart.ReviewAssistant.Models
 				}
 			}
 		}
-		NotificationLevel _notifyComments = NotificationLevel.Always;
+		NotificationLevel _notifyComments = NotificationLevel.AllEvents;
 		
 		[DataMember]	
 		public NotificationLevel NotifyReplies
@@ -118,7 +118,7 @@ namespace Devart.ReviewAssistant.Models
 				}
 			}
 		}
-		NotificationLevel _notifyReplies = NotificationLevel.Always;
+		NotificationLevel _notifyReplies = NotificationLevel.AllEvents;
 
 		#endregion
 

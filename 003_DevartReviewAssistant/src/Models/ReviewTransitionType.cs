@@ -18,6 +18,8 @@ namespace Devart.ReviewAssistant.Models
 		[System.ComponentModel.Description("Accept")]
 		Accept,
 		[System.ComponentModel.Description("Close")]
-		Close
+		Close,
+		[System.ComponentModel.Description("Approve")]
+		Approve
 	}
 }

@@ -18,23 +18,23 @@ namespace Devart.ReviewAssistant.Models
 		static readonly ReviewTransition[] _transitions = new[]
 		                                                  	{
 		                                                  		new ReviewTransition(ReviewTransitionType.Approve,
-		                                                  		                     new[] { ReviewRole.Admin, ReviewRole.Assignee }, new[] { ReviewStatus.Active, ReviewStatus.Completed, ReviewStatus.Abandoned },
-		                                                  		                     ReviewStatus.Approved, ReviewerStatus.Approved, true),
-		                                                  		new ReviewTransition(ReviewTransitionType.RequestRework,
-		                                                  		                     new[] { ReviewRole.Admin, ReviewRole.Assignee }, new[] { ReviewStatus.Active, ReviewStatus.Completed, ReviewStatus.Abandoned, ReviewStatus.Approved },
-		                                                  		                     ReviewStatus.Approved, ReviewerStatus.Approved, true),
+		                                                  		                     new[] { ReviewRole.Moderator, ReviewRole.Assignee }, new[] { ReviewStatus.Pending, ReviewStatus.Rejected, ReviewStatus.Closed },
+		                                                  		                     ReviewStatus.Accepted, ReviewerStatus.Accepted, true),
+		                                                  		new ReviewTransition(ReviewTransitionType.Reopen,
+		                                                  		                     new[] { ReviewRole.Moderator, ReviewRole.Assignee }, new[] { ReviewStatus.Pending, ReviewStatus.Rejected, ReviewStatus.Closed, ReviewStatus.Accepted },
+		                                                  		                     ReviewStatus.Pending, ReviewerStatus.Waiting, true),
 															new ReviewTransition(ReviewTransitionType.Accept,
-		                                                  		                     new[] { ReviewRole.Reviewer }, new[] { ReviewStatus.Active, ReviewStatus.Completed, ReviewStatus.Abandoned, ReviewStatus.Approved },
-		                                                  		                     ReviewStatus.Approved, new[] { ReviewerStatus.Rejected, ReviewerStatus.Pending }, ReviewerStatus.Approved, false),
+		                                                  		                     new[] { ReviewRole.Reviewer }, new[] { ReviewStatus.Pending, ReviewStatus.Rejected, ReviewStatus.Closed, ReviewStatus.Accepted },
+		                                                  		                     ReviewStatus.Accepted, new[] { ReviewerStatus.Rejected, ReviewerStatus.Waiting }, ReviewerStatus.Accepted, false),
 														new ReviewTransition(ReviewTransitionType.Reject,
-		                                                  		                     new[] { ReviewRole.Reviewer }, new[] { ReviewStatus.Approved, ReviewStatus.Active },
-		                                                  		                     ReviewStatus.Completed, ReviewerStatus.Rejected, false),
-														new ReviewTransition(ReviewTransitionType.CancelRejection,
-		                                                  		                     new[] { ReviewRole.Reviewer }, new[] { ReviewStatus.Approved, ReviewStatus.Completed },
-		                                                  		                     ReviewStatus.Active, ReviewerStatus.Pending, false),
-														new ReviewTransition(ReviewTransitionType.Abandon,
-		                                                     new[] { ReviewRole.Admin }, new[] { ReviewStatus.Approved, ReviewStatus.Active, ReviewStatus.Completed },
-		                                                     ReviewStatus.Abandoned, null, true),
+		                                                  		                     new[] { ReviewRole.Reviewer }, new[] { ReviewStatus.Accepted, ReviewStatus.Pending },
+		                                                  		                     ReviewStatus.Rejected, ReviewerStatus.Rejected, false),
+														new ReviewTransition(ReviewTransitionType.ReopenForMe,
+		                                                  		                     new[] { ReviewRole.Reviewer }, new[] { ReviewStatus.Accepted, ReviewStatus.Rejected },
+		                                                  		                     ReviewStatus.Pending, ReviewerStatus.Waiting, false),
+														new ReviewTransition(ReviewTransitionType.Close,
+		                                                     new[] { ReviewRole.Moderator }, new[] { ReviewStatus.Accepted, ReviewStatus.Pending, ReviewStatus.Rejected },
+		                                                     ReviewStatus.Closed, null, true),
 		                                                  	};
 
 		public static ReviewTransition GetTransition(ReviewTransitionType transitionType)
@@ -109,32 +109,32 @@ namespace Devart.ReviewAssistant.Models
 
 		public static bool CanModifyUserRoles(IEnumerable<ReviewRole> reviewRoles)
 		{
-			return HasAnyRole(reviewRoles, ReviewRole.Admin, ReviewRole.Owner);
+			return HasAnyRole(reviewRoles, ReviewRole.Moderator, ReviewRole.Owner);
 		}
 
 		public static bool CanRemoveReview(IEnumerable<ReviewRole> reviewRoles)
 		{
-			return HasAnyRole(reviewRoles, ReviewRole.Admin, ReviewRole.Owner, ReviewRole.Creator);
+			return HasAnyRole(reviewRoles, ReviewRole.Moderator, ReviewRole.Owner, ReviewRole.Creator);
 		}
 
 		public static bool CanModifyTitle(IEnumerable<ReviewRole> reviewRoles)
 		{
-			return HasAnyRole(reviewRoles, ReviewRole.Admin, ReviewRole.Assignee, ReviewRole.Owner);
+			return HasAnyRole(reviewRoles, ReviewRole.Moderator, ReviewRole.Assignee, ReviewRole.Owner);
 		}
 
 		public static bool CanModifyFileItems(IEnumerable<ReviewRole> reviewRoles)
 		{
-			return HasAnyRole(reviewRoles, ReviewRole.Admin, ReviewRole.Assignee, ReviewRole.Owner);
+			return HasAnyRole(reviewRoles, ReviewRole.Moderator, ReviewRole.Assignee, ReviewRole.Owner);
 		}
 
 		/// <summary>
-		/// Comments are allowed only while the review is Active or Approved, and only for the
-		/// Reviewer, Admin or Assignee role.
+		/// Comments are allowed only while the review is Pending or Accepted, and only for the
+		/// Reviewer, Moderator or Assignee role.
 		/// </summary>
 		public static bool CanAddComment(IEnumerable<ReviewRole> reviewRoles, ReviewStatus reviewStatus)
 		{
-			return HasAnyRole(reviewRoles, ReviewRole.Reviewer, ReviewRole.Admin, ReviewRole.Assignee) &&
-				(reviewStatus == ReviewStatus.Active || reviewStatus == ReviewStatus.Approved);
+			return HasAnyRole(reviewRoles, ReviewRole.Reviewer, ReviewRole.Moderator, ReviewRole.Assignee) &&
+				(reviewStatus == ReviewStatus.Pending || reviewStatus == ReviewStatus.Accepted);
 		}
 
 		/// <summary>
@@ -142,7 +142,7 @@ namespace Devart.ReviewAssistant.Models
 		/// </summary>
 		public static bool CanAddComment(IEnumerable<ReviewRole> reviewRoles)
 		{
-			return HasAnyRole(reviewRoles, ReviewRole.Admin, ReviewRole.Reviewer, ReviewRole.Assignee);
+			return HasAnyRole(reviewRoles, ReviewRole.Moderator, ReviewRole.Reviewer, ReviewRole.Assignee);
 		}
 
 		/// <summary>

@@ -4,14 +4,6 @@ using Devart.ReviewAssistant.Common;
 
 namespace Devart.ReviewAssistant.Models
 {
-    public enum CommentTransitionType
-    {
-        NoReply,
-        WithReply,
-        Reject,
-        Revert
-    }
-
     /// <summary>
     /// Status rules for review comments: each transition names the roles allowed to make it, the
     /// statuses it may start from and the status it ends in.
@@ -19,23 +11,23 @@ namespace Devart.ReviewAssistant.Models
     public static class CommentWorkflow
     {
         /// <summary>
-        /// Order matters: lookups return the first match, so Reject precedes Revert and always wins
-        /// a lookup by target status Closed.
+        /// Order matters: lookups return the first match, so CloseRegular precedes CloseStrict and
+        /// always wins a lookup by target status Closed.
         /// </summary>
         private static readonly CommentTransition[] workflow = new CommentTransition[]
         {
-            new CommentTransition(CommentTransitionType.WithReply, 
-                new CommentRole[] { CommentRole.Author, CommentRole.Assignee, CommentRole.Reviewer, CommentRole.Participant },
-                new CommentStatus[] { CommentStatus.Closed, CommentStatus.Resolved }, CommentStatus.New),
-            new CommentTransition(CommentTransitionType.NoReply,
+            new CommentTransition(CommentTransitionType.Reopen, 
+                new CommentRole[] { CommentRole.Creator, CommentRole.Assignee, CommentRole.Reviewer, CommentRole.Moderator },
+                new CommentStatus[] { CommentStatus.Closed, CommentStatus.Fixed }, CommentStatus.Open),
+            new CommentTransition(CommentTransitionType.Finish,
                 new CommentRole[] { CommentRole.Reviewer },
-                new CommentStatus[] { CommentStatus.New }, CommentStatus.Resolved),
-            new CommentTransition(CommentTransitionType.Reject,
-                new CommentRole[] { CommentRole.Author, CommentRole.Assignee, CommentRole.Reviewer, CommentRole.Participant },
-                new CommentStatus[] { CommentStatus.Resolved, CommentStatus.New }, CommentStatus.Closed),
-            new CommentTransition(CommentTransitionType.Revert,
-                new CommentRole[] { CommentRole.Author, CommentRole.Assignee },
-                new CommentStatus[] { CommentStatus.Resolved, CommentStatus.New }, CommentStatus.Closed),
+                new CommentStatus[] { CommentStatus.Open }, CommentStatus.Fixed),
+            new CommentTransition(CommentTransitionType.CloseRegular,
+                new CommentRole[] { CommentRole.Creator, CommentRole.Assignee, CommentRole.Reviewer, CommentRole.Moderator },
+                new CommentStatus[] { CommentStatus.Fixed, CommentStatus.Open }, CommentStatus.Closed),
+            new CommentTransition(CommentTransitionType.CloseStrict,
+                new CommentRole[] { CommentRole.Creator, CommentRole.Assignee },
+                new CommentStatus[] { CommentStatus.Fixed, CommentStatus.Open }, CommentStatus.Closed),
         };
 
         /// <summary>
@@ -65,8 +57,8 @@ namespace Devart.ReviewAssistant.Models
         }
 
         /// <summary>
-        /// Looks up by transition type rather than target status, so Revert can be checked even
-        /// though a status lookup always yields Reject.
+        /// Looks up by transition type rather than target status, so CloseStrict can be checked
+        /// even though a status lookup always yields CloseRegular.
         /// </summary>
         public static bool CanDoTransition(CommentTransitionType transitionType, IEnumerable<CommentRole> commentRoles, CommentStatus commentStatus, bool hasDefect)
         {
@@ -83,16 +75,16 @@ namespace Devart.ReviewAssistant.Models
         }
 
         /// <summary>
-        /// Only the Author or Assignee role may remove a comment.
+        /// Only the Creator or Assignee role may remove a comment.
         /// </summary>
         public static bool CanRemoveComment(IEnumerable<CommentRole> commentRoles)
         {
-            return HasAny(commentRoles, new CommentRole[] { CommentRole.Author, CommentRole.Assignee });
+            return HasAny(commentRoles, new CommentRole[] { CommentRole.Creator, CommentRole.Assignee });
         }
 
         public static bool CanModifyComment(IEnumerable<CommentRole> commentRoles)
         {
-            return HasAny(commentRoles, new CommentRole[] { CommentRole.Author, CommentRole.Assignee });
+            return HasAny(commentRoles, new CommentRole[] { CommentRole.Creator, CommentRole.Assignee });
         }
 
         /// <summary>

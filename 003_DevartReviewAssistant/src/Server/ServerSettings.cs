@@ -298,7 +298,7 @@ namespace Devart.ReviewAssistant.Server
 				if(licenseHelper != null)
 					licenseHelper.PaidLicense = license;
 				if(hasChanges)
-					SaveConfig();
+					Save();
 			}
 			finally {
 				listening = false;
@@ -418,7 +418,7 @@ namespace Devart.ReviewAssistant.Server
 			return validLicense;
 		}
 
-		void SaveConfig() {
+		public void Save() {
 			try {
 				StringWriterWithEncoding writer = new StringWriterWithEncoding(Encoding.UTF8);
 				serializer.Serialize(writer, this, noNamespaces);
@@ -434,7 +434,7 @@ namespace Devart.ReviewAssistant.Server
 
 		static void instanceListenerAction() {
 			if(!Instance.listening)
-				Instance.SaveConfig();
+				Instance.Save();
 		}
 
 		/// <summary>
