@@ -15,10 +15,10 @@ namespace Devart.ReviewAssistant.Data
         /// </summary>
         public NotificationPreferences()
         {
-            NotifyNewReviews = NotificationLevel.ExceptForOwn;
-            NotifyOldReviews = NotificationLevel.Yes;
-            NotifyComments = NotificationLevel.Yes;
-            NotifyReplies = NotificationLevel.Yes;
+            NotifyNewReviews = NotificationLevel.OnlyUserIsInvolved;
+            NotifyOldReviews = NotificationLevel.AllEvents;
+            NotifyComments = NotificationLevel.AllEvents;
+            NotifyReplies = NotificationLevel.AllEvents;
         }
 
         public NotificationPreferences(NotificationLevel notifyNewReviews, NotificationLevel notifyOldReviews, NotificationLevel notifyComments, NotificationLevel notifyReplies)
