@@ -137,6 +137,15 @@ namespace Devart.Common
 		[DllImport("user32.dll")]
 		public static extern short GetAsyncKeyState(int vKey);
 
+		[DllImport("user32.dll")]
+		public static extern bool SetForegroundWindow(IntPtr hWnd);
+
+		[DllImport("user32.dll")]
+		public static extern bool IsIconic(IntPtr hWnd);
+
+		[DllImport("user32.dll")]
+		public static extern bool ShowWindow(IntPtr hWnd, int nCmdShow);
+
 		[DllImport("kernel32.dll", CharSet = CharSet.Auto, SetLastError = true)]
 		public static extern bool WaitNamedPipe(string name, int timeout);
 

@@ -36,5 +36,9 @@ namespace Devart.ReviewAssistant.Common
 		/// Unknown error.
 		/// </summary>
 		Error,
+		/// <summary>
+		/// No pipe of the listener exists: the program has exited.
+		/// </summary>
+		PipeNotFound,
 	}
 }

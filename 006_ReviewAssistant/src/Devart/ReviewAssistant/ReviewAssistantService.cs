@@ -136,7 +136,7 @@ namespace Devart.ReviewAssistant
         DelegateCommand.CommandExecuting += DelegateCommandExecuting;
         DelegateCommand.CommandFailed += DelegateCommandCommandFailed;
 
-        IpcService.Instance.InitializeListener(ListenerType.Client);
+        IpcService.Instance.InitializeListener(ListenerType.VisualStudio);
         IpcService.Instance.IpcCommandReceived += OnIpcCommandsState;
 
         AppDomain.CurrentDomain.AssemblyResolve += CurrentDomainAssemblyResolve;
