@@ -75,7 +75,7 @@ static partial class SingleInstanceLauncher
                 {
                     try
                     {
-                        PipeIdentifier commandHandler = IpcService.Instance.GetCommandHandler(ListenerType.Sync);
+                        PipeIdentifier commandHandler = IpcService.Instance.GetCommandHandler(ListenerType.VisualStudio);
                         IpcCommandContainer container = new IpcCommandContainer(new IpcCommand[] { command });
                         // Allows the running app 20 s to accept the command. PipeNotFound means no
                         // app is listening; any other failure counts as a hang.
