@@ -1,0 +1,10 @@
+namespace Devart.ShellInstaller
+{
+  internal enum InstallerResult
+  {
+    Ok,
+    InstallationFailed,
+    DownloadCanceled,
+    DownloadFailed
+  }
+}

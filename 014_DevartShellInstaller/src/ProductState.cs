@@ -1,0 +1,8 @@
+namespace Devart.ShellInstaller
+{
+  internal enum ProductState
+  {
+    Waiting,
+    Downloaded
+  }
+}
