@@ -36,6 +36,15 @@ namespace Devart.Common
 			ComputerNamePhysicalDnsFullyQualified,
 		}
 
+		[StructLayout(LayoutKind.Sequential)]
+		public struct RECT
+		{
+			public int left;
+			public int top;
+			public int right;
+			public int bottom;
+		}
+
 		[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
 		public struct PROCESSENTRY32
 		{
@@ -92,6 +101,8 @@ namespace Devart.Common
 	{
 		public delegate IntPtr WndProc(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
 
+		public delegate bool EnumWindowsCallback3(IntPtr hWnd, IntPtr lParam);
+
 		[DllImport("user32.dll")]
 		public static extern bool IsWindowUnicode(IntPtr hWnd);
 
@@ -136,6 +147,15 @@ namespace Devart.Common
 
 		[DllImport("user32.dll")]
 		public static extern short GetAsyncKeyState(int vKey);
+
+		[DllImport("user32.dll")]
+		public static extern bool EnumThreadWindows(int dwThreadId, EnumWindowsCallback3 lpfn, IntPtr lParam);
+
+		[DllImport("user32.dll", CharSet = CharSet.Auto)]
+		public static extern int GetClassName(IntPtr hWnd, StringBuilder lpClassName, int nMaxCount);
+
+		[DllImport("user32.dll")]
+		public static extern bool GetWindowRect(IntPtr hWnd, ref NativeMethods.RECT lpRect);
 
 		[DllImport("kernel32.dll", CharSet = CharSet.Auto, SetLastError = true)]
 		public static extern bool WaitNamedPipe(string name, int timeout);

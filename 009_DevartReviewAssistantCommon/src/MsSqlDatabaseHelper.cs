@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.IO;
 
 namespace Devart.ReviewAssistant.Common
 {
@@ -63,6 +64,14 @@ namespace Devart.ReviewAssistant.Common
 			}
 
 			return false;
+		}
+
+		/// <summary>
+		/// Gets the LocalDB catalog name of a database file: its name without the extension.
+		/// </summary>
+		public static string GetLocalDbAlias(this string mdfPath)
+		{
+			return Path.GetFileNameWithoutExtension(mdfPath);
 		}
 
 		/// <summary>

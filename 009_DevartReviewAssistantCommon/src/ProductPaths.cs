@@ -20,5 +20,14 @@ namespace Devart.ReviewAssistant.Common
 		/// </summary>
 		public static readonly string UserAppDataFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), 
 			string.Format(CultureInfo.InvariantCulture, @"Devart\{0}", ConfigFolderName));
+
+		/// <summary>
+		/// The server's LocalDB database file in CommonAppDataFolder; null when that file is not there.
+		/// </summary>
+		public static string GetServerLocalDbFilePath()
+		{
+			string path = Path.Combine(CommonAppDataFolder, "ReviewAssistant.mdf");
+			return File.Exists(path) ? path : null;
+		}
 	}
 }
