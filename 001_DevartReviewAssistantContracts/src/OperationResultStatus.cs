@@ -97,6 +97,12 @@ namespace Devart.ReviewAssistant.Contracts
         /// Carries an empty description, so it gives no readable message of its own.
         /// </summary>
         [Description("")]
-        SilentError
+        SilentError,
+
+        /// <summary>
+        /// No server URL is set in the connection options.
+        /// </summary>
+        [Description("The server URL is not set")]
+        UrlIsNotSet
     }
 }

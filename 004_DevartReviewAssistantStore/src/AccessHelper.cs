@@ -196,7 +196,7 @@ namespace Devart.ReviewAssistant.Store
 
             if (review.AuthorId == user.Id)
             {
-                reviewRoles.Add(ReviewRole.Author);
+                reviewRoles.Add(ReviewRole.Creator);
             }
         }
 

@@ -7,7 +7,7 @@ namespace Devart.ReviewAssistant.Store
     /// </summary>
     public class ChangeContexts
     {
-        ChangeContexts changeManager = new ChangeContexts();
+        static ChangeContexts changeManager = new ChangeContexts();
 
         ChangeContexts()
         {

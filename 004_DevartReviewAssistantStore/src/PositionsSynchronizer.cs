@@ -320,7 +320,7 @@ namespace Devart.ReviewAssistant.Store {
         private OperationResult ConfirmUnsendedChanges(HashSet<Guid> commentIds) {
             // Starts as a failure so any path that does not reach a real send result reports an
             // error.
-            OperationResult result = new OperationResult(OperationResultStatus.ErrorAuthorizationRequired);
+            OperationResult result = new OperationResult(OperationResultStatus.AccessDenied);
 
             List<CommentPosition> unconfirmedPositions = new List<CommentPosition>();
             foreach (Guid commentId in commentIds) {
@@ -347,7 +347,7 @@ namespace Devart.ReviewAssistant.Store {
                 });
             }
             catch {
-                result = new OperationResult(OperationResultStatus.ErrorAuthorizationRequired);
+                result = new OperationResult(OperationResultStatus.AccessDenied);
             }
 
             // Pending positions move to the confirmed set only after the server accepted them. On

@@ -228,7 +228,7 @@ namespace Devart.ReviewAssistant.Store {
 				Guid reviewId = eventArgs.Param1;
 				ItemReadState<DateTime> item = eventArgs.Param2;
 				
-				ReadState state = ReadState.Unread;
+				ReadState state = ReadState.IsUnread;
 				DateTime date = DateTime.MinValue;
 				// A null stamp means the entry was removed; the command then carries Unread and
 				// DateTime.MinValue with existsReadState false.
@@ -348,7 +348,7 @@ namespace Devart.ReviewAssistant.Store {
 			Guid commentId = eventArgs.Param1;
 			ItemReadState<DatePair> item = eventArgs.Param2;
 
-			ReadState state = ReadState.Unread;
+			ReadState state = ReadState.IsUnread;
 			DateTime localStamp  = DateTime.MinValue,
 			         remoteStamp = DateTime.MinValue;
 			Boolean existsReadState = item != null;

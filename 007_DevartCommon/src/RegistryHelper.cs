@@ -183,7 +183,7 @@ namespace Devart.Common {
     /// <param name="subKeyName">The name of the subKey.</param>
     /// <param name="valueName">The name of the value to load.</param>
     /// <returns>The loaded value on success; otherwise, null.</returns>
-    public static object LoadUserValue(string subKeyName, string valueName) {
+    public static object LoadUserValue(this string subKeyName, string valueName) {
       RegistryKey key = null;
       try {
         key = Registry.CurrentUser.OpenSubKey(subKeyName, false);

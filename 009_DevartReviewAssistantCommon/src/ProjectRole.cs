@@ -7,6 +7,8 @@ namespace Devart.ReviewAssistant.Common
 	/// </summary>
 	public enum ProjectRole
 	{
+		[Description("None")]
+		None = -1,
 		[Description("Viewer")]
 		Viewer,
 		[Description("Member")]

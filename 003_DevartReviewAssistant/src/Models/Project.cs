@@ -351,49 +351,49 @@ namespace Devart.ReviewAssistant.Models
 	/// other people. Member may create and change reviews, comments and its own replies. Any other
 	/// role gets false from every check.
 	/// </summary>
-	public struct ProjectAccessHelper
+	public static class ProjectAccessHelper
 	{
-		public static bool CanModifyProject(ProjectRole role)
+		public static bool CanModifyProject(this ProjectRole role)
 		{
 			return Contains(role, new[] { ProjectRole.Owner });
 		}
 
-		public static bool CanModifyReviews(ProjectRole role)
+		public static bool CanModifyReviews(this ProjectRole role)
 		{
 			return Contains(role, new[] { ProjectRole.Owner, ProjectRole.Member });
 		}
 
-		public static bool CanRemoveAnyReview(ProjectRole role)
+		public static bool CanRemoveAnyReview(this ProjectRole role)
 		{
 			return Contains(role, new[] { ProjectRole.Owner });
 		}
 
-		public static bool CanModifyComments(ProjectRole role)
+		public static bool CanModifyComments(this ProjectRole role)
 		{
 			return Contains(role, new[] { ProjectRole.Owner, ProjectRole.Member });
 		}
 
-		public static bool CanRemoveAnyComment(ProjectRole role)
+		public static bool CanRemoveAnyComment(this ProjectRole role)
 		{
 			return Contains(role, new[] { ProjectRole.Owner });
 		}
 
-		public static bool CanModifyReplies(ProjectRole role)
+		public static bool CanModifyReplies(this ProjectRole role)
 		{
 			return Contains(role, new[] { ProjectRole.Owner, ProjectRole.Member });
 		}
 
-		public static bool CanRemoveOwnReplies(ProjectRole role)
+		public static bool CanRemoveOwnReplies(this ProjectRole role)
 		{
 			return Contains(role, new[] { ProjectRole.Owner, ProjectRole.Member });
 		}
 
-		public static bool CanModifyAnyReply(ProjectRole role)
+		public static bool CanModifyAnyReply(this ProjectRole role)
 		{
 			return Contains(role, new[] { ProjectRole.Owner });
 		}
 
-		public static bool CanRemoveAnyReply(ProjectRole role)
+		public static bool CanRemoveAnyReply(this ProjectRole role)
 		{
 			return Contains(role, new[] { ProjectRole.Owner });
 		}

@@ -305,6 +305,20 @@ namespace Devart.ReviewAssistant.Models
 			OnCreatedInternal();
 		}
 
+		/// <summary>
+		/// The collections are copied after the scalar values, so the children are re-parented to
+		/// this instance.
+		/// </summary>
+		protected override void OnAssigned(Review obj)
+		{
+			base.OnAssigned(obj);
+
+			Repositories.Assign(obj.Repositories, repository => { repository.Review = this; });
+			Reviewers.Assign(obj.Reviewers, reviewer => { reviewer.Review = this; });
+			Assignees.Assign(obj.Assignees, assignee => { assignee.Review = this; });
+			Watchers.Assign(obj.Watchers, watcher => { watcher.Review = this; });
+		}
+
 		protected override void AssignInternal(Review obj)
 		{
 			Id = obj.Id;

@@ -228,6 +228,13 @@ namespace Devart.ReviewAssistant.Models
 			OnCreatedInternal();
 		}
 
+		protected override void OnAssigned(ReviewEdition obj)
+		{
+			base.OnAssigned(obj);
+
+			FileItems.Assign(obj.FileItems, fileItem => { fileItem.ReviewEdition = this; });
+		}
+
 		protected override void AssignInternal(ReviewEdition obj)
 		{
 			Id = obj.Id;

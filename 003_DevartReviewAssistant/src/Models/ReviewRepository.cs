@@ -227,6 +227,13 @@ namespace Devart.ReviewAssistant.Models
 			OnCreatedInternal();
 		}
 
+		protected override void OnAssigned(ReviewRepository obj)
+		{
+			base.OnAssigned(obj);
+
+			Editions.Assign(obj.Editions, edition => { edition.ReviewRepository = this; });
+		}
+
 		protected override void AssignInternal(ReviewRepository obj)
 		{
 			Id = obj.Id;
