@@ -15,15 +15,13 @@ using Devart.ReviewAssistant.Api;
      private static System.Func<Devart.ReviewAssistant.Models.Repository, System.DateTime> repositoryCreatedSelector; 
      private static System.Func<System.Collections.Generic.KeyValuePair<Devart.ReviewAssistant.Models.ProjectUser, Devart.ReviewAssistant.Models.User>, string> userFullNameSelector; 
      private readonly ProjectsParameters parameters = new ProjectsParameters(); 
-     [SpecialName]
-  protected override string CommandName ()  
+  protected override string CommandName  
     {  
-      return "Show projects accessible for current user."; 
+      get { return "Show projects accessible for current user."; }
       }
-      [SpecialName]
-  protected override ParametersBase GetParameters ()  
+  protected override ParametersBase GetParameters  
     {  
-      return parameters; 
+      get { return parameters; }
      }
      protected override Devart.ReviewAssistant.Contracts.OperationResult Execute (IOutputWriter outputWriter, Devart.ReviewAssistant.Contracts.IReviewAssistantService service, Devart.ReviewAssistant.Contracts.LoginInfo loginInfo) 
      { 

@@ -29,7 +29,7 @@ internal sealed class ReviewsListCommand : CommandBase {
       return res;
     }
     resultWriter.BeginDocument();
-    resultWriter.WriteStartElement(S.Reviews);
+    resultWriter.BeginElement(S.Reviews);
     foreach (ReviewApiInfo review in reviewList.Reviews) {
       WriteReview(resultWriter, review);
     }
@@ -40,16 +40,16 @@ internal sealed class ReviewsListCommand : CommandBase {
   
   /// <summary>
   /// Turns role names into ReviewRole values, ignoring case. An empty input list gives an empty
-  /// result. Any name that is not recognised throws INVALID_ARGS.
+  /// result. Any name that is not recognised throws InvalidArgs.
   /// </summary>
   private static List<ReviewRole> GetRoles(List<string> roles) {
     List<ReviewRole> reviewerRolesList = new List<ReviewRole>();
     // The Author role is matched against its display description first, because that text can
     // differ from the enum name that TryParse accepts.
-    string authorRoleStr = EnumDescription.FromValue(ReviewRole.Author).Description;
+    string authorRoleStr = EnumDescription.FromValue(ReviewRole.Assignee).Description;
     foreach (string role in roles) {
       if (authorRoleStr.Equals(role, System.StringComparison.OrdinalIgnoreCase)) {
-        reviewerRolesList.Add(ReviewRole.Author);
+        reviewerRolesList.Add(ReviewRole.Assignee);
         continue;
       }
       
@@ -58,7 +58,7 @@ internal sealed class ReviewsListCommand : CommandBase {
       if (ok) {
         reviewerRolesList.Add(rr);
       } else {
-        throw new ReviewAssistantApiException(ApiErrorCode.INVALID_ARGS, 
+        throw new ReviewAssistantApiException(ApiErrorCode.InvalidArgs, 
           string.Format(CultureInfo.CurrentCulture, S.UnsupportedRole, role));
       }
     }
@@ -67,7 +67,7 @@ internal sealed class ReviewsListCommand : CommandBase {
 
   /// <summary>
   /// Same rule as for roles: case-insensitive parsing, and the first unknown status throws
-  /// INVALID_ARGS.
+  /// InvalidArgs.
   /// </summary>
   private static List<ReviewStatus> GetStatuses(List<string> statuses) {
     List<ReviewStatus> statusList = new List<ReviewStatus>();
@@ -77,7 +77,7 @@ internal sealed class ReviewsListCommand : CommandBase {
       if (ok) {
         statusList.Add(status);
       } else {
-        throw new ReviewAssistantApiException(ApiErrorCode.INVALID_ARGS, 
+        throw new ReviewAssistantApiException(ApiErrorCode.InvalidArgs, 
           string.Format(CultureInfo.CurrentCulture,S.UnsupportedStatus, statusStr));
       }
     }
@@ -88,16 +88,16 @@ internal sealed class ReviewsListCommand : CommandBase {
   /// Verbose mode adds three child elements to each review: people, repositories and counters.
   /// </summary>
   private void WriteReview(IOutputWriter resultWriter, ReviewApiInfo review) {
-    resultWriter.WriteStartElement(S.Review);
+    resultWriter.BeginElement(S.Review);
     resultWriter.WriteAttribute(S.ReviewAttId, review.Review.Id.ToString());
     resultWriter.WriteAttribute(S.ReviewAttTitle, review.Review.Title);
     resultWriter.WriteAttribute(S.ReviewAttProjectId, review.Project.Id.ToString());
     resultWriter.WriteAttribute(S.ReviewAttProject, review.Project.Name);
     resultWriter.WriteAttribute(S.ReviewAttStatus, review.Review.Status.ToString());
     if (cmdParameters.VerboseMode) {
-      resultWriter.WriteStartElement(S.ReviewPeople);
+      resultWriter.BeginElement(S.ReviewPeople);
       foreach (ParticipantApiInfo participant in review.Participants) {
-        resultWriter.WriteStartElement(S.ReviewParticipant);
+        resultWriter.BeginElement(S.ReviewParticipant);
         resultWriter.WriteAttribute(S.ParticipantAttId, participant.Id.ToString());
         resultWriter.WriteAttribute(S.ParticipantAttName, participant.Name);
         resultWriter.WriteAttribute(S.ReviewAttRole, EnumDescription.FromValue(participant.Role).Description);
@@ -108,16 +108,16 @@ internal sealed class ReviewsListCommand : CommandBase {
         resultWriter.EndElement();
       }
       resultWriter.EndElement();
-      resultWriter.WriteStartElement(S.ReviewRepositories);
+      resultWriter.BeginElement(S.ReviewRepositories);
       foreach (RepositoryApiInfo repository in review.Repositories) {
-        resultWriter.WriteStartElement(S.ReviewRepo);
+        resultWriter.BeginElement(S.ReviewRepo);
         resultWriter.WriteAttribute(S.RepoAttId, repository.Id.ToString());
         resultWriter.WriteAttribute(S.RepoAttName, repository.Name);
         resultWriter.WriteAttribute(S.ReviewAttRevisions, repository.Revisions);
         resultWriter.EndElement();
       }
       resultWriter.EndElement();
-      resultWriter.WriteStartElement(S.ReviewDefects);
+      resultWriter.BeginElement(S.ReviewDefects);
       // The counts use the invariant culture, so the XML is the same whatever the machine locale
       // is.
       resultWriter.WriteAttribute(S.DefectAttTotal, review.CommentsTotal.ToString(CultureInfo.InvariantCulture));

@@ -37,7 +37,7 @@ internal sealed class XmlOutputWriter : IOutputWriter {
     xmlWriter.WriteStartDocument();
   }
 
-  public void WriteStartElement(String name) {
+  public void BeginElement(String name) {
     xmlWriter.WriteStartElement(name);
   }
 
