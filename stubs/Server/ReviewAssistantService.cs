@@ -1,7 +1,8 @@
 // Stand-in for the Review Assistant server's implementation of IReviewAssistantService, which is
 // not part of this code. It does for real what the clients call (contract and product version,
-// login, the project hierarchy, the filtered reviews) over ServerData; licence operations refuse;
-// every other operation throws NotSupportedException.
+// login, the project hierarchy, the filtered reviews, the client store's loading and sending of
+// projects, users, reviews, comments, replies and positions) over ServerData; licence operations
+// refuse; every other operation throws NotSupportedException.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -103,15 +104,125 @@ namespace StandIn.Server
             return new OperationResult(OperationResultStatus.AccessDenied, "The stand-in server takes no licence key.");
         }
 
-        public OperationResult GetData(LoginInfo loginInfo, DataFilter filter, out ReviewAssistantData data) { throw new NotSupportedException(); }
+        /// <summary>
+        /// Everything the user may see: the hierarchy, the reviews of those projects and their
+        /// comments, replies and positions.
+        /// </summary>
+        public OperationResult GetData(LoginInfo loginInfo, DataFilter filter, out ReviewAssistantData data)
+        {
+            data = null;
+            HierarchyData hierarchy;
+            OperationResult result = GetHierarchyData(loginInfo, filter, out hierarchy);
+            if (result.IsError)
+            {
+                return result;
+            }
+            HashSet<Guid> projects = new HashSet<Guid>(hierarchy.Projects.Select(p => p.Project.Id));
+            List<StoredReview> reviews = this.data.Reviews.Where(r => projects.Contains(r.Full.Review.ProjectId)).ToList();
+            List<Comment> comments = reviews.SelectMany(r => r.Comments).ToList();
+            HashSet<Guid> commentIds = new HashSet<Guid>(comments.Select(c => c.Id));
+            data = new ReviewAssistantData
+            {
+                HierarchyData = hierarchy,
+                ReviewsData = new ReviewsData { Reviews = reviews.Select(r => r.Full).ToArray(), RemovedReviews = new Guid[0] },
+                CommentsData = new CommentsData
+                {
+                    Comments = comments.ToArray(),
+                    Replies = this.data.Replies.Where(r => commentIds.Contains(r.CommentId)).ToArray(),
+                    Positions = this.data.Positions.Where(p => commentIds.Contains(p.CommentId)).ToArray()
+                }
+            };
+            return OperationResult.Ok;
+        }
 
         public OperationResult GetReviewStatus(LoginInfo loginInfo, DataFilterType clientFilterType, string projectId, int reviewNumericId, int commentNumericId, out ReviewStatusData statusData) { throw new NotSupportedException(); }
 
-        public OperationResult SendHierarchy(LoginInfo loginInfo, HierarchyData hierarchyData) { throw new NotSupportedException(); }
+        /// <summary>
+        /// Keeps the projects (with their members and repositories) and the users sent: a known id
+        /// is replaced, a new one added. Only an administrator may send users.
+        /// </summary>
+        public OperationResult SendHierarchy(LoginInfo loginInfo, HierarchyData hierarchyData)
+        {
+            User user = Login(loginInfo);
+            if (user == null)
+            {
+                return new OperationResult(OperationResultStatus.InvalidLogin);
+            }
+            if (hierarchyData.Users != null && hierarchyData.Users.Length > 0 && !user.IsAdmin)
+            {
+                return new OperationResult(OperationResultStatus.AccessDenied);
+            }
+            foreach (User sent in hierarchyData.Users ?? new User[0])
+            {
+                Replace(data.Users, u => u.Id == sent.Id, sent);
+            }
+            foreach (ProjectInfo sent in hierarchyData.Projects ?? new ProjectInfo[0])
+            {
+                Replace(data.Projects, p => p.Project.Id == sent.Project.Id, sent);
+            }
+            return OperationResult.Ok;
+        }
 
-        public OperationResult SendComments(LoginInfo loginInfo, CommentsData commentsData, out Dictionary<Guid, int> generatedNumericIds) { throw new NotSupportedException(); }
+        /// <summary>
+        /// Keeps the comments, replies and positions sent; a new comment gets the next number of
+        /// its review, which is returned by the comment's id.
+        /// </summary>
+        public OperationResult SendComments(LoginInfo loginInfo, CommentsData commentsData, out Dictionary<Guid, int> generatedNumericIds)
+        {
+            generatedNumericIds = new Dictionary<Guid, int>();
+            if (Login(loginInfo) == null)
+            {
+                return new OperationResult(OperationResultStatus.InvalidLogin);
+            }
+            foreach (Comment comment in commentsData.Comments ?? new Comment[0])
+            {
+                StoredReview review = data.Reviews.FirstOrDefault(r => r.Full.Review.Id == comment.ReviewId);
+                if (review == null)
+                {
+                    return new OperationResult(OperationResultStatus.DataNotFound);
+                }
+                Comment known = review.Comments.FirstOrDefault(c => c.Id == comment.Id);
+                comment.NumericId = known != null ? known.NumericId : review.Comments.Select(c => c.NumericId).DefaultIfEmpty(0).Max() + 1;
+                Replace(review.Comments, c => c.Id == comment.Id, comment);
+                generatedNumericIds[comment.Id] = comment.NumericId;
+            }
+            foreach (Reply reply in commentsData.Replies ?? new Reply[0])
+            {
+                Replace(data.Replies, r => r.Id == reply.Id, reply);
+            }
+            foreach (CommentPosition position in commentsData.Positions ?? new CommentPosition[0])
+            {
+                Replace(data.Positions, p => p.CommentId == position.CommentId && p.Revision == position.Revision, position);
+            }
+            return OperationResult.Ok;
+        }
 
-        public OperationResult SendReview(LoginInfo loginInfo, ref ReviewInfo reviewInfo) { throw new NotSupportedException(); }
+        /// <summary>
+        /// Keeps the review with all its parts; a new review gets the next number of its project.
+        /// </summary>
+        public OperationResult SendReview(LoginInfo loginInfo, ref ReviewInfo reviewInfo)
+        {
+            if (Login(loginInfo) == null)
+            {
+                return new OperationResult(OperationResultStatus.InvalidLogin);
+            }
+            Review review = reviewInfo.Review;
+            StoredReview known = data.Reviews.FirstOrDefault(r => r.Full.Review.Id == review.Id);
+            if (known == null)
+            {
+                review.NumericId = data.Reviews.Where(r => r.Full.Review.ProjectId == review.ProjectId).Select(r => r.Full.Review.NumericId).DefaultIfEmpty(0).Max() + 1;
+                ProjectInfo project = data.Projects.First(p => p.Project.Id == review.ProjectId);
+                data.Reviews.Add(known = new StoredReview { Comments = new List<Comment>(),
+                    Info = new ReviewApiInfo { Project = project.Project, Participants = new List<ParticipantApiInfo>(), Repositories = new List<RepositoryApiInfo>() } });
+            }
+            else
+            {
+                review.NumericId = known.Full.Review.NumericId;
+            }
+            known.Full = reviewInfo;
+            known.Info.Review = review;
+            return OperationResult.Ok;
+        }
 
         public OperationResult GetRevisionsInformation(Guid repositoryId, string[] revisions, DateTime? startTime, out Dictionary<string, RevisionInfo> revisionsInfo) { throw new NotSupportedException(); }
 
@@ -158,6 +269,19 @@ namespace StandIn.Server
         private static bool InRange(DateTime value, DateTime since, DateTime till)
         {
             return (since == DateTime.MinValue || value >= since) && (till == DateTime.MinValue || value <= till);
+        }
+
+        private static void Replace<T>(List<T> items, Predicate<T> match, T item)
+        {
+            int index = items.FindIndex(match);
+            if (index < 0)
+            {
+                items.Add(item);
+            }
+            else
+            {
+                items[index] = item;
+            }
         }
 
         private static bool Same(string a, string b)

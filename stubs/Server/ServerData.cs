@@ -15,6 +15,7 @@ namespace StandIn.Server
     public class StoredReview
     {
         public ReviewApiInfo Info { get; set; }
+        public ReviewInfo Full { get; set; }
         public List<Comment> Comments { get; set; }
     }
 
@@ -23,6 +24,8 @@ namespace StandIn.Server
         public List<User> Users { get; } = new List<User>();
         public List<ProjectInfo> Projects { get; } = new List<ProjectInfo>();
         public List<StoredReview> Reviews { get; } = new List<StoredReview>();
+        public List<Reply> Replies { get; } = new List<Reply>();
+        public List<CommentPosition> Positions { get; } = new List<CommentPosition>();
 
         public static ServerData Load(string path)
         {
@@ -96,7 +99,20 @@ namespace StandIn.Server
                 Defects = comments.Count(c => c.HasDefect),
                 DefectsOpen = comments.Count(c => c.HasDefect && c.Status == CommentStatus.Open)
             };
-            return new StoredReview { Info = info, Comments = comments };
+            var full = new ReviewInfo
+            {
+                Review = review,
+                Repositories = reviewRepositories.Select(x => new ReviewRepository { Id = Guid.NewGuid(), ReviewId = review.Id, RepositoryId = x.Id }).ToArray(),
+                Reviewers = participants.Where(p => p.Role == ReviewRole.Reviewer).Select(p => new Reviewer { Id = Guid.NewGuid(), ReviewId = review.Id, UserId = p.Id, Status = p.State }).ToArray(),
+                Assignees = participants.Where(p => p.Role == ReviewRole.Assignee).Select(p => new ReviewAssignee { Id = Guid.NewGuid(), ReviewId = review.Id, UserId = p.Id }).ToArray(),
+                Watchers = participants.Where(p => p.Role == ReviewRole.Watcher).Select(p => new Watcher { Id = Guid.NewGuid(), ReviewId = review.Id, UserId = p.Id }).ToArray()
+            };
+            full.Editions = full.Repositories.Select(x => new ReviewEdition { Id = Guid.NewGuid(), ReviewRepositoryId = x.Id, EditionNo = 0,
+                Revisions = new RevisionSet(reviewRepositories.First(a => a.Id == x.RepositoryId).Revisions) }).ToArray();
+            full.FileItems = new FileItem[0];
+            int number = 1;
+            comments.ForEach(c => c.NumericId = number++);
+            return new StoredReview { Info = info, Full = full, Comments = comments };
         }
 
         private static string Text(XElement e, string name)

@@ -1,0 +1,148 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Devart.Common;
+using Devart.ReviewAssistant.Common;
+using Devart.ReviewAssistant.Contracts;
+using Devart.ReviewAssistant.Models;
+using Devart.ReviewAssistant.Store;
+using Xunit;
+
+namespace ReviewAssistant.Tests
+{
+	/// <summary>
+	/// The client store against the stand-in server, hosted here over stubs/Server/data.xml.
+	/// </summary>
+	public class StoreTests : IClassFixture<ApiTests.StandInServer>
+	{
+		private readonly string url;
+		private int updates;
+
+		public StoreTests(ApiTests.StandInServer standIn)
+		{
+			url = standIn.Url;
+		}
+
+		private Storage LogIn(string user, string password)
+		{
+			ConnectionOptions options = ReviewAssistantOptions.Instance.ConnectionOptions;
+			options.ServerUrl = url;
+			options.UserName = user;
+			options.Password = password;
+			Storage.Instance.GetData(true);
+			return Storage.Instance;
+		}
+
+		private void OnUpdated(object sender, StorageChangeEventArgs e)
+		{
+			updates++;
+		}
+
+		[Fact]
+		public void LogInLoadsTheServersDataAndAWrongPasswordIsAnError()
+		{
+			Storage.Instance.Updated.AddHandler(this, OnUpdated);
+			Storage storage = LogIn("bob", "bob2");
+
+			Assert.Equal("bob", storage.CurrentUser.Name);
+			Assert.Equal(new[] { "Compiler", "Website" }, storage.Projects.Items.Select(p => p.Name).OrderBy(n => n));
+			Assert.Equal(3, storage.Users.Items.Count());
+			Assert.Subset(new HashSet<string>(storage.Reviews.Items.Select(r => r.Title)), new HashSet<string> { "New start page", "Parser fixes", "Parser tests" });
+			Assert.Equal("A null check is missing here.", storage.Comments.Items.First(c => c.NumericId == 1 && c.Review.Title == "Parser fixes").Text);
+			Assert.Equal("compiler", storage.Reviews.Items.First(r => r.Title == "Parser fixes").Repositories.Single().Repository.Description);
+			Assert.True(updates > 0);
+
+			var errors = new List<StorageError>();
+			ParamEventHandler<StorageError> onError = (sender, e) => errors.Add(e.Param);
+			storage.Error += onError;
+			LogIn("bob", "wrong");
+			storage.Error -= onError;
+
+			Assert.Equal(OperationResultStatus.InvalidLogin, ((OperationResultException)errors.Single().Exception).OperationResult.Status);
+			Storage.Instance.Updated.RemoveHandler(this, OnUpdated);
+		}
+
+		[Fact]
+		public void CommittedCommentGetsItsNumberAndARevertedOneIsNotSent()
+		{
+			Storage storage = LogIn("bob", "bob2");
+			Review review = storage.Reviews.Items.First(r => r.Title == "Parser fixes");
+			var comment = new Comment { Id = Guid.NewGuid(), Text = "Check the bounds.", ReviewId = review.Id, ProjectId = review.ProjectId, AuthorId = storage.CurrentUser.Id };
+			var reverted = new Comment { Id = Guid.NewGuid(), Text = "Never sent.", ReviewId = review.Id, ProjectId = review.ProjectId, AuthorId = storage.CurrentUser.Id };
+
+			ChangeContexts.Comments.AddItem(comment);
+			ChangeContexts.Comments.AddItem(reverted);
+			Assert.True(ChangeContexts.Comments.CommitItem(comment).IsOk);
+			ChangeContexts.Comments.RevertAllItems();
+			Assert.DoesNotContain(reverted, ChangeContexts.Comments.Items);
+
+			LogIn("bob", "bob2");
+			Assert.Equal(3, storage.Comments.GetItemById(comment.Id).NumericId);
+			Assert.Null(storage.Comments.GetItemById(reverted.Id));
+		}
+
+		[Fact]
+		public void AddedReviewComesBackWithItsRepositoryAndReviewer()
+		{
+			Storage storage = LogIn("bob", "bob2");
+			Project project = storage.Projects.Items.First(p => p.Name == "Compiler");
+			User alice = storage.Users.Items.First(u => u.Name == "alice");
+			var review = new Review { Id = Guid.NewGuid(), Title = "Lexer", ProjectId = project.Id, AuthorId = storage.CurrentUser.Id };
+			review.Repositories.Add(new ReviewRepository { Id = Guid.NewGuid(), Review = review, RepositoryId = project.Repositories.First().Id });
+			review.Reviewers.Add(new Reviewer { Id = Guid.NewGuid(), Review = review, UserId = alice.Id });
+
+			ChangeContexts.Reviews.AddItem(review);
+			Assert.True(ChangeContexts.Reviews.CommitItem(review).IsOk);
+
+			LogIn("bob", "bob2");
+			Review loaded = storage.Reviews.GetItemById(review.Id);
+			Assert.Equal(3, loaded.NumericId);
+			Assert.Equal("compiler", loaded.Repositories.Single().Repository.Description);
+			Assert.Equal("alice", loaded.Reviewers.Single().User.Name);
+		}
+
+		[Fact]
+		public void ProjectRolesDecideWhatTheUserMayChange()
+		{
+			Storage storage = LogIn("bob", "bob2");
+			Guid compiler = storage.Projects.Items.First(p => p.Name == "Compiler").Id;
+			Guid website = storage.Projects.Items.First(p => p.Name == "Website").Id;
+
+			Assert.True(AccessHelper.CanModifyReview(compiler));
+			Assert.False(AccessHelper.CanModifyProject(storage.Projects.GetItemById(compiler)));
+			Assert.True(AccessHelper.HasAccess(website));
+			Assert.False(AccessHelper.CanModifyReview(website));
+			Assert.False(AccessHelper.CanAddComment(website));
+
+			LogIn("carol", "carol3");
+			Assert.True(AccessHelper.CanModifyProject(storage.Projects.GetItemById(website)));
+			Assert.False(AccessHelper.HasAccess(compiler));
+		}
+
+		[Fact]
+		public void OptionsSavedToAFileAreLoadedBack()
+		{
+			var options = new ReviewAssistantOptions();
+			Guid project = Guid.NewGuid();
+			Guid review = Guid.NewGuid();
+			options.ConnectionOptions.ServerUrl = "http://127.0.0.1:85/review_assistant/";
+			options.FilterOptions.ProjectFilter = new ProjectFilter(project);
+			options.UnreadOptions.BeginSynchonization();
+			options.UnreadOptions.Reviews.SetValue(review, new ItemReadState<DateTime> { Stamp = new DateTime(2024, 5, 1), ReadState = ReadState.IsRead });
+			options.UnreadOptions.EndSynchonization();
+			string file = Path.GetTempFileName();
+
+			options.Save(file);
+			var loaded = new ReviewAssistantOptions();
+			loaded.Load(file);
+			File.Delete(file);
+
+			Assert.Equal("http://127.0.0.1:85/review_assistant/", loaded.ConnectionOptions.ServerUrl);
+			Assert.Equal(project, loaded.FilterOptions.ProjectFilter.ProjectId);
+			ItemReadState<DateTime> state;
+			Assert.True(loaded.UnreadOptions.Reviews.TryGetValue(review, out state));
+			Assert.Equal(ReadState.IsRead, state.ReadState);
+		}
+	}
+}
