@@ -311,13 +311,7 @@ namespace Devart.ReviewAssistant.TeamFoundation
 			}
 			pendingChanges = base.PendingCheckin.PendingChanges.CheckedPendingChanges;
 			var changeSet = new VCRevisionChangeSet(new List<VCRevision>(),pendingChanges.Where(projectIsTfs3).Select(item =>
-				new VCRevisionChange()
-				{
-					CommitState = item.ChangeType, 
-					HeadPath = item.ServerItem,
-					WorkingPath = item.LocalItem,
-					WorkingPathIsDirectory = item.IsFolder
-				}).ToList());
+				TfsConnection.GetChange(repository.Info.RemoteDirectory, item.ServerItem, item.ChangeType)).ToList());
 
 			List<Repository> repositories = project.Repositories.Where(repositoryIsTfs2).ToList();
 

@@ -233,8 +233,7 @@ namespace Devart.ReviewAssistant.TeamFoundation
 							int workItemId = changesetWorkItem.Id;
 							if (!workItems.ContainsKey(workItemId))
 							{
-								string linkUrl = changesetWorkItem.Uri?.AbsoluteUri;
-								WorkItem workItem = new WorkItem(workItemId, linkUrl);
+								WorkItem workItem = new WorkItem { Id = workItemId, Uri = changesetWorkItem.Uri };
 								workItems.Add(workItemId, workItem);
 							}
 						}
@@ -249,8 +248,7 @@ namespace Devart.ReviewAssistant.TeamFoundation
 							int workItemId = workItemInfo.WorkItem.Id;
 							if (!workItems.ContainsKey(workItemId))
 							{
-								string linkUrl = workItemInfo.WorkItem.Uri?.AbsoluteUri;
-								WorkItem workItem = new WorkItem(workItemId, linkUrl);
+								WorkItem workItem = new WorkItem { Id = workItemId, Uri = workItemInfo.WorkItem.Uri };
 								workItems.Add(workItemId, workItem);
 							}
 						}
@@ -522,7 +520,7 @@ namespace Devart.ReviewAssistant.TeamFoundation
 						, versionFrom
 						, versionTo
 						, int.MaxValue
-						, filter.Revision
+						, filter.DescendantRevisionId
 						, changeset =>
 						{
 							// Every change is listed here, folders included, unlike

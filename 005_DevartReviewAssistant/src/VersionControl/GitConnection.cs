@@ -104,11 +104,11 @@ namespace Devart.ReviewAssistant.VersionControl
 
 		protected override void CheckVersionControlClient()
 		{
-			// rev-parse --show-cdup prints the relative way up to the repository root. That line
-			// is compared with the working directory below.
+			// rev-parse --show-toplevel prints the repository root. That line is compared with the
+			// working directory below.
 			StringReader outputReader = ExecuteStringReader(
 				"-c color.ui=false",
-				"rev-parse --show-cdup");
+				"rev-parse --show-toplevel");
 
 			string folderUp = outputReader.ReadLine();
 
@@ -116,7 +116,7 @@ namespace Devart.ReviewAssistant.VersionControl
 			// handler.
 			if (string.IsNullOrEmpty(folderUp))
 			{
-				this.CheckCommandError("-c color.ui=false", "OperationResultTypeCheckClientTitle", ProcessExecutorResult.ExecutionError);
+				this.CheckCommandError("-c color.ui=false", "OperationResultTypeCheckClientTitle", ProcessExecutorResult.Error);
 			}
 			else
 			{
@@ -206,7 +206,7 @@ namespace Devart.ReviewAssistant.VersionControl
 						true,
 						true,
 						out bool executionCanceled,
-						"show --pretty=oneline --name-status --diff-merges=1 {0} -1000",
+						"show --pretty=\"commit %H\" --name-status --diff-merges=1 {0} -1000",
 						totalRevisionsToQuery,
 						Environment.NewLine);
 
@@ -258,7 +258,7 @@ namespace Devart.ReviewAssistant.VersionControl
 			{
 				StringReader outputReader = ExecuteStringReader(
 					"-c color.ui=false",
-					"log --pretty=format:#%P -1 {0}",
+					"log --pretty=format:%P -1 {0}",
 					CommandLineHelper.GetQuotedParam(revisionId));
 				string line = outputReader.ReadLine();
 				// Only a line of exactly 40 characters is taken as the parent id. Any other line,
@@ -365,7 +365,7 @@ namespace Devart.ReviewAssistant.VersionControl
 		{
 			try
 			{
-				var filterParams = new StringBuilder();
+				var filterParams = new StringBuilder("log ");
 
 				// With both ends set, the range is "parent..descendant". With only the parent set,
 				// it runs to HEAD. With only the descendant set, --boundary also lists the
@@ -422,7 +422,7 @@ namespace Devart.ReviewAssistant.VersionControl
 				// breaks, and the parser reads them back by position.
 				filterParams.Append(string.Format(
 						CultureInfo.InvariantCulture,
-						@" --diff-merges=1 --pretty=format:""%H{0}%P{0}%an <%ae>{0}%at{0}%d%n%s{0}%n%b"" -1000",
+						@" --diff-merges=1 --pretty=format:""commit %H{0}%h{0}%an <%ae>{0}%at{0}%P%n%s{0}%n%b"" -1000",
 						Environment.NewLine));
 
 				// The count limit is appended only when no path filter is set. int.MaxValue and
@@ -481,7 +481,7 @@ namespace Devart.ReviewAssistant.VersionControl
 		{
 			StringReader outputReader = ExecuteStringReader(
 				"-c color.ui=false",
-				@"ls-files -c -o --exclude-standard -z");
+				@"ls-files -c -o --exclude-standard");
 
 			// A null from the helper is passed through as null rather than an empty array.
 			string[] rawFilePaths = VCConnectionHelper.GetFilePaths(outputReader);
@@ -610,8 +610,8 @@ namespace Devart.ReviewAssistant.VersionControl
 				path = result.ToString();
 			}
 
-			// The result always uses Windows separators, whether or not the path was quoted.
-			return path.Replace('/', '\\');
+			// The result always uses the system's separators, whether or not the path was quoted.
+			return path.Replace('/', Path.DirectorySeparatorChar);
 		}
 
 		private static void ParseGetChangesInternalOutputToDictionary(StringReader outputReader, RevisionToChangesDictionary revisionsToChanges)
@@ -669,21 +669,21 @@ namespace Devart.ReviewAssistant.VersionControl
 
 						string firstFileName = changeItemParts[1];
 
-						FileItemOperation fileItemOperation = FileItemOperation.None;
+						FileItemOperation fileItemOperation = FileItemOperation.Modified;
 
 						string operationHeadLetter = changeItemParts[0].Trim();
 						if (!string.IsNullOrEmpty(operationHeadLetter))
 						{
-							// Status letters in this set produce no change entry.
-							if (!"MCTUAXB".Contains(operationHeadLetter))
+							// Lines that do not start with a status letter of this set produce no change entry.
+							if ("MCTUAXBDR".Contains(operationHeadLetter.Substring(0, 1)))
 							{
 								if (operationHeadLetter == "D")
 								{
-									fileItemOperation = FileItemOperation.Delete;
+									fileItemOperation = FileItemOperation.Removed;
 								}
 								else if (operationHeadLetter == "A")
 								{
-									fileItemOperation = FileItemOperation.Add;
+									fileItemOperation = FileItemOperation.Added;
 								}
 								else if (operationHeadLetter.StartsWith("R", StringComparison.Ordinal))
 								{
@@ -695,13 +695,13 @@ namespace Devart.ReviewAssistant.VersionControl
 										continue;
 									}
 
-									// The two rename paths are recorded as an Add and a Delete
-									// item, in this order.
+									// The old path is recorded as removed and the new path as added,
+									// in this order.
 									var revisionChangeOldItem = new VCRevisionChange(
 										UnQuote(fileNames[1]),
-										FileItemOperation.Add);
+										FileItemOperation.Removed);
 									var revisionChangeNewItem =
-										new VCRevisionChange(UnQuote(fileNames[2]), FileItemOperation.Delete);
+										new VCRevisionChange(UnQuote(fileNames[2]), FileItemOperation.Added);
 									currentRevisionChanges.Add(revisionChangeOldItem);
 									currentRevisionChanges.Add(revisionChangeNewItem);
 
@@ -1028,7 +1028,7 @@ namespace Devart.ReviewAssistant.VersionControl
 
 			// The cancel flag is set before the error check, but a cancelled run may still throw
 			// from that check.
-			executionCanceled = processor.Result == ProcessExecutorResult.ExitedByEscape;
+			executionCanceled = processor.Result == ProcessExecutorResult.Cancelled;
 
 			this.CheckCommandError(executionParams, processor);
 

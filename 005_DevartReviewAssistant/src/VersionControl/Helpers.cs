@@ -162,10 +162,10 @@ namespace Devart.ReviewAssistant.VersionControl
 		{
 			if (earlierOperation != laterOperation)
 			{
-				if (earlierOperation == FileItemOperation.Add && laterOperation == FileItemOperation.Edit)
-					return FileItemOperation.Add;
-				if (laterOperation == FileItemOperation.Add)
-					return FileItemOperation.Edit;
+				if (earlierOperation == FileItemOperation.Added && laterOperation == FileItemOperation.Modified)
+					return FileItemOperation.Added;
+				if (laterOperation == FileItemOperation.Added)
+					return FileItemOperation.Modified;
 			}
 
 			return laterOperation;

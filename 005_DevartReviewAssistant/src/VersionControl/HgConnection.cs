@@ -68,12 +68,13 @@ namespace Devart.ReviewAssistant.VersionControl {
       var mercurialFilePath = Path.Combine(WorkingDirectory, relativeFilePath);
 
       // If locate prints nothing, the path is not tracked at that revision. The working copy file
-      // is then copied as is, if it exists; otherwise no file is written.
+      // is then copied as is, if it exists; otherwise no file is written. Locate matches patterns
+      // against paths relative to the root, so it gets the relative path.
       bool mustUseMerge = false;
       string exceptionBeforeCheckSourceDirectory = string.Empty;
       try {
         string isFileExistsCommandStr = string.Format(CultureInfo.InvariantCulture, "--rev {0} -- {1}", 
-          CommandLineHelper.GetQuotedParam(revisionId), CommandLineHelper.GetQuotedPath(mercurialFilePath));
+          CommandLineHelper.GetQuotedParam(revisionId), CommandLineHelper.GetQuotedPath(relativeFilePath));
         mustUseMerge = RunHgCommand("locate", isFileExistsCommandStr).ReadToEnd().Trim().Length == 0;
       } catch(VCException e1) {
         // A known client error, such as a missing repository or missing executable, is rethrown at
@@ -159,7 +160,7 @@ namespace Devart.ReviewAssistant.VersionControl {
         // its branch.
         if(parentRevisions.Length != 1) return string.Empty;
 
-        textReader = RunHgCommand("log", "--rev {0} --follow -d :{0} {1}", revisionId, GetTemplateStyleFilePath());
+        textReader = RunHgCommand("log", "--rev parents({0}) {1}", revisionId, GetTemplateStyleFilePath());
         var revisions = ParseLogXmlText(textReader, null, null);
 
         if(revisions.Length == 0) return string.Empty;
@@ -257,7 +258,7 @@ namespace Devart.ReviewAssistant.VersionControl {
       try {
         bool canceled;
         var textReader = RunHgCommand("locate", false, true, true, out canceled, string.Empty);
-        return VCConnectionHelper.GetFilePaths(textReader, 2);
+        return VCConnectionHelper.GetFilePaths(textReader);
       } catch(VCException e) {
         throw MapException(e);
       }
@@ -288,7 +289,7 @@ namespace Devart.ReviewAssistant.VersionControl {
 
     /// <summary>
     /// Reads every path element under the reader. Deleted files ("D") are skipped. Actions other
-    /// than A or M keep the default FileItemOperation. Slashes become backslashes.
+    /// than A, M or R (removed) keep the default FileItemOperation. Slashes become backslashes.
     /// </summary>
     static List<VCRevisionChange> ParseChanges(XmlReader log)
     {
@@ -302,6 +303,7 @@ namespace Devart.ReviewAssistant.VersionControl {
           {
             if(action == "A") itemOperation = FileItemOperation.Added;
             else if(action == "M") itemOperation = FileItemOperation.Modified;
+            else if(action == "R") itemOperation = FileItemOperation.Removed;
             revisionChanges.Add(new VCRevisionChange(filePath, itemOperation));
           }
         }
@@ -378,7 +380,7 @@ namespace Devart.ReviewAssistant.VersionControl {
             }
           }
           if(revision == lastRevisionId) break;
-          var curRevision = new VCRevision(revision, entryRevision, author, dateTime, branch, message);
+          var curRevision = new VCRevision(revision, entryRevision, author, dateTime, message, branch);
           idToRevision.Add(curRevision.Id, curRevision);
           revisions.Add(curRevision);
           // An entry with no parent elements is linked to the next entry in the output as its
@@ -461,7 +463,7 @@ namespace Devart.ReviewAssistant.VersionControl {
       }
       var match = hgVersionRegex.Match(text);
       if(match != null) {
-        var hgVersion = match.Value;
+        var hgVersion = match.Groups[1].Value.Split('.')[0];
         if(!int.TryParse(hgVersion.Trim(new [] { '.' }), out version))
           version = 1;
       }
@@ -473,7 +475,7 @@ namespace Devart.ReviewAssistant.VersionControl {
     {
       // Versions below 3 use the inline {changesub} template. Later ones use the HgLog.xsl style
       // file from the install location.
-      return GetMercurialVersion() < 3 ? @"--template {changesub}" : string.Format(CultureInfo.InvariantCulture, "--template file://{0}", Path.Combine(InstallInfoHelper.ReviewAssistantInstallLocation, "HgLog.xsl"));
+      return GetMercurialVersion() < 3 ? @"--template {changesub}" : string.Format(CultureInfo.InvariantCulture, "--style {0}", CommandLineHelper.GetQuotedPath(Path.Combine(InstallInfoHelper.ReviewAssistantInstallLocation, "HgLog.xsl")));
     }
 
     static string RevisionChangesFileNameConverter(VCRevisionChange change)
@@ -516,7 +518,7 @@ namespace Devart.ReviewAssistant.VersionControl {
       var textReader = ProcessExecutor.Execute(executorParameters);
       // A process ended by Esc reports canceled. The caller decides whether that becomes an
       // exception.
-      canceled = executorParameters.Result == ProcessExecutorResult.Esc2;
+      canceled = executorParameters.Result == ProcessExecutorResult.Cancelled;
       if(mergeStdOutWithError) {
         // Errors are checked only when mergeStdOutWithError is true. Otherwise failing output is
         // returned for the caller to parse.

@@ -61,7 +61,7 @@ namespace Devart.ReviewAssistant.VersionControl
 
         // An Escape break becomes a cancellation exception, which is then rethrown without passing
         // through CheckCommandError.
-        if (executeParameters.Result == ProcessExecutorResult.Break)
+        if (executeParameters.Result == ProcessExecutorResult.Cancelled)
           throw VCException.CreateOperationCanceledException();
 
         if (!string.IsNullOrEmpty(executeParameters.ErrorData))
@@ -407,7 +407,8 @@ namespace Devart.ReviewAssistant.VersionControl
       // -G requests marshalled Python dictionaries, which PythonParser turns into the result list.
       if (useMarshalOutput)
         commandStr.Append(@"-G ");
-      commandStr.Append("-s ");
+      // -p names the server (P4PORT).
+      commandStr.Append("-p ");
       commandStr.Append(CommandLineHelper.GetQuotedParam(GetHost()));
       commandStr.Append(' ');
 
@@ -493,11 +494,11 @@ namespace Devart.ReviewAssistant.VersionControl
           if (onlyPath.Length > remoteDirectory.Length + 1 && path.StartsWith(remoteDirectory, StringComparison.OrdinalIgnoreCase))
             onlyPath = onlyPath.Substring(remoteDirectory.Length + 1);
           onlyPath = onlyPath.Replace('/', '\\');
-          FileItemOperation operation = Devart.ReviewAssistant.Common.FileItemOperation.changed;
+          FileItemOperation operation = Devart.ReviewAssistant.Common.FileItemOperation.Modified;
           if (afterAction.Contains(@"delete"))
-            operation = Devart.ReviewAssistant.Common.FileItemOperation.deleted;
+            operation = Devart.ReviewAssistant.Common.FileItemOperation.Removed;
           else if (afterAction.Contains(@"add"))
-            operation = Devart.ReviewAssistant.Common.FileItemOperation.added;
+            operation = Devart.ReviewAssistant.Common.FileItemOperation.Added;
           currentRevisionChanges.Add(new VCRevisionChange(onlyPath, operation));
         }
       }

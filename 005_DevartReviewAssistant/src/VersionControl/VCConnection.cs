@@ -268,6 +268,10 @@ namespace Devart.ReviewAssistant.VersionControl {
       return ExecuteWithParameters<string[]>(InvokeGetAllBranches);
     }
 
+    protected string GetInvalidDataErrorMessage() {
+      return Localization.Strings.VCOperationErrorCouldNotCreateVCOperation;
+    }
+
     protected static VCException CreateExceptionWithOutput(string text, StringReader outputReader, Exception exception) {
       StringReaderEx outputReaderEx = outputReader as StringReaderEx;
       // Only a StringReaderEx adds its output to the message. A plain StringReader gives the text
@@ -425,7 +429,7 @@ namespace Devart.ReviewAssistant.VersionControl {
       sb.Append(ErrorMessages.Global.f353f5f63e);
       sb.AppendLine(error);
       // Only CommonError errors make ExecuteWithParameters retry with new credentials.
-      throw new VCException(sb.ToString(), null, VCOperationResultType.CommonError, executorResult == ProcessExecutorResult.ApplicationUpdated);
+      throw new VCException(sb.ToString(), null, VCOperationResultType.CommonError, executorResult == ProcessExecutorResult.Error);
     }
 
     [SuppressMessage("Microsoft.Design", "CA1021:AvoidOutParameters", Justification = "It is a required out parameter.")]
@@ -573,9 +577,9 @@ namespace Devart.ReviewAssistant.VersionControl {
       // There is no upper bound. The loop ends only on success, cancel, a client re-check failure
       // or a non-CommonError exception. Each CommonError leads to another credentials request.
       for (int loginTry = 1; true; loginTry++) {
-        // True only for Tfs2008 with Windows authentication or an empty user name.
+        // True only for TFS with Windows authentication or an empty user name.
         bool userNameExists = (logOnInfo.UseWindowsAuthentication || string.IsNullOrEmpty(logOnInfo.User))
-          && RepositoryInfo.Type == RepositoryType.Tfs2008;
+          && RepositoryInfo.Type == RepositoryType.TFS;
         // Prompts always during TestConnection, and after any failed try. There is no prompt when
         // the last connect succeeded, or on the first try when userNameExists. Otherwise it
         // prompts only when the password may not be saved.

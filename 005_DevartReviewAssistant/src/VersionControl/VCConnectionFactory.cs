@@ -71,7 +71,7 @@ namespace Devart.ReviewAssistant.VersionControl
 
             Func<Type> connectionTypeFunc;
             connectionTypes.TryGetValue(repositoryInfo.Type, out connectionTypeFunc);
-            // Any type without an entry, such as Disk, gives null here and not an exception.
+            // Any type without an entry, such as None, gives null here and not an exception.
             if (connectionTypeFunc == null)
             {
                 return null;
@@ -100,11 +100,11 @@ namespace Devart.ReviewAssistant.VersionControl
             // call Add, and the second Add would throw on a duplicate key.
             if (connectionTypes.Count == 0)
             {
-                connectionTypes.Add(RepositoryType.Subversion, getSubversionInstanceFunc ?? (getSubversionInstanceFunc = GetSubversionInstance));
+                connectionTypes.Add(RepositoryType.SVN, getSubversionInstanceFunc ?? (getSubversionInstanceFunc = GetSubversionInstance));
                 connectionTypes.Add(RepositoryType.Mercurial, getHgInstanceFunc ?? (getHgInstanceFunc = GetHgInstance));
                 connectionTypes.Add(RepositoryType.Git, getGitInstanceFunc ?? (getGitInstanceFunc = GetGitInstance));
                 connectionTypes.Add(RepositoryType.Perforce, getPerforceInstanceFunc ?? (getPerforceInstanceFunc = GetPerforceInstance));
-                connectionTypes.Add(RepositoryType.Tfs, tfsAction ?? (tfsAction = GetTfsInstance));
+                connectionTypes.Add(RepositoryType.TFS, tfsAction ?? (tfsAction = GetTfsInstance));
                 // The TFS revision provider is supplied as a creator callback, so the TFS assembly
                 // loads only when the service is first requested.
                 GlobalServiceProvider.AddService<ITfsRevisionProvider>(tfsCreatorCallback ?? (tfsCreatorCallback = CreateTfsRevisionProvider));
@@ -142,7 +142,7 @@ namespace Devart.ReviewAssistant.VersionControl
             {
                 tfsAssembly = AppDomain.CurrentDomain.Load("Devart.ReviewAssistant.VisualStudio.StandardVcs");
             }
-            return tfsAssembly.GetType("Devart.ReviewAssistant.VisualStudio.StandardVcs.TfsConnection", true);
+            return tfsAssembly.GetType("Devart.ReviewAssistant.TeamFoundation.TfsConnection", true);
         }
 
         /// <summary>
@@ -155,7 +155,7 @@ namespace Devart.ReviewAssistant.VersionControl
             {
                 tfsAssembly = AppDomain.CurrentDomain.Load("Devart.ReviewAssistant.VisualStudio.StandardVcs");
             }
-            return (ITfsRevisionProvider)Activator.CreateInstance(tfsAssembly.GetType("Devart.ReviewAssistant.VisualStudio.StandardVcs.TfsRevisionProvider", true));
+            return (ITfsRevisionProvider)Activator.CreateInstance(tfsAssembly.GetType("Devart.ReviewAssistant.TeamFoundation.TfsRevisionProvider", true));
         }
     }
 }

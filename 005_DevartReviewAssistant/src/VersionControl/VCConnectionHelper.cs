@@ -26,7 +26,7 @@ namespace Devart.ReviewAssistant.VersionControl
         {
             // These capability checks compare against fixed lists of types, so a new
             // RepositoryType value reports false everywhere except HasChangesets, which is true
-            // for everything but Disk.
+            // for everything but None (a custom folder).
             return repositoryType == RepositoryType.Mercurial || repositoryType == RepositoryType.Git;
         }
 
@@ -39,7 +39,7 @@ namespace Devart.ReviewAssistant.VersionControl
         /// </returns>
         public static bool HasUrl(RepositoryType repositoryType)
         {
-            return repositoryType == RepositoryType.Subversion;
+            return repositoryType == RepositoryType.SVN;
         }
 
         /// <summary>
@@ -51,7 +51,7 @@ namespace Devart.ReviewAssistant.VersionControl
         /// </returns>
         public static bool HasHost(RepositoryType repositoryType)
         {
-            return repositoryType == RepositoryType.Tfs || repositoryType == RepositoryType.Perforce;
+            return repositoryType == RepositoryType.TFS || repositoryType == RepositoryType.Perforce;
         }
 
         /// <summary>
@@ -63,7 +63,7 @@ namespace Devart.ReviewAssistant.VersionControl
         /// </returns>
         public static bool HasRemoteDirectory(RepositoryType repositoryType)
         {
-            return repositoryType == RepositoryType.Tfs || repositoryType == RepositoryType.Perforce;
+            return repositoryType == RepositoryType.TFS || repositoryType == RepositoryType.Perforce;
         }
 
         /// <summary>
@@ -75,7 +75,7 @@ namespace Devart.ReviewAssistant.VersionControl
         /// </returns>
         public static bool HasConnection(RepositoryType repositoryType)
         {
-            return repositoryType == RepositoryType.Tfs || repositoryType == RepositoryType.Subversion ||
+            return repositoryType == RepositoryType.TFS || repositoryType == RepositoryType.SVN ||
                    repositoryType == RepositoryType.Perforce;
         }
 
@@ -88,9 +88,9 @@ namespace Devart.ReviewAssistant.VersionControl
         /// </returns>
         public static bool HasChangesets(RepositoryType repositoryType)
         {
-            // This is the only check written as an exclusion, so any type other than Disk counts
+            // This is the only check written as an exclusion, so any type other than None counts
             // as having changesets.
-            return repositoryType != RepositoryType.Disk;
+            return repositoryType != RepositoryType.None;
         }
 
         /// <summary>
@@ -102,7 +102,7 @@ namespace Devart.ReviewAssistant.VersionControl
         /// </returns>
         public static bool HasShelvesets(RepositoryType repositoryType)
         {
-            return repositoryType == RepositoryType.Tfs;
+            return repositoryType == RepositoryType.TFS;
         }
 
         /// <summary>
@@ -114,7 +114,7 @@ namespace Devart.ReviewAssistant.VersionControl
         /// </returns>
         public static bool HasFlatRevisionList(RepositoryType repositoryType)
         {
-            return repositoryType == RepositoryType.Tfs || repositoryType == RepositoryType.Subversion ||
+            return repositoryType == RepositoryType.TFS || repositoryType == RepositoryType.SVN ||
                    repositoryType == RepositoryType.Perforce;
         }
 
@@ -127,9 +127,9 @@ namespace Devart.ReviewAssistant.VersionControl
         /// </returns>
         public static bool IsLocalRepository(RepositoryType repositoryType)
         {
-            // Disk counts as local here even though it has no connection and no changesets.
+            // None counts as local here even though it has no connection and no changesets.
             return repositoryType == RepositoryType.Mercurial || repositoryType == RepositoryType.Git ||
-                   repositoryType == RepositoryType.Disk;
+                   repositoryType == RepositoryType.None;
         }
 
         /// <summary>
@@ -198,7 +198,7 @@ namespace Devart.ReviewAssistant.VersionControl
             {
                 displayRootFolder = repository.WorkingDirectory;
             }
-            else if (repository.Info.Type == RepositoryType.Subversion)
+            else if (repository.Info.Type == RepositoryType.SVN)
             {
                 displayRootFolder = repository.Info.Host;
             }
@@ -220,7 +220,7 @@ namespace Devart.ReviewAssistant.VersionControl
             // false, so this never throws.
             try
             {
-                var repositoryInfo = new RepositoryInfo { Type = RepositoryType.Tfs };
+                var repositoryInfo = new RepositoryInfo { Type = RepositoryType.TFS };
                 // The working directory is empty because the connection is built only to probe for
                 // the client.
                 VCConnection connection = VCConnectionFactory.CreateConnection(repositoryInfo, String.Empty);
