@@ -50,6 +50,16 @@ namespace Devart.ReviewAssistant
         {
         }
 
+        public DelegateCommand(Action execute)
+            : this(null, parameter => execute(), execute)
+        {
+        }
+
+        public DelegateCommand(Func<bool> canExecute, Action execute)
+            : this(parameter => canExecute(), parameter => execute(), execute)
+        {
+        }
+
         /// <summary>
         /// The same delegate is stored as del so GetCaller can name its target type and method.
         /// </summary>

@@ -5,7 +5,6 @@ using System.Collections.Specialized;
 using System.Threading;
 using System.Windows.Input;
 using Devart.Common;
-using Devart.ReviewAssistant.Common.Exceptions;
 using Devart.ReviewAssistant.Contracts;
 using Devart.ReviewAssistant.Models;
 using Devart.ReviewAssistant.Resources;

@@ -1,4 +1,3 @@
-using Devart.ReviewAssistant.Common.Exceptions;
 using Devart.ReviewAssistant.Contracts;
 using Devart.ReviewAssistant.Models;
 using Devart.ReviewAssistant.Resources;

@@ -14,7 +14,7 @@ namespace Devart.ReviewAssistant
         }
 
         /// <summary>
-        /// Chooses the message icon from the result status. A Cancelled result shows nothing, and
+        /// Chooses the message icon from the result status. A silent error shows nothing, and
         /// statuses not listed are shown as connection errors.
         /// </summary>
         public static void ShowConnectionError(OperationResult operationResult)
@@ -27,16 +27,16 @@ namespace Devart.ReviewAssistant
                 case OperationResultStatus.Ok:
                     messageBoxImage = MessageIconType.ConnectionInformation;
                     break;
-                case OperationResultStatus.Restricted:
-                case OperationResultStatus.AuthenticationRestricted:
-                case OperationResultStatus.InvalidKey:
-                case OperationResultStatus.NotEnoughFrees:
+                case OperationResultStatus.AccessDenied:
+                case OperationResultStatus.UsersLimitExceededOnLogin:
+                case OperationResultStatus.UsersLimitExceededOnAdd:
+                case OperationResultStatus.ProjectsLimitExceeded:
                     messageBoxImage = MessageIconType.ConnectionRestricted;
                     break;
-                case OperationResultStatus.Error:
+                case OperationResultStatus.ServerError:
                     messageBoxImage = MessageIconType.ConnectionError;
                     break;
-                case OperationResultStatus.Cancelled:
+                case OperationResultStatus.SilentError:
                     return;
 
                 default:

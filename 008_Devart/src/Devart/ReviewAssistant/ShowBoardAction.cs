@@ -1,4 +1,5 @@
 #region using
+using Devart.ReviewAssistant.Common;
 
 #endregion
 

@@ -259,6 +259,15 @@ namespace Devart.ReviewAssistant
 		}
 
 		/// <summary>
+		/// Takes the change context before the editable copy is made from it.
+		/// </summary>
+		protected override void Initialize()
+		{
+			this.changeContext = GetChangeContext(GetParentChangeContext());
+			base.Initialize();
+		}
+
+		/// <summary>
 		/// Called when the value of the <see cref="P:IsExpanded"/> property changes.
 		/// </summary>
 		/// <remarks>Override this method to perform additional work on the expanding/collapsing.</remarks>
