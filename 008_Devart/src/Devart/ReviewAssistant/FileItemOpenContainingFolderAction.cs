@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using Devart.Common;
-using Devart.ReviewAssistant.Exceptions;
 using Devart.ReviewAssistant.Resources;
 
 namespace Devart.ReviewAssistant

@@ -1,7 +1,6 @@
 using System;
 using Devart.Common;
 using Devart.ReviewAssistant.Common;
-using Devart.ReviewAssistant.Exceptions;
 using Devart.ReviewAssistant.Models;
 using Devart.ReviewAssistant.Resources;
 using Devart.ReviewAssistant.VersionControl;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Devart.Common;
 using Devart.ReviewAssistant.Common;
 using Devart.ReviewAssistant.VersionControl;
-using Devart.ReviewAssistant.Common.Exceptions;
 using Devart.ReviewAssistant.Models;
 using Devart.ReviewAssistant.Store;
 
@@ -82,7 +81,7 @@ namespace Devart.ReviewAssistant
                         {
                             var revisionIdResult = connection.GetRevisionId(displayRevisionId);
 
-                            if (revisionIdResult.ResultType != VCOperationResultType.Ok)
+                            if (revisionIdResult.ResultType != VCOperationResultType.Success)
                                 continue;
 
                             // remember the matched repository; a longer working directory wins
@@ -109,7 +108,7 @@ namespace Devart.ReviewAssistant
 
             switch (repository.Info.Type)
             {
-                case RepositoryType.Svn:
+                case RepositoryType.SVN:
                     string repositoryHost = repository.Info.Host;
 
                     if (repositoryHost.Length > 0)
@@ -129,7 +128,7 @@ namespace Devart.ReviewAssistant
                         }
                     break;
 
-                case RepositoryType.Tfs:
+                case RepositoryType.TFS:
                     // A Tfs path looks like "\\Root\\rest". It matches when Root equals the last
                     // folder of the working directory, ignoring case. For example,
                     // "\\Proj\\src\\a.cs" with working directory "C:\\w\\Proj\\" gives
@@ -223,7 +222,7 @@ namespace Devart.ReviewAssistant
             string canonicalPath = PathHelper.GetCanonicalFilePath(filePath, true);
             if (this.cache.TryGetValue(canonicalPath, out pathInfo))
             {
-                Storage storage = Storage.Instance;
+                IStorageContext storage = Storage.Instance;
                 Repository repository = storage.Repositories.GetItemById(pathInfo.GetRepositoryId());
                 if (repository != null)
                     return new FileItemPath(repository, pathInfo.GetReviewId().HasValue ? storage.Reviews.GetItemById(pathInfo.GetReviewId().Value) : null, pathInfo.GetRelativePath(), pathInfo.GetRevisionId(), pathInfo.GetShowAllComments());
