@@ -20,6 +20,8 @@ namespace Devart.ReviewAssistant.Contracts
         ShowAverageAndSum = ShowAverage + ShowSum,
         GroupColumn = 16,
         SortAscending = 32,
-        SortDescending = 64
+        SortDescending = 64,
+        DateWithTime = 128,
+        DateOnly = 256
     }
 }

@@ -11,6 +11,7 @@ namespace Devart.ReviewAssistant.Contracts
         DateTime,
         RevisionStatus,
         RevisionId,
-        ReviewLink
+        ReviewLink,
+        UriLink
     }
 }

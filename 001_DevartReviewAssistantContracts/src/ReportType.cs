@@ -24,6 +24,12 @@ namespace Devart.ReviewAssistant.Contracts
         CodeCoverage,
 
         [Description("Code Review Details")]
-        CodeReviewDetails
+        CodeReviewDetails,
+
+        [Description("Single Project History")]
+        SingleProjectHistory,
+
+        [Description("Full Project History")]
+        FullProjectHistory
     }
 }

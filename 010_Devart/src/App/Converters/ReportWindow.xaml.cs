@@ -333,7 +333,7 @@ namespace App.Converters
             }
 
             ProjectFilterType projectFilterType = ReviewAssistantOptions.Instance.FilterOptions.ProjectFilter.FilterType;
-            if (projectFilterType == ProjectFilterType.CurrentProject)
+            if (projectFilterType == ProjectFilterType.Specified)
             {
                 currentProject = Storage.Instance.CurrentProject;
             }
@@ -348,7 +348,7 @@ namespace App.Converters
                     continue;
                 }
 
-                if (Storage.Instance.Projects.GetProjectUserRole(project.Id).Value == ProjectRole.Administrator)
+                if (Storage.Instance.Projects.GetProjectUserRole(project.Id).Value == ProjectRole.Owner)
                 {
                     allAvailableProjects.Add(project);
                     if (currentProject != null && project.Id == currentProject.Id)
@@ -383,7 +383,7 @@ namespace App.Converters
                 this.Projects = new ListCollectionView(allAvailableProjects);
                 // With the ActiveProjects filter, the previously selected project is reselected by
                 // Id, because the list holds new instances after a reload.
-                if (projectFilterType == ProjectFilterType.ActiveProjects && actualCurrentProject != null)
+                if (projectFilterType == ProjectFilterType.All && actualCurrentProject != null)
                 {
                     foreach (Project currentProject1 in allAvailableProjects)
                     {
@@ -479,7 +479,7 @@ namespace App.Converters
                     this.noDataLabel.Visibility = Visibility.Hidden;
                     // Review details are rendered as a web page. Every other report type is shown
                     // in the grid.
-                    if (reportType == ReportType.ReviewDetails)
+                    if (reportType == ReportType.CodeReviewDetails)
                     {
                         this.DataViewer = new PageDataViewer(this.formsHost, this._reportParameters, report);
                     }
@@ -548,7 +548,7 @@ namespace App.Converters
                         {
                             VCRevisionsFilter filter = new VCRevisionsFilter(fromDate, toDate);
                             var revisionsResult = connection.GetRevisions(filter);
-                            if (revisionsResult.Value == null || revisionsResult.ResultType != VCOperationResultType.Done)
+                            if (revisionsResult.Value == null || revisionsResult.ResultType != VCOperationResultType.Success)
                             {
                                 return null;
                             }

@@ -89,7 +89,7 @@ namespace Devart.ReviewAssistant.Reports {
 						Where(column => sortedColl.Contains(column.FieldName)).Select(column => column.FieldName).ToList();
 					// Saved fields that are no longer in the grid are dropped before the order
 					// comparison. The saved order must then match the grid's column order.
-					sortedColl.RemoveAll(field => !columns.Contains(field));
+					sortedColl.RemoveAll(@field => !columns.Contains(@field));
 					if (sortedColl.Count != columns.Count)
 						return false;
 					for (int i = 0; i < sortedColl.Count; i++)
@@ -169,7 +169,7 @@ namespace Devart.ReviewAssistant.Reports {
 		private static Type GetColumnType(ReportColumn reportColumn) {
 			switch (reportColumn.ColumnType) {
 				case ReportColumnType.Double: return typeof(double);
-				case ReportColumnType.Integer: return typeof(int);
+				case ReportColumnType.Int: return typeof(int);
 				case ReportColumnType.DateTime: return typeof(DateTime);
 				case ReportColumnType.RevisionStatus: return typeof(RevisionStatus);
 				case ReportColumnType.UriLink: return typeof(ReportReviewValue);
@@ -292,22 +292,22 @@ namespace Devart.ReviewAssistant.Reports {
 					settings.DisplayTextConverter = new DateTimeFormatDisplayTextConverter(true);
 				// A column's Group flag takes precedence over its sort flags. A grouped column is
 				// never also sorted here.
-				if ((options & ReportColumnOptions.Group) != 0) {
+				if ((options & ReportColumnOptions.GroupColumn) != 0) {
 					if (!groupedColumns.Contains(column.FieldName))
 						groupedColumns.Add(column.FieldName);
 				}
-				else if ((options & ReportColumnOptions.SortDesc) != 0) {
+				else if ((options & ReportColumnOptions.SortDescending) != 0) {
 					gridControl.SortBy(column, ColumnSortOrder.Descending);
 				}
-				else if ((options & ReportColumnOptions.Sort) != 0) {
+				else if ((options & ReportColumnOptions.SortAscending) != 0) {
 					gridControl.SortBy(column, ColumnSortOrder.Ascending);
 				}
 				column.EditSettings = settings;
-				if ((options & ReportColumnOptions.TotalAverage) != 0) {
+				if ((options & ReportColumnOptions.ShowAverage) != 0) {
 					gridControl.TotalSummary.Add(SummaryItemType.Average, column.FieldName);
 					hasSummaries = true;
 				}
-				if ((options & ReportColumnOptions.TotalSum) != 0) {
+				if ((options & ReportColumnOptions.ShowSum) != 0) {
 					gridControl.TotalSummary.Add(SummaryItemType.Sum, column.FieldName);
 					hasSummaries = true;
 				}

@@ -5,6 +5,7 @@ using Devart.ReviewAssistant.Contracts;
 using Devart.ReviewAssistant.Models;
 using Devart.ReviewAssistant.Store;
 using Devart.ReviewAssistant.View;
+using App.Converters;
 using System;
 using System.Windows;
 using System.Windows.Media;
@@ -25,8 +26,8 @@ namespace Devart.ReviewAssistant.Reports
         /// <summary>
         /// Foreground brushes for the light and blue themes and for the dark theme.
         /// </summary>
-        private static Brush defaultForegroundBrush = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#FF464646"));
-        private static SolidColorBrush darkForegroundBrush = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#FFC6C6C6"));
+        private static Brush defaultForegroundBrush = new SolidColorBrush((Color)System.Windows.Media.ColorConverter.ConvertFromString("#FF464646"));
+        private static SolidColorBrush darkForegroundBrush = new SolidColorBrush((Color)System.Windows.Media.ColorConverter.ConvertFromString("#FFC6C6C6"));
 
         private static System.Windows.Controls.Control reportsControl;
         private static Brush foregroundBrush;
@@ -39,7 +40,7 @@ namespace Devart.ReviewAssistant.Reports
                 // theme set earlier is only stored until then.
                 if (reportsControl == null)
                 {
-                    reportsControl = new CustomPageReportsControl();
+                    reportsControl = new ReportsPage();
                     OnThemeChanged();
                 }
                 return reportsControl;
@@ -72,7 +73,7 @@ namespace Devart.ReviewAssistant.Reports
                 // midnight.
                 reportParameters.StartDate = review.RowInfo.Created.Date;
                 reportParameters.EndDate = review.RowInfo.Created.Date.AddDays(1);
-                reportParameters.ReportType = ReportType.ReviewReport;
+                reportParameters.ReportType = ReportType.CodeReviewDetails;
                 reportParameters.ProjectId = review.ProjectId;
                 ReportData reportData = ReviewAssistant.Store.Storage.Instance.GetReport(reportParameters);
                 if (IsEmpty(reportData))
@@ -130,7 +131,7 @@ namespace Devart.ReviewAssistant.Reports
         {
             // A dialog counts as open while the control's filter container is set. Reading
             // ReportsControl may create the control.
-            var filterContainer = ((CustomPageReportsControl)ReportsControl).FilterContainer;
+            var filterContainer = ((ReportsPage)ReportsControl).FilterContainer;
             if (filterContainer == null)
             {
                 return false;
