@@ -1,7 +1,7 @@
 // Stand-in for the Review Assistant server's implementation of IReviewAssistantService, which is
 // not part of this code. It does for real what the clients call (contract and product version,
 // login, the project hierarchy, the filtered reviews, the client store's loading and sending of
-// projects, users, reviews, comments, replies and positions) over ServerData; licence operations
+// projects, users, reviews, comments, replies and positions, the reports) over ServerData; licence operations
 // refuse; every other operation throws NotSupportedException.
 using System;
 using System.Collections.Generic;
@@ -230,7 +230,27 @@ namespace StandIn.Server
 
         public IList<string> GetAvailableDomains(LoginInfo loginInfo) { throw new NotSupportedException(); }
 
-        public OperationResult GetReport(LoginInfo loginInfo, ReportParameters parameters, out ReportData data) { throw new NotSupportedException(); }
+        /// <summary>
+        /// A report over the projects the user owns (an administrator: every project), or over the
+        /// one project asked for, which the user must own.
+        /// </summary>
+        public OperationResult GetReport(LoginInfo loginInfo, ReportParameters parameters, out ReportData data)
+        {
+            data = null;
+            User user = Login(loginInfo);
+            if (user == null)
+            {
+                return new OperationResult(OperationResultStatus.InvalidLogin);
+            }
+            HashSet<Guid> owned = new HashSet<Guid>(this.data.Projects.Where(p => user.IsAdmin || p.Users.Any(m => m.UserId == user.Id && m.Role == ProjectRole.Owner))
+                .Select(p => p.Project.Id));
+            if (owned.Count == 0 || (parameters.ProjectId.HasValue && !owned.Contains(parameters.ProjectId.Value)))
+            {
+                return new OperationResult(OperationResultStatus.AccessDenied);
+            }
+            data = Reports.Get(parameters, this.data.Reviews.Where(r => owned.Contains(r.Info.Project.Id)));
+            return OperationResult.Ok;
+        }
 
         public OperationResult SetNewPassword(string userLogin, string newPassword) { throw new NotSupportedException(); }
 

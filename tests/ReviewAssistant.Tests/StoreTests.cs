@@ -121,6 +121,30 @@ namespace ReviewAssistant.Tests
 		}
 
 		[Fact]
+		public void CodeCoverageReportGivesEachRevisionTheStatusOfItsReviews()
+		{
+			Storage storage = LogIn("alice", "alice1");
+			Project compiler = storage.Projects.Items.First(p => p.Name == "Compiler");
+			var revisions = new[] { "a1b2c3", "0f1e2d", "ffffff" }.Select(id => new RevisionData { Id = id, DisplayId = id, Author = "bob", Date = new DateTime(2024, 2, 1) }).ToList();
+			var parameters = new CodeCoverageReportParameters
+			{
+				ReportType = ReportType.CodeCoverage,
+				ProjectId = compiler.Id,
+				StartDate = new DateTime(2024, 1, 1),
+				EndDate = new DateTime(2024, 12, 31),
+				RepositoriesAndRevisions = new Dictionary<Guid, List<RevisionData>> { { compiler.Repositories.First(r => r.Description == "compiler").Id, revisions } }
+			};
+
+			ReportData report = storage.GetReport(parameters);
+
+			Assert.Equal(ReportColumnType.RevisionStatus, report.Columns[4].ColumnType);
+			var rows = report.Rows.ToDictionary(r => r.Values[0].DisplayString, r => r.Values[4].DisplayString + ": " + r.Values[5].DisplayString);
+			Assert.Equal("Open: Parser fixes", rows["a1b2c3"]);
+			Assert.Equal("Accepted: Parser tests", rows["0f1e2d"]);
+			Assert.Equal("NeedsReview: no reviews", rows["ffffff"]);
+		}
+
+		[Fact]
 		public void OptionsSavedToAFileAreLoadedBack()
 		{
 			var options = new ReviewAssistantOptions();
