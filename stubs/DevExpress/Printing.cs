@@ -17,9 +17,7 @@ namespace DevExpress.XtraPrinting
 {
     public enum HtmlExportMode
     {
-        SingleFile,
-        SingleFilePageByPage,
-        DifferentFiles
+        SingleFile
     }
 
     public class HtmlExportOptions

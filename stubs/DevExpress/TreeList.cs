@@ -138,7 +138,6 @@ namespace DevExpress.Xpf.Grid.TreeList
 {
     public class TreeListNodeEventArgs : RoutedEventArgs
     {
-        public TreeListNode Node { get; set; }
     }
 
     public class TreeListCustomBestFitEventArgs : RoutedEventArgs
