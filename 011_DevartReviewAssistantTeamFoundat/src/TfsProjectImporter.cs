@@ -130,7 +130,7 @@ namespace Devart.ReviewAssistant.TeamFoundation {
                 project.Repositories.Add(repository);
                 repository.Info.Host = uri;
                 repository.Info.RemoteDirectory = tfsRepository;
-                repository.Info.Type = RepositoryType.Tfs;
+                repository.Info.Type = RepositoryType.TFS;
                 // Slashes become backslashes so GetLastPart takes the final segment of the path as
                 // the description.
                 repository.Description = PathHelper.GetLastPart(tfsRepository.Replace('/', '\\'));

@@ -41,7 +41,7 @@ namespace Devart.ReviewAssistant.TeamFoundation
                 return new RepositoryInfo
                 {
                     Host = currentTeamFoundationServerInstance.Uri.ToString(),
-                    Type = RepositoryType.Tfs
+                    Type = RepositoryType.TFS
                 };
             }
         }

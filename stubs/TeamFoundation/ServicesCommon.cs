@@ -1,0 +1,66 @@
+// Stand-in for Microsoft.VisualStudio.Services.Common: the credentials a collection connection is
+// made with, and LinkingUtilities, which 011 names in this namespace (the published client has it
+// in Microsoft.TeamFoundation). DecodeUri splits an artifact link "vstfs:///Tool/Type/Id"; it
+// needs no server.
+using System;
+
+namespace Microsoft.VisualStudio.Services.Common
+{
+	public enum CredentialPromptType
+	{
+		PromptIfNeeded,
+		DoNotPrompt
+	}
+
+	public abstract class FederatedCredential
+	{
+	}
+
+	public sealed class VssBasicCredential : FederatedCredential
+	{
+		public VssBasicCredential(string userName, string password)
+		{
+		}
+	}
+
+	public sealed class VssServiceIdentityCredential : FederatedCredential
+	{
+		public VssServiceIdentityCredential(string userName, string password)
+		{
+		}
+	}
+
+	public class VssCredentials
+	{
+		public VssCredentials()
+		{
+		}
+
+		public VssCredentials(FederatedCredential federatedCredential)
+		{
+		}
+
+		public CredentialPromptType PromptType { get; set; }
+	}
+
+	public sealed class ArtifactId
+	{
+		public string Tool { get; set; }
+
+		public string ArtifactType { get; set; }
+
+		public string ToolSpecificId { get; set; }
+	}
+
+	public static class LinkingUtilities
+	{
+		public static ArtifactId DecodeUri(string artifactUri)
+		{
+			var uri = new Uri(artifactUri);
+			string[] parts = uri.AbsolutePath.Trim('/').Split(new[] { '/' }, 3);
+			if (!string.Equals(uri.Scheme, "vstfs", StringComparison.OrdinalIgnoreCase) || parts.Length != 3)
+				throw new ArgumentException("Not an artifact link: " + artifactUri, nameof(artifactUri));
+			return new ArtifactId { Tool = parts[0], ArtifactType = parts[1], ToolSpecificId = Uri.UnescapeDataString(parts[2]) };
+		}
+	}
+}
