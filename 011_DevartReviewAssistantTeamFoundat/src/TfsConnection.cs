@@ -11,7 +11,6 @@ using Devart.Common;
 using Devart.ReviewAssistant.Common;
 using Devart.ReviewAssistant.Models;
 using Devart.ReviewAssistant.Resources.Constants;
-using Devart.ReviewAssistant.Resources.Strings;
 using Devart.ReviewAssistant.VersionControl;
 using Devart.ReviewAssistant.WorkItems;
 using Microsoft.TeamFoundation;
@@ -360,7 +359,7 @@ namespace Devart.ReviewAssistant.TeamFoundation
 									{
 										// An added file has no base version, so nothing is written
 										// for it.
-										if (GetChangeKind(pendingChange.ChangeType) != FileItemOperation.Add)
+										if (GetChangeKind(pendingChange.ChangeType) != FileItemOperation.Added)
 											pendingChange.DownloadBaseFile(saveTo);
 									}
 									else
@@ -402,15 +401,15 @@ namespace Devart.ReviewAssistant.TeamFoundation
 		}
 
 		/// <summary>
-		/// Add wins over Delete when both apply. Rename|Delete gives Add, Edit alone gives None.
+		/// Added wins over Removed when both apply. Rename|Delete gives Added, Edit alone gives Modified.
 		/// </summary>
 		private static FileItemOperation GetChangeKind(ChangeType changeType)
 		{
-			FileItemOperation changeKind = FileItemOperation.None;
+			FileItemOperation changeKind = FileItemOperation.Modified;
 			if ((changeType & (ChangeType.Delete | ChangeType.SourceRename)) != 0)
-				changeKind = FileItemOperation.Delete;
+				changeKind = FileItemOperation.Removed;
 			if ((changeType & (ChangeType.Add | ChangeType.Rename | ChangeType.Undelete)) != 0)
-				changeKind = FileItemOperation.Add;
+				changeKind = FileItemOperation.Added;
 			return changeKind;
 		}
 

@@ -291,7 +291,7 @@ namespace Devart.ReviewAssistant.TeamFoundation
                     string id = selectedChangesets[j].ChangesetId.ToString(CultureInfo.InvariantCulture);
                     // Unlike GetChangesetRevision, this overload takes a sixth argument, passed as
                     // null.
-                    selectedRevisions[i] = new VCRevision(id, id, selectedChangesets[j].Owner, selectedChangesets[j].CreationDate, selectedChangesets[j].Comment, null);
+                    selectedRevisions[i] = new VCRevision(id, id, selectedChangesets[j].Owner, selectedChangesets[j].CreationDate, selectedChangesets[j].Comment, (string)null);
                 }
 
                 return selectedRevisions;

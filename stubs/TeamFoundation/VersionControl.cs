@@ -197,6 +197,10 @@ namespace Microsoft.TeamFoundation.VersionControl.Client
 
 		public string OwnerName { get; private set; }
 
+		public DateTime CreationDate { get; private set; }
+
+		public string Comment { get; private set; }
+
 		public WorkItemCheckinInfo[] WorkItemInfo { get; set; }
 	}
 

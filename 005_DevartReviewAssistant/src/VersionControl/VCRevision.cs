@@ -62,6 +62,21 @@ namespace Devart.ReviewAssistant.VersionControl
         }
 
         /// <summary>
+        /// Initializes a new instance of the <see cref="VCRevision"/> class with the changes of the revision.
+        /// </summary>
+        /// <param name="changes">The changes of the revision, folders included.</param>
+        public VCRevision(string id, string displayId, string author, DateTime dateTime, string description, VCRevisionChange[] changes)
+            : this(id, displayId, author, dateTime, description)
+        {
+            Changes = changes;
+        }
+
+        /// <summary>
+        /// Gets the changes given at construction, or null.
+        /// </summary>
+        public IList<VCRevisionChange> Changes { get; private set; }
+
+        /// <summary>
         /// Gets the author who created the revision.
         /// </summary>
         public string Author

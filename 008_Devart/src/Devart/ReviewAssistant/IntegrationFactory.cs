@@ -13,7 +13,7 @@ namespace Devart.ReviewAssistant
     private static Func<Type> activeDirectoryTypeFactory;
     
     /// <summary>
-    /// Fills the map on the first call only. The VSIDE assembly is loaded by name only when a
+    /// Fills the map on the first call only. The TFS assembly (011) is loaded by name only when a
     /// VisualStudio integration is actually requested, so an ActiveDirectory request never loads
     /// it.
     /// </summary>
@@ -25,10 +25,10 @@ namespace Devart.ReviewAssistant
         {
           if (ReferenceEquals(vsideIntegrationAssembly, null))
           {
-            vsideIntegrationAssembly = AppDomain.CurrentDomain.Load("Devart.ReviewAssistant.VSIDE");
+            vsideIntegrationAssembly = AppDomain.CurrentDomain.Load("Devart.ReviewAssistant.VisualStudio.StandardVcs");
           }
           // throwOnError is true, so a missing type throws here rather than returning null.
-          return vsideIntegrationAssembly.GetType("Devart.ReviewAssistant.VSIDE.VisualStudioIntegration", true);
+          return vsideIntegrationAssembly.GetType("Devart.ReviewAssistant.TeamFoundation.TfsIntegration", true);
         }));
         integrationToClassMap.Add(IntegrationSystem.ActiveDirectory, activeDirectoryTypeFactory ?? (activeDirectoryTypeFactory = () =>
         {
