@@ -177,12 +177,12 @@ namespace Devart.ReviewAssistant.TeamFoundation
 				if (!review.IsClosed)
 				{
 					var status = Storage.Instance.GetReviewStatus(review.ProjectId.ToString(), review.ReviewNumericId);
-					// Closed, Questioned and Rejected all count as finished and unblock the
-					// check-in. The result is cached and flushed so later evaluations skip the
+					// A review the server shows under an archive filter is finished and unblocks
+					// the check-in. The result is cached and flushed so later evaluations skip the
 					// status query.
-					if (status.FilterType == DataFilterType.Closed ||
-						status.FilterType == DataFilterType.Questioned ||
-						status.FilterType == DataFilterType.Rejected)
+					if (status.FilterType == DataFilterType.AllClosed ||
+						status.FilterType == DataFilterType.RecentlyClosed ||
+						status.FilterType == DataFilterType.MyClosed)
 					{
 						review.IsClosed = true;
 						ReviewCache.Flush();
@@ -254,11 +254,10 @@ namespace Devart.ReviewAssistant.TeamFoundation
 				Int32 changeCount = tfsChanges.RemoveAll(delegate(PendingChange change)
 				    {
 						if (change.ServerItem == "") return false;
-						// The part of ServerItem after ProjectLocation's length is appended to
-						// "$/" plus RemoteDirectory. The change belongs to this repository when
-						// the rebuilt path equals ServerItem, ignoring case.
-						String remoteDirChange = "$/" + repository.Info.RemoteDirectory + change.ServerItem.Substring(repository.Info.VersionControlServer.ProjectLocation.Length);
-						return String.Compare(remoteDirChange, change.ServerItem , StringComparison.OrdinalIgnoreCase) == 0;
+						// The repository's location on the server is "$/" plus RemoteDirectory. The
+						// change belongs to this repository when ServerItem starts with it,
+						// ignoring case.
+						return change.ServerItem.StartsWith("$/" + repository.Info.RemoteDirectory, StringComparison.OrdinalIgnoreCase);
 				    });
 				if (changeCount > 0)
 				{
@@ -361,7 +360,7 @@ namespace Devart.ReviewAssistant.TeamFoundation
 			var repositoryId = repository.Id;
 			// If the current project filter excludes the target project, the filter is switched
 			// first. The window then opens from Storage_Updated2 once storage reloads.
-			if (filterOptions.ProjectFilter.FilterType == ProjectFilterType.Any ||
+			if (filterOptions.ProjectFilter.FilterType == ProjectFilterType.All ||
 				filterOptions.ProjectFilter.ProjectId == projectId)
 			{
 				ShowCodeReviewWindow(projectId, repositoryId);
@@ -390,7 +389,7 @@ namespace Devart.ReviewAssistant.TeamFoundation
 			// reload, using the stored repository id.
 			Storage.Instance.Updated.RemoveHandler(this, Storage_Updated2);
 			if (_repositoryIdForNewReview != null && 
-				ReviewAssistantOptions.Instance.FilterOptions.ProjectFilter.FilterType == ProjectFilterType.Specific)
+				ReviewAssistantOptions.Instance.FilterOptions.ProjectFilter.FilterType == ProjectFilterType.Specified)
 			{
 				ShowCodeReviewWindow(Storage.Instance.CurrentProject.Id, _repositoryIdForNewReview.Value);
 			}

@@ -20,6 +20,7 @@ namespace Devart.ReviewAssistant.TeamFoundation
 		public const string Tfs_SelectProjects = "Select Team Projects";
 		public const string Tfs_Select = "Select";
 		public const string Tfs_Error = "Team Foundation Server error";
+		public const string Tfs_ProjectsLocked = "These projects are read-only under the current license, so the import is not saved for them: {0}.";
 	}
 
 	/// <summary>

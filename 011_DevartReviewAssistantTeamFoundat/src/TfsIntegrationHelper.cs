@@ -22,7 +22,7 @@ namespace Devart.ReviewAssistant.TeamFoundation {
         /// ignoreIds is shared across all projects, so an identity met in one project is not read
         /// again for the next, which avoids duplicates and repeated server reads.
         /// </summary>
-        public static IntegrationUser[] GetAllUsers(TfsConnection tfsConnection, ProjectInfo[] projectsInformation) {
+        public static IntegrationUser[] GetAllUsers(TfsTeamProjectCollection tfsConnection, ProjectInfo[] projectsInformation) {
             List<TeamFoundationIdentity> identities = new List<TeamFoundationIdentity>();
             List<string> ignoreIds = new List<string>();
             IIdentityManagementService managementService = (IIdentityManagementService)tfsConnection.GetService(typeof(IIdentityManagementService));
@@ -41,7 +41,7 @@ namespace Devart.ReviewAssistant.TeamFoundation {
                 return integrationUsers;
             }
             filter = filter.ToUpperInvariant();
-            return integrationUsers.Where(iu => iu.UserName != null && iu.UserName.ToUpperInvariant().Contains(filter) ||
+            return integrationUsers.Where(iu => iu.ShortLogOn != null && iu.ShortLogOn.ToUpperInvariant().Contains(filter) ||
                                                 iu.DisplayName.ToUpperInvariant().Contains(filter) ||
                                                 iu.Mail != null && iu.Mail.ToUpperInvariant().Contains(filter))
                                                 .ToArray();
@@ -135,7 +135,7 @@ namespace Devart.ReviewAssistant.TeamFoundation {
         /// Returns false for a null connection and throws IntegrationException when the server
         /// rejects it.
         /// </summary>
-        public static bool CheckConnection(TfsConnection tfsConnection) {
+        public static bool CheckConnection(TfsTeamProjectCollection tfsConnection) {
             try {
                 if(tfsConnection != null) {
                     tfsConnection.Authenticate();
@@ -206,12 +206,12 @@ namespace Devart.ReviewAssistant.TeamFoundation {
 
         private static IntegrationUser[] OrderUsers(IntegrationUser[] integrationUsers) {
             // Descending Guid puts users with a directory Guid ahead of others, so the first-wins
-            // dedup by UserName keeps the directory-matched entry.
+            // dedup by ShortLogOn keeps the directory-matched entry.
             IOrderedEnumerable<IntegrationUser> orderedEnumerable = integrationUsers.OrderByDescending(u => u.Guid);
             List<IntegrationUser> result = new List<IntegrationUser>();
             foreach(IntegrationUser user in orderedEnumerable) {
                 // The dedup is quadratic in the user count.
-                if(!result.Any(u => u.UserName == user.UserName))
+                if(!result.Any(u => u.ShortLogOn == user.ShortLogOn))
                     result.Add(user);
             }
             return result.ToArray();

@@ -24,7 +24,7 @@ namespace Devart.ReviewAssistant.TeamFoundation {
                 TfsProjectSettings tfsProjectInfo = TfsIntegrationHelper.SelectProjects(Resources.Tfs_SelectProjects, Resources.Tfs_Select);
                 return DialogHelper.PerformWithWaitCursor(() => {
                     if(tfsProjectInfo != null) {
-                        TfsConnection tfsConnection = tfsProjectInfo.TeamProjectCollection;
+                        TfsTeamProjectCollection tfsConnection = tfsProjectInfo.TeamProjectCollection;
 
                         // The cast assumes the picker returns a collection connection;
                         // collectionConnection is dereferenced without a null check.
@@ -33,19 +33,19 @@ namespace Devart.ReviewAssistant.TeamFoundation {
                         BindCollections(tfsProjectInfo.SelectedProjects, Storage.Instance.Users.Items.ToArray(), collectionConnection);
 
                         foreach(ProjectInfo tpInfo in tfsProjectInfo.SelectedProjects) {
-                            // An existing project matches on its TFS flag plus the project URI in
-                            // ExternalName, so importing again reuses it instead of duplicating
-                            // it.
-                            Project currentProject = Storage.Instance.Projects.Items.FirstOrDefault(p => p.Info.GetBool(ProjectInfoKeys.IsTfs) && p.ExternalName == tpInfo.Uri);
+                            // An existing project matches on its TFS server plus the project URI in
+                            // ExternalProjectId, so importing again reuses it instead of
+                            // duplicating it.
+                            Project currentProject = Storage.Instance.Projects.Items.FirstOrDefault(p => p.ExternalServerUrl != null && p.ExternalProjectId == tpInfo.Uri);
                             if(currentProject == null) {
                                 currentProject = new Project() {
                                     Id = GuidHelper.NewGuid()
                                 };
 
-                                Storage.Instance.Projects.Items.Add(currentProject);
+                                ChangeContexts.Projects.AddItem(currentProject);
                                 currentProject.Name = tpInfo.Name;
-                                currentProject.ExternalName = tpInfo.Uri;
-                                currentProject.Info.Set(ProjectInfoKeys.IsTfs, true);
+                                currentProject.ExternalProjectId = tpInfo.Uri;
+                                currentProject.ExternalServerUrl = collectionConnection.Uri.ToString();
                             }
 
                             // Adds a new repository on every import, including for projects that
@@ -69,9 +69,9 @@ namespace Devart.ReviewAssistant.TeamFoundation {
 
         /// <summary>
         /// Purges deleted links first, then adds only users not yet linked. The current user
-        /// becomes Manager; everyone else is a User.
+        /// becomes Owner; everyone else is a Member.
         /// </summary>
-        private static void BindUsers(Project project, List<User> usersList) {
+        internal static void BindUsers(Project project, List<User> usersList) {
             project.Users.BeginUpdate();
             try {
                 project.Users.RemoveAll(u => u.IsDeleted);
@@ -82,7 +82,7 @@ namespace Devart.ReviewAssistant.TeamFoundation {
                         project.Users.Add(new ProjectUser() {
                             Id = GuidHelper.NewGuid(),
                             Project = project,
-                            Role = user.Id == Storage.Instance.CurrentUser.Id ? ProjectRole.Manager : ProjectRole.User,
+                            Role = user.Id == Storage.Instance.CurrentUser.Id ? ProjectRole.Owner : ProjectRole.Member,
                             User = user
                         });
                     }
@@ -95,21 +95,21 @@ namespace Devart.ReviewAssistant.TeamFoundation {
 
         /// <summary>
         /// Lookup order is users created earlier in this run, then the integration map, then an
-        /// exact UserName match. Missing or deleted users are rebuilt and recorded in orphanedUsers
+        /// exact login match. Missing or deleted users are rebuilt and recorded in orphanedUsers
         /// so later projects reuse the same object.
         /// </summary>
-        private static List<User> UsersFromEnumerable(IEnumerable<TeamFoundationIdentity> users, Project project, List<User> orphanedUsers) {
+        internal static List<User> UsersFromEnumerable(IEnumerable<TeamFoundationIdentity> users, Project project, List<User> orphanedUsers) {
             List<User> result = new List<User>();
             User[] allUsers = Storage.Instance.Users.Items.ToArray();
             IntegrationUser[] integrationUsers = TfsIntegrationHelper.GetIntegrationUsers(users.ToArray(), project.ExternalServerUrl);
             Func<IntegrationUser, User> usersMap = Integration.GetUserMap(allUsers);
             foreach(IntegrationUser iUser in integrationUsers) {
-                User user = orphanedUsers.FirstOrDefault(u => u.UserName == iUser.UserName);
+                User user = orphanedUsers.FirstOrDefault(u => u.Name == iUser.ShortLogOn);
                 if(user == null) {
                     user = usersMap(iUser);
                 }
                 if(user == null) {
-                    user = allUsers.FirstOrDefault(u => u.UserName == iUser.UserName);
+                    user = allUsers.FirstOrDefault(u => u.Name == iUser.ShortLogOn);
                 }
                 if(user == null || user.IsDeleted) {
                     user = Integration.GetUser(iUser, user);
