@@ -104,7 +104,7 @@ namespace Devart.ReviewAssistant.Store
                 if (string.IsNullOrEmpty(workingDirectory))
                     continue;
                 foreach (ReviewEdition edition in reviewRepository.Editions)
-                    paths.AddRange(edition.FileItems.Select(file => PathHelper.GetAbsolutePath(workingDirectory, file.RelativePath)));
+                    paths.AddRange(edition.FileItems.Select(file => Path.Combine(workingDirectory, file.RelativePath)));
             }
             var filesHash = new Dictionary<string, byte[]>();
             FillFileHashes(filesHash, paths.Distinct().ToArray());

@@ -1,0 +1,62 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Devart.Common;
+using Devart.ReviewAssistant.Models;
+using Devart.ReviewAssistant.Store;
+using Xunit;
+
+namespace ReviewAssistant.Tests
+{
+	/// <summary>
+	/// The TFS side: the connection (011) on the TFS stand-in and the review cache (004) of the
+	/// check-in policy over the data of the stand-in server.
+	/// </summary>
+	public class TeamFoundationTests : IClassFixture<ApiTests.StandInServer>
+	{
+		private readonly string url;
+
+		public TeamFoundationTests(ApiTests.StandInServer standIn)
+		{
+			url = standIn.Url;
+		}
+
+		[Fact]
+		public void ReviewSavedForAResolvedRepositoryMatchesTheChangesUntilAFileChanges()
+		{
+			ConnectionOptions options = ReviewAssistantOptions.Instance.ConnectionOptions;
+			options.ServerUrl = url;
+			options.UserName = "alice";
+			options.Password = "alice1";
+			Storage.Instance.GetData(true);
+			Review review = Storage.Instance.Reviews.Items.First(r => r.Title == "Parser tests");
+			ReviewRepository reviewRepository = review.Repositories.Single();
+			string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			string file = Path.Combine(dir, "Parser.cs");
+			File.WriteAllText(file, "class Parser {}");
+			reviewRepository.Repository.WorkingDirectory = dir;
+			ReviewEdition edition = reviewRepository.Editions.First();
+			edition.FileItems.Add(new FileItem { Id = Guid.NewGuid(), RelativePath = "Parser.cs", ReviewEdition = edition });
+			Predicate<ReviewCacheItem> ofReview = item => item.ProjectId == review.ProjectId && item.ReviewNumericId == review.NumericId;
+			Func<bool> changesMatch = () =>
+			{
+				var changes = new Dictionary<string, byte[]>();
+				ReviewCache.FillFileHashes(changes, new[] { file });
+				ReviewCacheItem item = ReviewCache.Find(ofReview);
+				return changes.All(c => item.FilesHash.TryGetValue(c.Key, out byte[] hash) && hash.SequenceEqual(c.Value));
+			};
+
+			ReviewCache.Update(review);
+			Assert.Null(ReviewCache.Find(item => ofReview(item) && item.FilesHash.ContainsKey(PathHelper.GetCanonicalFilePath(file, true))));
+
+			ReviewCache.AddResolvedInPolicyRepositories(new List<Guid> { reviewRepository.RepositoryId });
+			ReviewCache.Update(review);
+			Assert.True(changesMatch());
+			File.WriteAllText(file, "class Parser { int position; }");
+			Assert.False(changesMatch());
+			Directory.Delete(dir, true);
+		}
+	}
+}
