@@ -62,9 +62,7 @@ namespace Microsoft.TeamFoundation.Client
 
 	public enum TeamProjectPickerMode
 	{
-		NoProject,
-		SingleProject,
-		MultiProject
+		MultiProject = 2
 	}
 
 	/// <summary>

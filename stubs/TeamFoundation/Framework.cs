@@ -7,9 +7,8 @@ namespace Microsoft.TeamFoundation.Framework.Common
 {
 	public enum MembershipQuery
 	{
-		None,
-		Direct,
-		Expanded
+		Direct = 1,
+		Expanded = 2
 	}
 
 	[Flags]

@@ -45,11 +45,7 @@ namespace Microsoft.VisualStudio.Services.Common
 
 	public sealed class ArtifactId
 	{
-		public string Tool { get; set; }
-
 		public string ArtifactType { get; set; }
-
-		public string ToolSpecificId { get; set; }
 	}
 
 	public static class LinkingUtilities
@@ -60,7 +56,7 @@ namespace Microsoft.VisualStudio.Services.Common
 			string[] parts = uri.AbsolutePath.Trim('/').Split(new[] { '/' }, 3);
 			if (!string.Equals(uri.Scheme, "vstfs", StringComparison.OrdinalIgnoreCase) || parts.Length != 3)
 				throw new ArgumentException("Not an artifact link: " + artifactUri, nameof(artifactUri));
-			return new ArtifactId { Tool = parts[0], ArtifactType = parts[1], ToolSpecificId = Uri.UnescapeDataString(parts[2]) };
+			return new ArtifactId { ArtifactType = parts[1] };
 		}
 	}
 }

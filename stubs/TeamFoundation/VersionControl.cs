@@ -17,17 +17,13 @@ namespace Microsoft.TeamFoundation.VersionControl.Client
 
 	public enum ItemType
 	{
-		Any,
-		Folder,
-		File
+		File = 2
 	}
 
 	[Flags]
 	public enum ChangeType
 	{
-		None = 1,
 		Add = 2,
-		Edit = 4,
 		Rename = 16,
 		Delete = 32,
 		Undelete = 64,
@@ -37,7 +33,6 @@ namespace Microsoft.TeamFoundation.VersionControl.Client
 	[Flags]
 	public enum ShelvingOptions
 	{
-		None = 0,
 		Replace = 1
 	}
 
