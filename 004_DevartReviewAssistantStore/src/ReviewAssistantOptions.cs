@@ -25,7 +25,10 @@ namespace Devart.ReviewAssistant.Store
             VersionControlOptions = new VersionControlOptions();
             DiffToolOptions = new DiffToolOptions();
             ReportOptions = new ReportOptions();
-            foreach (ModelBase part in new ModelBase[] { ConnectionOptions, FilterOptions, UnreadOptions, ChooseRevisionDialogOptions, VersionControlOptions, DiffToolOptions, ReportOptions })
+            LayoutOptions = new LayoutOptions();
+            GeneralOptions = new GeneralOptions();
+            RecentReviewersOptions = new RecentReviewersOptions();
+            foreach (ModelBase part in new ModelBase[] { ConnectionOptions, FilterOptions, UnreadOptions, ChooseRevisionDialogOptions, VersionControlOptions, DiffToolOptions, ReportOptions, LayoutOptions, GeneralOptions, RecentReviewersOptions })
                 part.Changed.AddHandler(this, PartChanged);
         }
 
@@ -47,6 +50,12 @@ namespace Devart.ReviewAssistant.Store
         public DiffToolOptions DiffToolOptions { get; set; }
 
         public ReportOptions ReportOptions { get; set; }
+
+        public LayoutOptions LayoutOptions { get; set; }
+
+        public GeneralOptions GeneralOptions { get; set; }
+
+        public RecentReviewersOptions RecentReviewersOptions { get; set; }
 
         /// <summary>
         /// True while Load assigns the values read from the file.
@@ -85,6 +94,9 @@ namespace Devart.ReviewAssistant.Store
             VersionControlOptions.Assign(obj.VersionControlOptions);
             DiffToolOptions.Assign(obj.DiffToolOptions);
             ReportOptions.Assign(obj.ReportOptions);
+            LayoutOptions.Assign(obj.LayoutOptions);
+            GeneralOptions.Assign(obj.GeneralOptions);
+            RecentReviewersOptions.Assign(obj.RecentReviewersOptions);
         }
 
         private void PartChanged(object sender, EventArgs e)
@@ -99,6 +111,8 @@ namespace Devart.ReviewAssistant.Store
     public class FilterOptions : ModelBase<FilterOptions>
     {
         private ProjectFilter projectFilter = new ProjectFilter(true);
+        private DataFilterType filterType;
+        private int? versionSince;
 
         public ProjectFilter ProjectFilter
         {
@@ -118,9 +132,53 @@ namespace Devart.ReviewAssistant.Store
             }
         }
 
+        /// <summary>
+        /// Which reviews the store loads.
+        /// </summary>
+        public DataFilterType FilterType
+        {
+            get { return filterType; }
+            set
+            {
+                BeginUpdate();
+                try
+                {
+                    filterType = value;
+                    OnChange();
+                }
+                finally
+                {
+                    EndUpdate();
+                }
+            }
+        }
+
+        /// <summary>
+        /// The row version from which the store loads; null for all.
+        /// </summary>
+        public int? VersionSince
+        {
+            get { return versionSince; }
+            set
+            {
+                BeginUpdate();
+                try
+                {
+                    versionSince = value;
+                    OnChange();
+                }
+                finally
+                {
+                    EndUpdate();
+                }
+            }
+        }
+
         protected override void AssignInternal(FilterOptions obj)
         {
             ProjectFilter = new ProjectFilter { FilterType = obj.ProjectFilter.FilterType, ProjectId = obj.ProjectFilter.ProjectId };
+            FilterType = obj.FilterType;
+            VersionSince = obj.VersionSince;
         }
     }
 
@@ -172,6 +230,32 @@ namespace Devart.ReviewAssistant.Store
         public void PutLoginInfoToCache(RepositoryInfo repositoryInfo, VCLogOnInfo logOnInfo)
         {
             loginCache[GetCacheKey(repositoryInfo)] = logOnInfo;
+        }
+
+        /// <summary>
+        /// True while log-on data of some repository is kept.
+        /// </summary>
+        [XmlIgnore]
+        public bool AreLoginsStored
+        {
+            get { return loginCache.Count > 0; }
+        }
+
+        /// <summary>
+        /// Forgets the log-on data of all repositories.
+        /// </summary>
+        public void ClearCache()
+        {
+            BeginUpdate();
+            try
+            {
+                loginCache.Clear();
+                OnChange();
+            }
+            finally
+            {
+                EndUpdate();
+            }
         }
 
         protected override void AssignInternal(VersionControlOptions obj)

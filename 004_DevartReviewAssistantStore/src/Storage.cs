@@ -157,7 +157,8 @@ namespace Devart.ReviewAssistant.Store
                     var checkResult = BindingHelper.CheckContract(service, context.ServerUrl);
                     if (checkResult.IsError)
                         return checkResult;
-                    var filter = new DataFilter { ProjectFilter = ReviewAssistantOptions.Instance.FilterOptions.ProjectFilter, Version = -1 };
+                    FilterOptions filterOptions = ReviewAssistantOptions.Instance.FilterOptions;
+                    var filter = new DataFilter { ProjectFilter = filterOptions.ProjectFilter, FilterType = filterOptions.FilterType, VersionSince = filterOptions.VersionSince, Version = -1 };
                     return service.GetData(loginInfo, filter, out data);
                 });
                 if (result.IsOk && data != null)

@@ -17,6 +17,9 @@ namespace Devart.Common
 		public const uint FILE_SHARE_DELETE = 0x00000004u;
 		public const uint OPEN_EXISTING = 3u;
 		public const uint FILE_FLAG_BACKUP_SEMANTICS = 0x02000000u;
+		public const int WM_DRAWCLIPBOARD = 0x0308;
+		public const int WM_CHANGECBCHAIN = 0x030D;
+		public static readonly IntPtr HWND_MESSAGE = new IntPtr(-3);
 
 		[Flags]
 		public enum SnapshotFlags : uint
@@ -195,5 +198,35 @@ namespace Devart.Common
 
 		[DllImport("kernel32.dll", CharSet = CharSet.Auto, SetLastError = true)]
 		public static extern bool GetComputerNameEx(NativeMethods.COMPUTER_NAME_FORMAT nameType, StringBuilder lpBuffer, ref uint lpnSize);
+
+		[DllImport("user32.dll")]
+		public static extern IntPtr SetClipboardViewer(IntPtr hWndNewViewer);
+
+		[DllImport("user32.dll")]
+		public static extern bool ChangeClipboardChain(IntPtr hWndRemove, IntPtr hWndNewNext);
+
+		[DllImport("user32.dll")]
+		public static extern IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
+
+		[DllImport("user32.dll")]
+		public static extern IntPtr GetDesktopWindow();
+
+		[DllImport("user32.dll")]
+		public static extern IntPtr GetDC(IntPtr hWnd);
+
+		[DllImport("user32.dll")]
+		public static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
+
+		[DllImport("gdi32.dll")]
+		public static extern int GetDeviceCaps(IntPtr hdc, int nIndex);
+	}
+
+	/// <summary>
+	/// Indexes of the device facts that GetDeviceCaps reads.
+	/// </summary>
+	public enum DeviceCaps
+	{
+		LOGPIXELSX = 88,
+		LOGPIXELSY = 90
 	}
 }

@@ -11,7 +11,7 @@ namespace Devart.ReviewAssistant.Models
 	/// </summary>
 	public static class EnumDescription
 	{
-		public static EnumDescription<T> FromValue<T>(T value) where T : struct
+		public static EnumDescription<T> FromValue<T>(this T value) where T : struct
 		{
 			return new EnumDescription<T>(value);
 		}
