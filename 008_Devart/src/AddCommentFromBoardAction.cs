@@ -19,7 +19,7 @@ internal sealed class AddCommentFromBoardAction : AddCommentActionBase
   protected override bool GetEnabledInternal()
   {
     ReviewViewModel reviewViewModel = _boardViewModel.CommentsViewModel.ReviewViewModel;
-    if (!base.GetEnabledInternal() || reviewViewModel == null || Storage.Instance.Projects.GetProjectUserRole(reviewViewModel.Editable.ProjectId) == ProjectRole.NoAccess)
+    if (!base.GetEnabledInternal() || reviewViewModel == null || Storage.Instance.Projects.GetProjectUserRole(reviewViewModel.Editable.ProjectId) == ProjectRole.None)
       return false;
     return ViewOptions.Instance.FilterOptions.CommentParentId != null;
   }

@@ -102,7 +102,7 @@ internal sealed class CommentFilter : ViewFilter<Comment>
         if (itemFilePath.ToLower().Contains(searhText))
           return true;
       }
-      return checkNew && ChangeContext.IsItemNew(item.Id);
+      return checkNew && ChangeContext.IsItemNew(item);
     }
     return true;
   }
@@ -166,7 +166,7 @@ internal sealed class ReviewFilter : ViewFilter<Review>
       }
       if (_commentFilter.HasMatchingComments(new CommentParentId(item)))
         return true;
-      return ChangeContext.IsItemNew(item.Id);
+      return ChangeContext.IsItemNew(item);
     }
     return true;
   }

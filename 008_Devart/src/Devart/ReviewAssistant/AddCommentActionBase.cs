@@ -50,7 +50,7 @@ namespace Devart.ReviewAssistant
 					if (MessageWindow.ShowPromptYesNo(Strings.AddingONewCommentWillChangeTheStateOfTheReviewToInProcess))
 					{
 						Review editingReview = ChangeContexts.Reviews.EditItem(review);
-						editingReview.Status = ReviewStatus.InProcess;
+						editingReview.Status = ReviewStatus.Pending;
 						OperationResult result = ChangeContexts.Reviews.CommitItem(editingReview);
 						if (result.IsError)
 						{

@@ -36,7 +36,7 @@ namespace Devart.ReviewAssistant
 			review.Id = GuidHelper.NewGuid();
 			review.Project = project;
 			review.Author = user;
-			review.Status = ReviewStatus.InProcess;
+			review.Status = ReviewStatus.Pending;
 			// Only non-simple workflows get a moderator, the author.
 			if (!project.SimpleWorkflow)
 				review.Moderator = user;

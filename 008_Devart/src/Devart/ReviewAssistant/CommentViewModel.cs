@@ -63,8 +63,8 @@ namespace Devart.ReviewAssistant
 
             _commands = new Dictionary<CommentStatus, ICommand>();
             _canExecuters = new Dictionary<CommentStatus, Func<bool>>();
-            AddStatusCommand(CommentStatus.ReOpened, () => CanReopen);
-            AddStatusCommand(CommentStatus.Finished, () => CanFinish);
+            AddStatusCommand(CommentStatus.Open, () => CanReopen);
+            AddStatusCommand(CommentStatus.Fixed, () => CanFinish);
             AddStatusCommand(CommentStatus.Closed, () => CanClose);
             // This must stay last. OnIsExpandedChanged reads this flag to skip mark-as-read and
             // auto-reply work while the constructor is still running.
@@ -117,7 +117,7 @@ namespace Devart.ReviewAssistant
             get
             {
                 // Review operations need both a file position and a versioned repository.
-                return CanNavigateToEditor && Editable.Repository != null && Editable.Repository.Info.Type != RepositoryType.Unversioned;
+                return CanNavigateToEditor && Editable.Repository != null && Editable.Repository.Info.Type != RepositoryType.None;
             }
         }
 
@@ -355,12 +355,12 @@ namespace Devart.ReviewAssistant
                         var comparerType = ReviewAssistantOptions.Instance.DiffToolOptions.ComparisonType;
                         var ideVersion = GlobalServiceProvider.GetService<IResourceManager>().GetVsVersion();
                         var canOpenRevisionForLocalChanges = 
-                            comparerType == DiffToolOptions.ComparerType.UsingVs || (comparerType == DiffToolOptions.ComparerType.Devart && ideVersion > 10);
+                            comparerType == DiffToolOptions.ComparerType.BuiltIn || (comparerType == DiffToolOptions.ComparerType.CodeCompare && ideVersion > 10);
                         var repoType = Editable.Repository.Info.Type;
                         // A revision comparison is used only when a revision is known, the diff
                         // tool can show local changes, and the repository is versioned. Otherwise
                         // the working copy is opened.
-                        if (!string.IsNullOrEmpty(Revision) && canOpenRevisionForLocalChanges && repoType != RepositoryType.Unversioned)
+                        if (!string.IsNullOrEmpty(Revision) && canOpenRevisionForLocalChanges && repoType != RepositoryType.None)
                             ActionsManager.Get<ComparisonActionBase>().Execute(this);
                         else
                             ActionsManager.Get<OpenWorkingCopyAction>().Execute(this);
@@ -419,7 +419,7 @@ namespace Devart.ReviewAssistant
 
         public ICommand FinishCommand
         {
-            get { return _commands[CommentStatus.Finished]; }
+            get { return _commands[CommentStatus.Fixed]; }
         }
 
         public ICommand CloseCommand
@@ -429,7 +429,7 @@ namespace Devart.ReviewAssistant
 
         public ICommand ReopenCommand
         {
-            get { return _commands[CommentStatus.ReOpened]; }
+            get { return _commands[CommentStatus.Open]; }
         }
 
         public ICommand MarkAsReadCommand
@@ -520,8 +520,8 @@ namespace Devart.ReviewAssistant
                 // A defect, or a project that does not use the simple workflow, requires the
                 // approval close transition.
                 if (HasDefect || !Editable.Project.SimpleWorkflow)
-                    return CanDoTransition(CommentTransitionType.CloseApprove);
-                return CanDoTransition(CommentTransitionType.CloseWithoutApprove);
+                    return CanDoTransition(CommentTransitionType.CloseStrict);
+                return CanDoTransition(CommentTransitionType.CloseRegular);
             }
         }
 
@@ -762,7 +762,7 @@ namespace Devart.ReviewAssistant
             // Replies are committed before the comment itself. If the comment is unchanged, its
             // own commit is skipped and Ok is returned.
             if (!CommitReplies())
-                return new OperationResult(OperationResultStatus.RecursiveValidationError);
+                return new OperationResult(OperationResultStatus.SilentError);
             if (Entity.MemberwiseEquals(Editable))
                 return OperationResult.Ok;
 
@@ -955,10 +955,10 @@ namespace Devart.ReviewAssistant
             if (Storage.Instance.IsEmpty)
                 return roles;
 
-            if (Storage.Instance.Projects.GetProjectUserRole(Editable.ProjectId) == ProjectRole.NotAssigned)
+            if (Storage.Instance.Projects.GetProjectUserRole(Editable.ProjectId) == ProjectRole.None)
                 return roles;
             if (Editable.AuthorId == currentUser.Id)
-                roles.Add(CommentRole.Author);
+                roles.Add(CommentRole.Creator);
             // Without a review, the project owner acts as moderator and the comment's own assignee
             // is AssignedTo. Within a review, these roles come from the review.
             if (Editable.Review == null)
@@ -966,14 +966,14 @@ namespace Devart.ReviewAssistant
                 if (AccessHelper.IsOwner(Editable.ProjectId))
                     roles.Add(CommentRole.Moderator);
                 if (Editable.AssigneeId != null && Editable.AssigneeId.Value == currentUser.Id)
-                    roles.Add(CommentRole.AssignedTo);
+                    roles.Add(CommentRole.Assignee);
             }
             else
             {
                 if (Editable.Review.ModeratorId != null && Editable.Review.ModeratorId.Value == currentUser.Id)
                     roles.Add(CommentRole.Moderator);
                 if (Editable.Review.Assignees.Any(a => a.UserId == currentUser.Id))
-                    roles.Add(CommentRole.AssignedTo);
+                    roles.Add(CommentRole.Assignee);
 
                 foreach (var reviewer in Editable.Review.Reviewers)
                 {

@@ -148,6 +148,14 @@ namespace Devart.ReviewAssistant
 
         #region Methods
 
+        /// <summary>
+        /// Always throws, because this view model edits one fixed options object.
+        /// </summary>
+        public override bool ContainEntity(ConnectionOptions entity)
+        {
+            throw new NotSupportedException();
+        }
+
         public override bool Validate()
         {
             // Pending storage changes are resolved before connecting; any refusal there fails

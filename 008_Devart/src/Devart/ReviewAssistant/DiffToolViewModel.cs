@@ -33,7 +33,7 @@ namespace Devart.ReviewAssistant
                 {
                     // The warning shows for an external tool, or for the VisualStudio11 comparer
                     // when the host reports version 10; && binds tighter than ||.
-                    IsWarningTextBoxVisible = value == DiffToolOptions.ComparerType.ExternalDiffTool || value == DiffToolOptions.ComparerType.VisualStudio11 && GlobalServiceProvider.GetService<IResourceManager>().GetVsVersion() == 10;
+                    IsWarningTextBoxVisible = value == DiffToolOptions.ComparerType.External || value == DiffToolOptions.ComparerType.BuiltIn && GlobalServiceProvider.GetService<IResourceManager>().GetVsVersion() == 10;
                     BeginUpdate();
                     try
                     {
@@ -94,11 +94,19 @@ namespace Devart.ReviewAssistant
             }
         }
 
+        /// <summary>
+        /// Always throws, because this view model edits one fixed options object.
+        /// </summary>
+        public override bool ContainEntity(DiffToolOptions entity)
+        {
+            throw new System.NotSupportedException();
+        }
+
         public override bool Validate()
         {
             bool isNoErrors = base.Validate();
             // An external diff tool needs a command that is not empty or whitespace.
-            if (this.Editable.ComparisonType == DiffToolOptions.ComparerType.ExternalDiffTool && string.IsNullOrWhiteSpace(this.Editable.ThirdPartyComparisonCommand))
+            if (this.Editable.ComparisonType == DiffToolOptions.ComparerType.External && string.IsNullOrWhiteSpace(this.Editable.ThirdPartyComparisonCommand))
             {
                 this.Errors.Add(new EntityViewModelError(Strings.ThirdPartyError));
                 isNoErrors = false;

@@ -90,7 +90,7 @@ namespace Devart.ReviewAssistant
             }
             catch (Exception ex)
             {
-                Tracer.WriteException(ex);
+                Tracer.WriteError(ex);
                 // The exception is logged and rethrown to the caller.
                 throw;
             }

@@ -21,5 +21,20 @@ namespace Devart.ReviewAssistant
     protected abstract ItemsChangeContext<T> ChangeContext { get; }
 
     #endregion Protected methods
+
+    #region Public methods
+
+    /// <summary>
+    /// Items not saved yet come first, then the latest modified.
+    /// </summary>
+    public virtual int Compare(T x, T y)
+    {
+      int result = ChangeContext.IsItemNew(y).CompareTo(ChangeContext.IsItemNew(x));
+      if (result == 0)
+        result = y.RowInfo.Modified.CompareTo(x.RowInfo.Modified);
+      return result;
+    }
+
+    #endregion Public methods
   }
 }

@@ -5,6 +5,7 @@ using Devart.Common;
 using Devart.ReviewAssistant.Common;
 using Devart.ReviewAssistant.Contracts;
 using Devart.ReviewAssistant.Models;
+using Devart.ReviewAssistant.Resources;
 using Devart.ReviewAssistant.Store;
 using Devart.ReviewAssistant.View;
 
@@ -125,7 +126,7 @@ namespace Devart.ReviewAssistant
         /// <summary>
         /// Only a new review with at least one reviewer records its reviewer set as a recent group.
         /// </summary>
-        public void SaveRecentUsers()
+        public override void SaveRecentUsers()
         {
             if (Review.IsNew && Review.Editable.Reviewers.Count > 0)
             {

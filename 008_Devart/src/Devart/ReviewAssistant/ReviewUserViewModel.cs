@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Data;
 using System.Windows.Input;
 
-using Devart.Collections;
 using Devart.ReviewAssistant.Models;
 using Devart.ReviewAssistant.Store;
 using Devart.Common;

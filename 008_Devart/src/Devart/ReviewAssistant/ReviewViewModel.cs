@@ -16,6 +16,11 @@ namespace Devart.ReviewAssistant
 {
     public class ReviewViewModel : StorageEntityViewModel<Review>
     {
+        /// <summary>
+        /// The property of the review list's entries by which the list groups them.
+        /// </summary>
+        public const string ProjectPropertyName = "DistinctiveProjectName";
+
         private readonly WeakReference boardViewModelRef;
         private readonly ReviewParticipantsViewModel participantsViewModel;
         private readonly ReviewWorkItemsViewModel workItemsViewModel;
@@ -45,7 +50,7 @@ namespace Devart.ReviewAssistant
             // null.
             boardViewModelRef = new WeakReference(boardViewModel);
 
-            IsExpanded = ExpandedStateStore.jo().jp(Entity.Id, ReviewViewEntityType.Review);
+            IsExpanded = ExpandedStateStore.GetInstance().GetExpanded(Entity.Id, ReviewViewEntityType.Review);
             Storage.Instance.Projects.Changed.AddHandler(this, Storage_ProjectsChanged);
             Storage.Instance.Users.Changed.AddHandler(this, Storage_UsersChanged);
             ReviewAssistantOptions.Instance.LayoutOptions.Changed.AddHandler(this, delegate
@@ -68,10 +73,10 @@ namespace Devart.ReviewAssistant
                 () => CanClose);
 
             reviewStatusTexts = new Dictionary<DataFilterType, string>();
-            reviewStatusTexts.Add(DataFilterType.NeedMyAction, Strings.ReviewStatusRequested);
-            reviewStatusTexts.Add(DataFilterType.NeedAuthorRework, Strings.ReviewStatusReworkNeeded);
-            reviewStatusTexts.Add(DataFilterType.NeedMyClose, Strings.ReviewStatusNeedtoClose);
-            reviewStatusTexts.Add(DataFilterType.FinishedByMe, Strings.ReviewStatusFinishedByMe);
+            reviewStatusTexts.Add(DataFilterType.MyToReview, Strings.ReviewStatusRequested);
+            reviewStatusTexts.Add(DataFilterType.MyToRework, Strings.ReviewStatusReworkNeeded);
+            reviewStatusTexts.Add(DataFilterType.MyToSummarize, Strings.ReviewStatusNeedtoClose);
+            reviewStatusTexts.Add(DataFilterType.MyCompleted, Strings.ReviewStatusFinishedByMe);
             reviewStatusTexts.Add(DataFilterType.AuthoredByMe, Strings.ReviewStatusAuthoredByMe);
             reviewStatusTexts.Add(DataFilterType.ModeratedByMe, Strings.ReviewStatusModeratedByMe);
             reviewStatusTexts.Add(DataFilterType.ReviewedByMe, Strings.ReviewStatusReviewedByMe);
@@ -174,7 +179,7 @@ namespace Devart.ReviewAssistant
                 ReviewerStatus? reviewStatusRole;
                 GetUserReviewRoles(out roles, out reviewStatusRole);
                 var reviewFilterType = ReviewFilters.GetReviewFilterType(Editable.Status,
-                    roles, reviewStatusRole, false, DataFilterType.Standard);
+                    roles, reviewStatusRole, false, DataFilterType.MyReviews);
 
                 string reviewStatusText;
                 return reviewStatusTexts.TryGetValue(reviewFilterType, out reviewStatusText) ?
@@ -248,7 +253,7 @@ namespace Devart.ReviewAssistant
             get
             {
                 if (joinReviewCommand == null)
-                    joinReviewCommand = new DelegateCommand(delegate
+                    joinReviewCommand = new DelegateCommand(delegate()
                     {
                         Editable.Reviewers.BeginUpdate();
                         try
@@ -379,7 +384,7 @@ namespace Devart.ReviewAssistant
             get
             {
                 if (markAllCommentsAsReadCommand == null)
-                    markAllCommentsAsReadCommand = new DelegateCommand(delegate
+                    markAllCommentsAsReadCommand = new DelegateCommand(delegate()
                     {
                         UnreadTracker.Instance.BeginUpdate();
                         try
@@ -474,7 +479,7 @@ namespace Devart.ReviewAssistant
         {
             get
             {
-                return copyLinkCommand ?? (copyLinkCommand = new DelegateCommand(delegate
+                return copyLinkCommand ?? (copyLinkCommand = new DelegateCommand(delegate()
                 {
                     ClipboardWatcher.SetText(ReviewUriHandler.GetReviewUri(NumericId, Editable.Project.Name));
                 }));
@@ -485,7 +490,7 @@ namespace Devart.ReviewAssistant
         {
             get
             {
-                return exportCommand ?? (exportCommand = new DelegateCommand(delegate
+                return exportCommand ?? (exportCommand = new DelegateCommand(delegate()
                 {
                     GlobalServiceProvider.GetService<IReportManager>().ExportReview(Editable.Id);
                 }));
@@ -509,13 +514,13 @@ namespace Devart.ReviewAssistant
         {
             get
             {
-                if (Editable.Status == ReviewStatus.Approved)
+                if (Editable.Status == ReviewStatus.Accepted)
                     return new List<RepositoryPresentationViewModel>();
 
                 var repositories = new List<RepositoryPresentationViewModel>();
                 foreach (var r in Editable.Project.Repositories)
                 {
-                    if (!r.IsDeleted && r.Info.Type != VCType.Unknown)
+                    if (!r.IsDeleted && r.Info.Type != RepositoryType.None)
                     {
                         var reviewRepository = new RepositoryPresentationViewModel(r, this, false);
                         repositories.Add(reviewRepository);
@@ -529,7 +534,7 @@ namespace Devart.ReviewAssistant
         {
             get
             {
-                if (Editable.Status == ReviewStatus.Approved)
+                if (Editable.Status == ReviewStatus.Accepted)
                     return new List<RepositoryPresentationViewModel>();
 
                 var repositories = new List<RepositoryPresentationViewModel>();
@@ -542,7 +547,7 @@ namespace Devart.ReviewAssistant
                         // An initial review offers every repository not yet added; other reviews
                         // offer only repositories of Unknown type, since version-controlled ones
                         // go through VCRepositories.
-                        if (((IsInitial && !addedToReview) || (!IsInitial && r.Info.Type == VCType.Unknown)))
+                        if (((IsInitial && !addedToReview) || (!IsInitial && r.Info.Type == RepositoryType.None)))
                         {
                             var reviewRepository = new RepositoryPresentationViewModel(r, this, true);
                             repositories.Add(reviewRepository);
@@ -799,7 +804,7 @@ namespace Devart.ReviewAssistant
                     !Editable.Assignees.Any(t => t.UserId == userId) &&
                     Editable.ModeratorId != userId)
                 {
-                    return Editable.Project.Users.Any(t => t.UserId == userId && t.Role != ProjectRole.NoRole);
+                    return Editable.Project.Users.Any(t => t.UserId == userId && t.Role != ProjectRole.None);
                 }
                 return false;
             }
@@ -1015,11 +1020,11 @@ namespace Devart.ReviewAssistant
             AccessHelper.GetReviewRoles(Editable, out roles, out status);
             if (setIncludesCreation)
             {
-                roles.Remove(ReviewRole.CreatingReview);
+                roles.Remove(ReviewRole.Creator);
                 IList<ReviewRole> editedEntityRoles;
                 AccessHelper.GetReviewRoles(Entity, out editedEntityRoles, out status);
-                if (editedEntityRoles.Contains(ReviewRole.CreatingReview))
-                    roles.Add(ReviewRole.CreatingReview);
+                if (editedEntityRoles.Contains(ReviewRole.Creator))
+                    roles.Add(ReviewRole.Creator);
             }
             return roles;
         }
@@ -1157,7 +1162,7 @@ namespace Devart.ReviewAssistant
             {
                 IsRead = true;
             }
-            ExpandedStateStore.jo().jr(Entity.Id, ReviewViewEntityType.Review, IsExpanded);
+            ExpandedStateStore.GetInstance().SetExpanded(Entity.Id, ReviewViewEntityType.Review, IsExpanded);
         }
 
         protected override bool CancelEntity()
@@ -1169,22 +1174,22 @@ namespace Devart.ReviewAssistant
 
         /// <summary>
         /// Saves the edited review. When reviewers were changed on an existing review that some
-        /// reviewer has already acted on, a Restart transition runs instead of a plain commit. The
-        /// save is reported as cancelled if the review is still Reviewing afterwards, and as Ok
+        /// reviewer has already acted on, a Reopen transition runs instead of a plain commit. The
+        /// save is reported as cancelled if the review is still Reworking (Rejected) afterwards, and as Ok
         /// otherwise, because the transition's own Apply has already committed it.
         /// </summary>
         protected override OperationResult ApplyEntity()
         {
-            // isChangingState keeps the Restart path from running again when PerformTransition
+            // isChangingState keeps the Reopen path from running again when PerformTransition
             // itself calls Apply.
             if (this.isSetReviewers && !isChangingState && !IsNew)
             {
-                if (Entity.Reviewers.Any(coh => coh.Status != ReviewerStatus.None))
+                if (Entity.Reviewers.Any(coh => coh.Status != ReviewerStatus.Waiting))
                 {
-                    PerformTransition(ReviewTransitionType.Restart);
-                    if (Status == ReviewStatus.Reviewing)
+                    PerformTransition(ReviewTransitionType.Reopen);
+                    if (Status == ReviewStatus.Rejected)
                     {
-                        return new OperationResult(OperationResultStatus.OperationCanceled);
+                        return new OperationResult(OperationResultStatus.SilentError);
                     }
                     else
                     {
@@ -1224,16 +1229,16 @@ namespace Devart.ReviewAssistant
                 var dataFilterType = ViewOptions.Instance.FilterOptions.FilterType;
                 // If the active list filter would hide the new review while the Standard filter
                 // would show it, the filter switches to Standard so the new review stays visible.
-                if (dataFilterType != DataFilterType.Standard && dataFilterType != DataFilterType.All)
+                if (dataFilterType != DataFilterType.MyReviews && dataFilterType != DataFilterType.AllReviews)
                 {
                     IList<ReviewRole> roles;
                     ReviewerStatus? reviewerStatus;
                     GetUserReviewRoles(out roles, out reviewerStatus);
 
-                    if (!ReviewFilters.IsReviewMatched(dataFilterType, ReviewStatus.New, roles, reviewerStatus)
-                        && ReviewFilters.IsReviewMatched(DataFilterType.Standard, ReviewStatus.New, roles, reviewerStatus))
+                    if (!ReviewFilters.IsReviewMatched(dataFilterType, ReviewStatus.Pending, roles, reviewerStatus)
+                        && ReviewFilters.IsReviewMatched(DataFilterType.MyReviews, ReviewStatus.Pending, roles, reviewerStatus))
                     {
-                        ViewOptions.Instance.FilterOptions.FilterType = DataFilterType.Standard;
+                        ViewOptions.Instance.FilterOptions.FilterType = DataFilterType.MyReviews;
                     }
                 }
             }
@@ -1376,7 +1381,7 @@ namespace Devart.ReviewAssistant
             foreach (var reviewer in Editable.Reviewers)
             {
                 if (reviewer.UserId != Storage.Instance.CurrentUser.Id &&
-                    reviewer.Status != ReviewerStatus.Approved)
+                    reviewer.Status != ReviewerStatus.Accepted)
                 {
                     showChanges = true;
                     break;
@@ -1413,7 +1418,7 @@ namespace Devart.ReviewAssistant
                 // Pairs each reviewer with the status it had before this step; the comparison
                 // further down uses these pairs to decide whether anything needs saving.
                 var editableReviewTuples = Editable.Reviewers.ToList()
-                    .ConvertAll(a => new Duo<Reviewer, ReviewerStatus>(a, a.Status));
+                    .ConvertAll(a => Tuple.Create(a, a.Status));
                 var editableReviewer = Editable.Reviewers
                     .FirstOrDefault(t => t.UserId == currentUserId);
                 if (nextReviewerStatus != null)
@@ -1422,7 +1427,7 @@ namespace Devart.ReviewAssistant
                     // the current user's reviewer row changes, and a user who is not a reviewer
                     // changes no reviewer status at all.
                     if (isForcedTransition)
-                        editableReviewTuples.ForEach(tuple => tuple.GetFirst().Status = nextReviewerStatus.Value);
+                        editableReviewTuples.ForEach(tuple => tuple.Item1.Status = nextReviewerStatus.Value);
                     else if (editableReviewer != null)
                         editableReviewer.Status = nextReviewerStatus.Value;
                 }
@@ -1434,19 +1439,19 @@ namespace Devart.ReviewAssistant
                 }
                 if (Editable.Status != toStatus)
                 {
-                    // Forcing a review that is under review back to New asks the current author to
+                    // Forcing a review that is in rework back to Under Review asks the current author to
                     // confirm first when active defect comments exist; cancelling leaves the step
                     // unfinished without saving.
-                    if (toStatus == ReviewStatus.New && isForcedTransition)
+                    if (toStatus == ReviewStatus.Pending && isForcedTransition)
                     {
-                        if (Editable.Status == ReviewStatus.Reviewing)
+                        if (Editable.Status == ReviewStatus.Rejected)
                         {
                             if (!AnyAssigneeDefectCommentIsActive())
                                 return;
                         }
                     }
 
-                    if (toStatus == ReviewStatus.Approved)
+                    if (toStatus == ReviewStatus.Accepted)
                     {
                         // A moderator who is also a reviewer is counted as approving when the
                         // review is approved.
@@ -1454,7 +1459,7 @@ namespace Devart.ReviewAssistant
                         {
                             if (editableReviewer != null)
                             {
-                                editableReviewer.Status = ReviewerStatus.Approved;
+                                editableReviewer.Status = ReviewerStatus.Accepted;
                             }
                         }
                         // Cancelling the prompt about other reviewers stops the transition;
@@ -1465,16 +1470,16 @@ namespace Devart.ReviewAssistant
                     }
 
                     // In the simple workflow, once every reviewer has approved, a move to
-                    // WithDefects may become closing instead. With no active comments it always
+                    // Reworking (Rejected) may become closing instead. With no active comments it always
                     // closes; with active comments the user picks, where No means close and Cancel
                     // or dismissing the dialog aborts.
-                    if (toStatus == ReviewStatus.WithDefects && SimpleWorkflow &&
-                        Participants.Reviewers.Participants.All(a => a.StatusValue == ReviewerStatus.Approved))
+                    if (toStatus == ReviewStatus.Rejected && SimpleWorkflow &&
+                        Participants.Reviewers.Participants.All(a => a.StatusValue == ReviewerStatus.Accepted))
                     {
 
                         var anyCommentsNeedRework = Storage.Instance.Comments.Items
                             .Any(coh => !coh.IsDeleted && coh.ReviewId == Editable.Id &&
-                                coh.Status == CommentStatus.Active);
+                                coh.Status == CommentStatus.Open);
 
                         bool closeDialog = false;
                         if (anyCommentsNeedRework)
@@ -1494,7 +1499,7 @@ namespace Devart.ReviewAssistant
 
                         if (closeDialog)
                         {
-                            toStatus = ReviewStatus.Approved;
+                            toStatus = ReviewStatus.Accepted;
                             isForcedTransition = true;
                         }
                     }
@@ -1508,7 +1513,7 @@ namespace Devart.ReviewAssistant
                 }
                 else
                 {
-                    if (editableReviewTuples.All(tuple => tuple.GetFirst().Status == tuple.GetSecond()))
+                    if (editableReviewTuples.All(tuple => tuple.Item1.Status == tuple.Item2))
                         return;
                 }
 
@@ -1545,7 +1550,7 @@ namespace Devart.ReviewAssistant
             {
                 foreach (var commentView in boardViewModel.CommentsViewModel.Entities)
                 {
-                    if (commentView.Editable.HasDefect && commentView.Editable.Status == CommentStatus.Active)
+                    if (commentView.Editable.HasDefect && commentView.Editable.Status == CommentStatus.Open)
                     {
                         var r = MessageWindow.Show(Strings.ReviewDefectWillBeFixed,
                             MessageIconType.Info, MessageBoxButton.OKCancel);
@@ -1584,7 +1589,7 @@ namespace Devart.ReviewAssistant
                 return false;
             if (checkMyReviewer)
             {
-                if (userReviewStatus == ReviewerStatus.Approved || userReviewStatus == ReviewerStatus.Abstained)
+                if (userReviewStatus == ReviewerStatus.Accepted || userReviewStatus == ReviewerStatus.Rejected)
                     return false;
             }
             return true;
@@ -1596,7 +1601,7 @@ namespace Devart.ReviewAssistant
             GetUserReviewRoles(out userRoles, out userReviewStatus);
             // In the simple workflow a reviewer may close a review with defects even when the
             // workflow table would not allow it.
-            if (SimpleWorkflow && actionType == ReviewTransitionType.Close && Status == ReviewStatus.WithDefects && userRoles.Contains(ReviewRole.Reviewer))
+            if (SimpleWorkflow && actionType == ReviewTransitionType.Close && Status == ReviewStatus.Rejected && userRoles.Contains(ReviewRole.Reviewer))
             {
                 return true;
             }
@@ -1617,8 +1622,8 @@ namespace Devart.ReviewAssistant
             {
                 if (change.Item != null && change.Item.Id == Editable.ProjectId)
                 {
-                    Participants.Assignees.alh();
-                    Participants.Reviewers.alh();
+                    Participants.Assignees.BuildViewModels();
+                    Participants.Reviewers.BuildViewModels();
                     Participants.Moderators.BuildViewModels();
                     UpdateAllProperties();
                     break;
@@ -1672,8 +1677,8 @@ namespace Devart.ReviewAssistant
 
         private void Storage_UsersChanged(object sender, ItemChangesEventArgs<User> e)
         {
-            Participants.Assignees.alh();
-            Participants.Reviewers.alh();
+            Participants.Assignees.BuildViewModels();
+            Participants.Reviewers.BuildViewModels();
             UpdateAllProperties();
         }
 

@@ -5,6 +5,7 @@ using System.Windows.Input;
 using Devart.Common;
 using Devart.ReviewAssistant.Common;
 using Devart.ReviewAssistant.Models;
+using Devart.ReviewAssistant.Resources;
 using Devart.ReviewAssistant.Store;
 
 namespace Devart.ReviewAssistant

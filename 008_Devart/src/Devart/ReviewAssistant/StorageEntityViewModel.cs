@@ -259,11 +259,13 @@ namespace Devart.ReviewAssistant
 		}
 
 		/// <summary>
-		/// Takes the change context before the editable copy is made from it.
+		/// Takes the change context before the editable copy is made from it; an entity added to
+		/// the context and not saved yet is new.
 		/// </summary>
 		protected override void Initialize()
 		{
 			this.changeContext = GetChangeContext(GetParentChangeContext());
+			this.isNew = this.changeContext.IsItemNew(this.Entity);
 			base.Initialize();
 		}
 

@@ -171,7 +171,7 @@ namespace Devart.ReviewAssistant
         /// </summary>
         private static Version GetNewVersion(UpdateRequest arg, bool ignoreMinorVersion, Version currentVersion)
         {
-            LicenseType licenseType = LicenseType.Evaluation;
+            LicenseType licenseType = LicenseType.Trial;
             // A missing or non-integer registry value leaves the license type as Evaluation.
             object registryValue = RegistryHelper.LoadUserValue(ProductPaths.RegistryKey, @"TypeLicense");
 
@@ -181,7 +181,7 @@ namespace Devart.ReviewAssistant
             }
 
             // edition ends up as "?type=evl", "isTrial=1", "?type=evl&isTrial=1" or empty.
-            string edition = (licenseType == LicenseType.Evaluation)
+            string edition = (licenseType == LicenseType.Trial)
                                  ? @"?type=evl"
                                  : string.Empty;
 
@@ -209,7 +209,7 @@ namespace Devart.ReviewAssistant
                 arg.GetProduct().SiteCode,
                 ignoreMinorVersion ? 1 : 0,
                 @"0000",
-                (licenseType == LicenseType.Registered) ? 1 : 0,
+                (licenseType == LicenseType.Paid) ? 1 : 0,
                 arg.GetProduct().ProductVersion.ToString(),
                 arg.GetProduct().ProductID,
                 !string.IsNullOrEmpty(edition) ? @"&product_edition=" + edition : string.Empty);

@@ -68,7 +68,7 @@ namespace Devart.ReviewAssistant
 			{
 				// Non-Git repositories always show the fields. Git shows them only with basic
 				// authentication.
-				return RepositoryType != RepositoryType.GIT || SelectedAuthentication == AuthenticationMode.BasicAuthentication.GetEnumDescription();
+				return RepositoryType != RepositoryType.Git || SelectedAuthentication == AuthenticationMode.BasicAuthentication.GetEnumDescription();
 			}
 		}
 

@@ -36,6 +36,7 @@ namespace Devart.ReviewAssistant
             private CommentParentId commentParentId = new CommentParentId();
             private DataFilterType filterType;
             private string searchText;
+            private ReviewsViewModel reviewsViewModel;
 
             internal DisplayFilterOptions()
             {
@@ -47,11 +48,19 @@ namespace Devart.ReviewAssistant
                 get { return changed; }
             }
 
+            /// <summary>
+            /// The entry selected in the board's review list, once the board is there.
+            /// </summary>
             public CommentParentId CommentParentId
             {
-                get { return commentParentId; }
+                get { return reviewsViewModel != null ? reviewsViewModel.CommentParentId : commentParentId; }
                 set
                 {
+                    if (reviewsViewModel != null)
+                    {
+                        reviewsViewModel.CommentParentId = value;
+                        return;
+                    }
                     commentParentId = value ?? new CommentParentId();
                     OnChange();
                 }
@@ -102,6 +111,24 @@ namespace Devart.ReviewAssistant
             {
                 searchText = null;
                 CommentParentId = parentId;
+                OnChange();
+            }
+
+            /// <summary>
+            /// From now on the selection of the list is the comment parent; a change of it is a
+            /// change of these options.
+            /// </summary>
+            public void SetReviewsViewModel(ReviewsViewModel viewModel)
+            {
+                if (reviewsViewModel != null)
+                    reviewsViewModel.SelectedReviewChanged -= OnSelectedReviewChanged;
+                reviewsViewModel = viewModel;
+                viewModel.SelectedReviewChanged += OnSelectedReviewChanged;
+            }
+
+            private void OnSelectedReviewChanged(object sender, ParamEventArgs<ISelectableItemIdentifier> e)
+            {
+                OnChange();
             }
 
             private void OnChange()

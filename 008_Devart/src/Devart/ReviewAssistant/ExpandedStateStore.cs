@@ -1,0 +1,51 @@
+using System;
+using System.Collections.Generic;
+
+namespace Devart.ReviewAssistant
+{
+    /// <summary>
+    /// The kinds of board entries whose expanded state is kept.
+    /// </summary>
+    public enum ReviewViewEntityType
+    {
+        Review,
+        Comment,
+        Repository
+    }
+
+    /// <summary>
+    /// Remembers for this session which board entries were expanded, so a rebuilt list shows them
+    /// as the user left them. An entry never expanded is collapsed.
+    /// </summary>
+    public class ExpandedStateStore
+    {
+        private static readonly ExpandedStateStore instance = new ExpandedStateStore();
+        private readonly Dictionary<KeyValuePair<Guid, ReviewViewEntityType>, bool> states = new Dictionary<KeyValuePair<Guid, ReviewViewEntityType>, bool>();
+
+        private ExpandedStateStore()
+        {
+        }
+
+        public static ExpandedStateStore Instance
+        {
+            get { return instance; }
+        }
+
+        public static ExpandedStateStore GetInstance()
+        {
+            return instance;
+        }
+
+        public bool GetExpanded(Guid id, ReviewViewEntityType entityType)
+        {
+            bool expanded;
+            states.TryGetValue(new KeyValuePair<Guid, ReviewViewEntityType>(id, entityType), out expanded);
+            return expanded;
+        }
+
+        public void SetExpanded(Guid id, ReviewViewEntityType entityType, bool expanded)
+        {
+            states[new KeyValuePair<Guid, ReviewViewEntityType>(id, entityType)] = expanded;
+        }
+    }
+}

@@ -1,0 +1,129 @@
+using System;
+using System.ComponentModel.Design;
+using System.Collections.Generic;
+using System.Linq;
+using Devart.ReviewAssistant;
+using Devart.ReviewAssistant.Common;
+using Devart.ReviewAssistant.Models;
+using Devart.ReviewAssistant.Store;
+using Xunit;
+
+namespace ReviewAssistant.Tests
+{
+	/// <summary>
+	/// The board's view models and actions (008) over the client store and the stand-in server.
+	/// Under Mono there is no PresentationCore, so no path here makes a DelegateCommand: the review
+	/// and comment view models make theirs when they are built.
+	/// </summary>
+	[Collection("Storage")]
+	public class BoardTests : IClassFixture<ApiTests.StandInServer>
+	{
+		private readonly string url;
+		private bool applied;
+
+		public BoardTests(ApiTests.StandInServer standIn)
+		{
+			url = standIn.Url;
+		}
+
+		private Storage LogIn(string user, string password)
+		{
+			ConnectionOptions options = ReviewAssistantOptions.Instance.ConnectionOptions;
+			options.ServerUrl = url;
+			options.UserName = user;
+			options.Password = password;
+			Storage.Instance.GetData(true);
+			return Storage.Instance;
+		}
+
+		public class ProbeAction : AddReviewAction
+		{
+			public ProbeAction(IServiceProvider serviceProvider)
+				: base(serviceProvider)
+			{
+			}
+
+			public IServiceProvider ServiceProvider
+			{
+				get { return _serviceProvider; }
+			}
+		}
+
+		public class UnresolvableAction : ShowBoardAction
+		{
+			public UnresolvableAction(BoardViewModel board)
+			{
+			}
+		}
+
+		[Fact]
+		public void ActionsManagerBuildsAnActionFromTheRegisteredServicesOnce()
+		{
+			var services = new ServiceContainer();
+			GlobalServiceProvider.AddService<IServiceProvider>(services);
+
+			ProbeAction action = ActionsManager.Get<ProbeAction>();
+
+			Assert.Same(services, action.ServiceProvider);
+			Assert.Same(action, ActionsManager.Get<ProbeAction>());
+			var error = Assert.Throws<InvalidOperationException>(() => ActionsManager.Get<UnresolvableAction>());
+			Assert.Equal(Devart.ReviewAssistant.Resources.Strings.UnableToCreateAction, error.Message);
+		}
+
+		[Fact]
+		public void ReviewListPutsUnsavedReviewsFirstThenTheLatestAndTellsTheUsersPart()
+		{
+			Storage storage = LogIn("bob", "bob2");
+			Project compiler = storage.Projects.Items.First(p => p.Name == "Compiler");
+			var draft = new Review { Id = Guid.NewGuid(), Title = "Draft", ProjectId = compiler.Id, AuthorId = storage.CurrentUser.Id };
+			ChangeContexts.Reviews.AddItem(draft);
+			try
+			{
+				List<Review> reviews = ChangeContexts.Reviews.Items.ToList();
+				reviews.Sort(new ReviewComparer());
+
+				Assert.Equal(new[] { "Draft", "New start page", "Parser tests", "Parser fixes" }, reviews.Select(r => r.Title));
+				Assert.Equal(DataFilterType.AuthoredByMe, FilterTypeOf(reviews[3]));
+				Assert.Equal(DataFilterType.MyCompleted, FilterTypeOf(reviews[2]));
+				Assert.Equal(DataFilterType.MyReviews, FilterTypeOf(reviews[1]));
+			}
+			finally
+			{
+				ChangeContexts.Reviews.RevertAllItems();
+			}
+		}
+
+		private static DataFilterType FilterTypeOf(Review review)
+		{
+			IList<ReviewRole> roles;
+			ReviewerStatus? reviewerStatus;
+			AccessHelper.GetReviewRoles(review, out roles, out reviewerStatus);
+			return ReviewFilters.GetReviewFilterType(review.Status, roles, reviewerStatus, false, DataFilterType.MyReviews);
+		}
+
+		private void OnApplied(object sender, Devart.Common.ParamEventArgs<Reply> e)
+		{
+			applied = true;
+		}
+
+		[Fact]
+		public void AppliedReplyLeavesTheChangeContextForTheServer()
+		{
+			Storage storage = LogIn("bob", "bob2");
+			Comment comment = storage.Comments.Items.First(c => c.Text == "A null check is missing here.");
+			// As CommentViewModel.CreateReply makes it, and as its CommitReplies applies it.
+			var reply = new Reply { Id = Guid.NewGuid(), Comment = comment, Author = storage.CurrentUser, Context = comment.Context, Text = "Added the check." };
+			ChangeContexts.Replies.AddItem(reply);
+			var viewModel = new ReplyViewModel(reply);
+			viewModel.Applied.AddHandler(this, OnApplied);
+
+			Assert.True(viewModel.IsNew);
+			Assert.True(viewModel.Apply(false));
+
+			Assert.True(applied);
+			Assert.DoesNotContain(reply, ChangeContexts.Replies.AddedItems);
+			LogIn("bob", "bob2");
+			Assert.Contains("Added the check.", storage.Replies.GetReplies(comment.Id).Select(r => r.Text));
+		}
+	}
+}
