@@ -18,7 +18,7 @@ internal sealed class CommentOperation : OldAndNewFileKeyAction
     // revision.
     info.CreateNewComment = true;
 
-    if (info.Repository.Info.Type == RepositoryType.TeamFoundation)
+    if (info.Repository.Info.Type == RepositoryType.TFS)
     {
       info.FileKey = GetFileKey(info, string.Empty);
       return true;
@@ -32,11 +32,11 @@ internal sealed class CommentOperation : OldAndNewFileKeyAction
     DiffToolOptions.ComparerType comparisonType
       = ReviewAssistantOptions.Instance.DiffToolOptions.ComparisonType;
 
-    // In-place comparison is turned off for an unintegrated Code Compare, the team compare option
-    // under VS version 10, or an external tool.
+    // In-place comparison is turned off for an unintegrated Code Compare, Code Compare under VS
+    // version 10 (an outside program there), or an external tool.
     if (((comparisonType == DiffToolOptions.ComparerType.CodeCompare
       && !InstallInfoHelper.IsCodeCompareIntegrated())
-      || (comparisonType == DiffToolOptions.ComparerType.TeamCompareOrEx
+      || (comparisonType == DiffToolOptions.ComparerType.CodeCompare
         && (GlobalServiceProvider.GetService<IResourceManager>().GetVsVersion() == 10)
       || (comparisonType == DiffToolOptions.ComparerType.External)))        )
     {

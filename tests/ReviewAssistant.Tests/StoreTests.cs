@@ -14,6 +14,7 @@ namespace ReviewAssistant.Tests
 	/// <summary>
 	/// The client store against the stand-in server, hosted here over stubs/Server/data.xml.
 	/// </summary>
+	[Collection("Storage")]
 	public class StoreTests : IClassFixture<ApiTests.StandInServer>
 	{
 		private readonly string url;

@@ -157,7 +157,7 @@ namespace Devart.ReviewAssistant.VersionControl
 
 	public static class RevisionHelper
 	{
-		public static FileItemOperation GetFileItemOperation(FileItemOperation earlierOperation,
+		public static FileItemOperation GetFileItemOperation(this FileItemOperation earlierOperation,
 			FileItemOperation laterOperation)
 		{
 			if (earlierOperation != laterOperation)

@@ -86,7 +86,7 @@ namespace Devart.ReviewAssistant.VersionControl
         /// <returns>
         /// <c>true</c> if the specified code management system has changesets; otherwise, <c>false</c>.
         /// </returns>
-        public static bool HasChangesets(RepositoryType repositoryType)
+        public static bool HasChangesets(this RepositoryType repositoryType)
         {
             // This is the only check written as an exclusion, so any type other than None counts
             // as having changesets.
@@ -100,7 +100,7 @@ namespace Devart.ReviewAssistant.VersionControl
         /// <returns>
         /// <see langword="true"/> if the specified code management system has shelvesets; otherwise, <see langword="false"/>.
         /// </returns>
-        public static bool HasShelvesets(RepositoryType repositoryType)
+        public static bool HasShelvesets(this RepositoryType repositoryType)
         {
             return repositoryType == RepositoryType.TFS;
         }
@@ -139,7 +139,7 @@ namespace Devart.ReviewAssistant.VersionControl
         /// <returns>
         /// <c>true</c> if the specified repository type support pull functionality; otherwise, <c>false</c>.
         /// </returns>
-        public static bool SupportsPulling(RepositoryType repositoryType)
+        public static bool SupportsPulling(this RepositoryType repositoryType)
         {
             return repositoryType == RepositoryType.Mercurial || repositoryType == RepositoryType.Git;
         }
@@ -189,7 +189,7 @@ namespace Devart.ReviewAssistant.VersionControl
         /// </summary>
         /// <param name="repository">The repository.</param>
         /// <returns>Display name of the root folder.</returns>
-        public static string GetDisplayRootFolder(Repository repository)
+        public static string GetDisplayRootFolder(this Repository repository)
         {           
             // Hosted types such as TFS and Perforce show the remote directory, local types show
             // the working directory, and Subversion shows its host.

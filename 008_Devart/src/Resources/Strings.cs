@@ -12,6 +12,12 @@ namespace Devart.ReviewAssistant.Resources
 		public const string ChangeDelete = "Deleted";
 		public const string ChangeEdit = "Modified";
 		public const string ChooseRevisionDialog_Loaded_NoRepository = "No repository is selected.";
+		public const string CodeCompare = "Code Compare";
+		public const string CodeCompareNotInstalled = "Code Compare is not installed. Install it to compare the revisions.";
+		public const string CodeCompareNotIntegrated = "Code Compare is not integrated into the IDE. How do you want to open the revisions?";
+		public const string CodeCompareOpenStandalone = "Compare them in Code Compare";
+		public const string CodeCompareOpenWorkingCopy = "Open the working copy";
+		public const string CodeCompareCancel = "Cancel";
 		public const string CommentDeleteConfirmation = "Delete the comment?";
 		public const string CommentEmptyAssignee = "The comment has no assignee.";
 		public const string CommentEmptyDescription = "The comment has no text.";
@@ -20,8 +26,8 @@ namespace Devart.ReviewAssistant.Resources
 		public const string FileCanBeRemovedEarly = "The file can be removed in an earlier revision.";
 		public const string FileCanBeRemovedNowOrEarly = "The file can be removed in this or an earlier revision.";
 		public const string FileCanNotBeOpened = "The file cannot be opened.";
-		public const string FolderPathNotExist = "The folder {0} does not exist.";
-		public const string GetFileRevisionsError = "Cannot get the revisions of the file {0}: {1}";
+		public const string FolderPathNotExist = "The folder does not exist";
+		public const string GetFileRevisionsError = "Cannot get the revisions of the file.";
 		public const string LinkCanNotBeRecognized = "The link cannot be recognized.";
 		public const string MatchingChangesFailed = "Matching the changes failed.";
 		public const string ModifiedDateToolTip = "Modified: ";
@@ -30,9 +36,9 @@ namespace Devart.ReviewAssistant.Resources
 		public const string OpenDocumentError = "Cannot open the document {0}.";
 		public const string OperateWithItemErrorMessageFormat = "An error occurred while working with the item.";
 		public const string RepliesFilterNameFormat = "{0} replies";
-		public const string RepositoryCloningFailed = "Cloning the repository {0} failed: {1}";
+		public const string RepositoryCloningFailed = "Cloning the repository failed.";
 		public const string ReviewAddFilesDialogTitle = "Add Files";
-		public const string ReviewCreatedBeforeFileCommitted = "The review was created before the file was committed.";
+		public const string ReviewCreatedBeforeFileCommitted = "the review was created before the file was committed";
 		public const string ReviewDefectWillBeFixed = "The defect will be fixed.";
 		public const string ReviewEmptyTitle = "The review has no title.";
 		public const string ReviewMatchingChangesFailed = "The changes of revision {0} do not match the revisions {1}.";

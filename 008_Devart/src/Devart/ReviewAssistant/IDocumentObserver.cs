@@ -11,7 +11,7 @@ namespace Devart.ReviewAssistant
 
         bool IsFileOpen(string filePath);
 
-        void ShowFile(string filePath);
+        bool ShowFile(string filePath);
 
         bool IsDocumentAccessible(string filePath);
 

@@ -408,7 +408,7 @@ namespace Devart.ReviewAssistant
     {
       get
       {
-        return this.Editable.Repository != null && this.Editable.Repository.Info.Type != RepositoryType.LocalFolder && !this.Review.IsNew && !this.ShowShelveset;
+        return this.Editable.Repository != null && this.Editable.Repository.Info.Type != RepositoryType.None && !this.Review.IsNew && !this.ShowShelveset;
       }
     }
 
@@ -416,7 +416,7 @@ namespace Devart.ReviewAssistant
     {
       get
       {
-        return this.Editable.Repository != null && this.Editable.Repository.Info.Type != RepositoryType.LocalFolder && !this.Editable.AllowFileAdd;
+        return this.Editable.Repository != null && this.Editable.Repository.Info.Type != RepositoryType.None && !this.Editable.AllowFileAdd;
       }
     }
 
@@ -489,7 +489,7 @@ namespace Devart.ReviewAssistant
     {
       get
       {
-        if (this.Editable.Repository.Info.Type != RepositoryType.LocalFolder)
+        if (this.Editable.Repository.Info.Type != RepositoryType.None)
         {
           string[] revisions = Array.ConvertAll<string, string>(this.EndEdition.Revisions.RevisionIds, p =>
             {
@@ -773,7 +773,7 @@ namespace Devart.ReviewAssistant
         }
         if (PathHelper.DirectoryExists(this.Editable.Repository.WorkingDirectory) == false)
         {
-          string message = string.Format(CultureInfo.InvariantCulture, Resources.Strings.RepositoryCloningFailed + PathHelper.NewLine + "{0} '{1}'",
+          string message = string.Format(CultureInfo.InvariantCulture, Resources.Strings.RepositoryCloningFailed + Environment.NewLine + "{0} '{1}'",
             Resources.Strings.FolderPathNotExist, this.Editable.Repository.WorkingDirectory);
           MessageWindow.Show(message, MessageIconType.Error);
           return false;
@@ -790,7 +790,7 @@ namespace Devart.ReviewAssistant
       ChooseFilesDialog dialog = DialogHelper.PerformWithWaitCursor(() =>
           {
             IFileProvider provider = null;
-            if (this.Editable.Repository.Info.Type == RepositoryType.LocalFolder)
+            if (this.Editable.Repository.Info.Type == RepositoryType.None)
             {
               provider = new LocalFileProvider(this.Editable.Repository.WorkingDirectory);
             }
@@ -820,7 +820,7 @@ namespace Devart.ReviewAssistant
           return false;
         }
 
-        if (preselectCommittedFiles && this.Editable.Repository.Info.Type != RepositoryType.LocalFolder)
+        if (preselectCommittedFiles && this.Editable.Repository.Info.Type != RepositoryType.None)
         {
           using (var connection = VCConnectionFactory.CreateConnection(this.Editable.Repository))
           {
@@ -849,7 +849,7 @@ namespace Devart.ReviewAssistant
           {
             Id = GuidHelper.NewGuid(),
             ReviewEdition = this.EndEdition,
-            Operation = FileItemOperation.Add,
+            Operation = FileItemOperation.Added,
             RelativePath = file,
             RowInfo = RowInfo.Now,
           };
@@ -968,12 +968,12 @@ namespace Devart.ReviewAssistant
 
         parameters.OnApply = changeSet =>
           {
-            if (this.Editable.Repository.Info.Type == RepositoryType.TFVC)
+            if (this.Editable.Repository.Info.Type == RepositoryType.TFS)
             {
               string canceledServer = this.Editable.Repository.Info.Host;
               List<Repository> tfsRepositories = this.Editable.Review.Project.Repositories.Where(p =>
                   {
-                    return !p.IsDeleted && p.Info.Type == RepositoryType.TFVC && p.Info.Host.Equals(canceledServer, StringComparison.InvariantCultureIgnoreCase);
+                    return !p.IsDeleted && p.Info.Type == RepositoryType.TFS && p.Info.Host.Equals(canceledServer, StringComparison.InvariantCultureIgnoreCase);
                   }).ToList();
               var dictionary = changeSet.SplitByRepositories(this.Editable.RepositoryId, tfsRepositories);
               if (dictionary.Count > 1 || !dictionary.ContainsKey(this.Editable.RepositoryId))
@@ -1292,7 +1292,7 @@ namespace Devart.ReviewAssistant
 
       this.ExpandSection();
 
-      if (Editable.Repository.Info.Type == RepositoryType.TFVC)
+      if (Editable.Repository.Info.Type == RepositoryType.TFS)
       {
         Review.WorkItems.RefreshWorkItems();
         Review.WorkItems.ShowRelatedWorkItems = true;

@@ -468,10 +468,10 @@ namespace Devart.ReviewAssistant
                     int vsVerion = GlobalServiceProvider.GetService<IResourceManager>().GetVsVersion();
 
                     // Comments can be highlighted inside the diff only with integrated CodeCompare
-                    // or the DiffService with a VS version above 10.
+                    // or with CodeCompare shown in the IDE's own diff window (VS version above 10).
                     bool codeCompareIntegrated =
                         ((ReviewAssistantOptions.Instance.DiffToolOptions.ComparisonType == DiffToolOptions.ComparerType.CodeCompare && InstallInfoHelper.IsCodeCompareIntegrated()) ||
-                         (ReviewAssistantOptions.Instance.DiffToolOptions.ComparisonType == DiffToolOptions.ComparerType.DiffService && vsVerion > 10));
+                         (ReviewAssistantOptions.Instance.DiffToolOptions.ComparisonType == DiffToolOptions.ComparerType.CodeCompare && vsVerion > 10));
 
                     ICommentHighlighter commentHighlighter = GlobalServiceProvider.GetService<ICommentHighlighter>();
 
@@ -701,7 +701,7 @@ namespace Devart.ReviewAssistant
 
             // Falls back to the raw revision id when the connection is absent or the lookup does
             // not succeed.
-            return (displayRevisionIdResult.ResultType == VCOperationResultType.Succeeded) ? RevisionDisplayHelper.GetRevisionStr(displayRevisionIdResult.Value) : revisionId;
+            return (displayRevisionIdResult.ResultType == VCOperationResultType.Success) ? RevisionDisplayHelper.GetRevisionStr(displayRevisionIdResult.Value) : revisionId;
         }
 
         private void MarkFilesAsRead(object[] args)
