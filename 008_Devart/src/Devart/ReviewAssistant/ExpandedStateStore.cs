@@ -21,6 +21,7 @@ namespace Devart.ReviewAssistant
     {
         private static readonly ExpandedStateStore instance = new ExpandedStateStore();
         private readonly Dictionary<KeyValuePair<Guid, ReviewViewEntityType>, bool> states = new Dictionary<KeyValuePair<Guid, ReviewViewEntityType>, bool>();
+        private readonly Dictionary<Guid, Tuple<int, int>> selectedRanges = new Dictionary<Guid, Tuple<int, int>>();
 
         private ExpandedStateStore()
         {
@@ -46,6 +47,20 @@ namespace Devart.ReviewAssistant
         public void SetExpanded(Guid id, ReviewViewEntityType entityType, bool expanded)
         {
             states[new KeyValuePair<Guid, ReviewViewEntityType>(id, entityType)] = expanded;
+        }
+
+        /// <summary>
+        /// The editions a review repository was left showing; (-1, -1) when none were chosen.
+        /// </summary>
+        public Tuple<int, int> GetSelectedRange(Guid reviewRepositoryId)
+        {
+            Tuple<int, int> range;
+            return selectedRanges.TryGetValue(reviewRepositoryId, out range) ? range : Tuple.Create(-1, -1);
+        }
+
+        public void SetSelectedRange(Guid reviewRepositoryId, int leftPosition, int rightPosition)
+        {
+            selectedRanges[reviewRepositoryId] = Tuple.Create(leftPosition, rightPosition);
         }
     }
 }

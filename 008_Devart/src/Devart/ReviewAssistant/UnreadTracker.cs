@@ -283,6 +283,13 @@ namespace Devart.ReviewAssistant
                 tracker.OnChanged(key.ReviewRepositoryId);
             }
 
+            public void MarkAsUnread(FileItem fileItem)
+            {
+                FileItemKey key = GetKey(fileItem);
+                Options.FileItems.RemoveValue(key);
+                tracker.OnChanged(key.ReviewRepositoryId);
+            }
+
             public void SynchronizeReadState(FileItemKey key, FileItemStamp stamp)
             {
                 tracker.Synchronize(Options.FileItems, key, stamp, (local, received) => local.EditionNo > received.EditionNo);
