@@ -95,10 +95,75 @@ namespace Devart.Common
 			[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 14)]
 			public string cAlternateFileName;
 		}
+
+		public enum TOKEN_INFORMATION_CLASS
+		{
+			TokenElevationType = 18,
+			TokenElevation = 20,
+		}
+
+		public enum TOKEN_ELEVATION_TYPE
+		{
+			TokenElevationTypeDefault = 1,
+			TokenElevationTypeFull,
+			TokenElevationTypeLimited,
+		}
+
+		[StructLayout(LayoutKind.Sequential)]
+		public struct TOKEN_ELEVATION
+		{
+			public uint TokenIsElevated;
+		}
+
+		[StructLayout(LayoutKind.Sequential)]
+		public struct SYSTEMINFO
+		{
+			public ushort wProcessorArchitecture;
+			public ushort wReserved;
+			public uint dwPageSize;
+			public IntPtr lpMinimumApplicationAddress;
+			public IntPtr lpMaximumApplicationAddress;
+			public UIntPtr dwActiveProcessorMask;
+			public uint dwNumberOfProcessors;
+			public uint dwProcessorType;
+			public uint dwAllocationGranularity;
+			public ushort wProcessorLevel;
+			public ushort wProcessorRevision;
+		}
+
+		[StructLayout(LayoutKind.Sequential)]
+		public struct MEMORYSTATUSEX
+		{
+			public uint dwLength;
+			public uint dwMemoryLoad;
+			public ulong ullTotalPhys;
+			public ulong ullAvailPhys;
+			public ulong ullTotalPageFile;
+			public ulong ullAvailPageFile;
+			public ulong ullTotalVirtual;
+			public ulong ullAvailVirtual;
+			public ulong ullAvailExtendedVirtual;
+		}
+
+		/// <summary>
+		/// The 32-bit layout; GlobalMemoryStatusEx replaces it on every system since Windows 2000.
+		/// </summary>
+		[StructLayout(LayoutKind.Sequential)]
+		public struct MEMORYSTATUS
+		{
+			public uint dwLength;
+			public uint dwMemoryLoad;
+			public uint dwTotalPhys;
+			public uint dwAvailPhys;
+			public uint dwTotalPageFile;
+			public uint dwAvailPageFile;
+			public uint dwTotalVirtual;
+			public uint dwAvailVirtual;
+		}
 	}
 
 	/// <summary>
-	/// Win32 entry points of user32 and kernel32; they exist on Windows only.
+	/// Win32 entry points of user32, kernel32, advapi32 and psapi; they exist on Windows only.
 	/// </summary>
 	public static class UnsafeNativeMethods
 	{
@@ -219,6 +284,36 @@ namespace Devart.Common
 
 		[DllImport("gdi32.dll")]
 		public static extern int GetDeviceCaps(IntPtr hdc, int nIndex);
+
+		[DllImport("kernel32.dll")]
+		public static extern IntPtr GetCurrentProcess();
+
+		[DllImport("kernel32.dll", SetLastError = true)]
+		public static extern bool TerminateProcess(IntPtr hProcess, uint uExitCode);
+
+		[DllImport("advapi32.dll", SetLastError = true)]
+		public static extern bool OpenProcessToken(IntPtr processHandle, uint desiredAccess, out IntPtr tokenHandle);
+
+		[DllImport("advapi32.dll", SetLastError = true)]
+		public static extern bool GetTokenInformation(IntPtr tokenHandle, NativeMethods.TOKEN_INFORMATION_CLASS tokenInformationClass, IntPtr tokenInformation, uint tokenInformationLength, out uint returnLength);
+
+		[DllImport("kernel32.dll", SetLastError = true)]
+		public static extern bool IsWow64Process(IntPtr hProcess, ref bool wow64Process);
+
+		[DllImport("kernel32.dll")]
+		public static extern void GetNativeSystemInfo(ref NativeMethods.SYSTEMINFO lpSystemInfo);
+
+		[DllImport("kernel32.dll")]
+		public static extern void GetSystemInfo(ref NativeMethods.SYSTEMINFO lpSystemInfo);
+
+		[DllImport("kernel32.dll", SetLastError = true)]
+		public static extern bool GlobalMemoryStatusEx(ref NativeMethods.MEMORYSTATUSEX lpBuffer);
+
+		[DllImport("kernel32.dll")]
+		public static extern void GlobalMemoryStatus(ref NativeMethods.MEMORYSTATUS lpBuffer);
+
+		[DllImport("psapi.dll", SetLastError = true)]
+		public static extern bool EnumProcesses(uint[] processIds, uint size, out uint bytesReturned);
 	}
 
 	/// <summary>

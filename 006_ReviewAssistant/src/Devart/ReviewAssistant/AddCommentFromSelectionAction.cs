@@ -199,7 +199,7 @@ namespace Devart.ReviewAssistant
           var projectFilter = ReviewAssistantOptions.Instance.FilterOptions.ProjectFilter;
           Models.Project singleProj = null;
 
-          if (projectFilter.FilterType == ProjectFilterType.Selected)
+          if (projectFilter.FilterType == ProjectFilterType.Specified)
           {
             var item = Storage.Instance.Projects.GetItemById(projectFilter.ProjectId);
             if (isMatchingProject(item))
@@ -472,7 +472,7 @@ namespace Devart.ReviewAssistant
             if (vc != null)
             {
               var revResult = vc.GetCurrentRevision(fileItemPath.AbsoluteFilePath);
-              if (revResult.ResultType != VCOperationResultType.Successful)
+              if (revResult.ResultType != VCOperationResultType.Success)
               {
                 return false;
               }

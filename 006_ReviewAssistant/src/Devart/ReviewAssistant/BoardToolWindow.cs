@@ -25,6 +25,14 @@ namespace Devart.ReviewAssistant
     private static Func<Control> viewProvider = 
       () => BoardControl.GetInstance(true);
 
+    public BoardToolWindow()
+      : base(Strings.BoardWindowCaption, 0, typeof(BoardToolWindow).GUID.ToString(), viewProvider)
+    {
+      // Navigating to a comment or a review brings the board to the front.
+      EventAggregator.Instance.NavigateToComment += new ParamEventHandler<Comment>(Instance_NavigateToComment);
+      EventAggregator.Instance.NavigateToReview += new ParamEventHandler<Review>(Instance_NavigateToReview);
+    }
+
     protected override void Dispose(bool disposing)
     {
       // Handlers are detached before base disposal, so the aggregator no longer calls into a

@@ -197,12 +197,12 @@ namespace Devart.ReviewAssistant
 
         public string GetCommentTagBorderStyle(Comment comment)
         {
-            if (comment.HasDefect && comment.Status == CommentStatus.Active)
+            if (comment.HasDefect && comment.Status == CommentStatus.Open)
             {
                 return Style.defectCommentBorder;
             }
 
-            if (comment.Status == CommentStatus.Resolved)
+            if (comment.Status == CommentStatus.Fixed)
             {
                 return Style.resolvedCommentBorder;
             }
@@ -291,7 +291,7 @@ namespace Devart.ReviewAssistant
                             }
                             catch (Exception ex)
                             {
-                                Tracer.WriteException(ex);
+                                Tracer.WriteError(ex);
                             }
                             finally
                             {
@@ -541,11 +541,11 @@ namespace Devart.ReviewAssistant
                 throw new ArgumentNullException(Name.comment);
             }
 
-            // Closed comments get a marker only while the filter shows resolved comments.
+            // Closed comments get a marker only while the filter shows the archive.
             if (comment.Status == CommentStatus.Closed)
             {
                 DataFilterType filter = ViewOptions.Instance.FilterOptions.FilterType;
-                if (filter != DataFilterType.ResolvedComments && filter != DataFilterType.MyResolvedComments && filter != DataFilterType.UserResolvedComments)
+                if (filter != DataFilterType.AllClosed && filter != DataFilterType.MyClosed && filter != DataFilterType.RecentlyClosed)
                 {
                     return;
                 }
@@ -743,7 +743,7 @@ namespace Devart.ReviewAssistant
         {
             // Any add, removal or change reloads every marker; only the first added comment that
             // falls in this file is highlighted.
-            if (e.HasChanges(ItemChangeType.Added, ItemChangeType.Removed, ItemChangeType.Modified))
+            if (e.HasChanges(ItemChangeType.Added, ItemChangeType.Removed, ItemChangeType.Changed))
             {
                 this.Load();
                 foreach (ItemChange<Comment> item in e.Changes)
@@ -830,7 +830,7 @@ namespace Devart.ReviewAssistant
                 }
                 else
                 {
-                    Tracer.WriteException(ex);
+                    Tracer.WriteError(ex);
                 }
             }
         }

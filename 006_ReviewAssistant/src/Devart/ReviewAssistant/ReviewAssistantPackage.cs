@@ -75,8 +75,8 @@ namespace Devart.ReviewAssistant
         public static void AssociateRepositoryFile(string sourceControl
             , string filePath, string repositoryFilePath, string revisionId)
         {
-            RepositoryType repositoryType = RepositoryType.Unknown;
-            // Maps the provider text to a repository type; an unlisted value stays Unknown and is
+            RepositoryType repositoryType = RepositoryType.None;
+            // Maps the provider text to a repository type; an unlisted value stays None and is
             // still passed on.
             switch (sourceControl)
             {
@@ -86,19 +86,19 @@ namespace Devart.ReviewAssistant
                     break;
                 case "Microsoft.VisualStudio.TeamFoundation.SourceControl.CheckInPage_Subversion":
                 case "Subversion":
-                    repositoryType = RepositoryType.Subversion;
+                    repositoryType = RepositoryType.SVN;
                     break;
                 case "2884b87d-7be1-4d17-8480-4750a74aa369": // Mercurial
                     repositoryType = RepositoryType.Mercurial;
                     break;
                 case "Microsoft.VisualStudio.TeamFoundation.VersionControl.PendingChangesEnv":
                 case "Microsoft.VisualStudio.TeamFoundation.VersionControl.TeamExplorerPendingChangesEnv":
-                    repositoryType = RepositoryType.TFServer;
+                    repositoryType = RepositoryType.TFS;
                     break;
-                // These strings mean Git on the server, kept apart from local Git.
+                // These strings mean Git on the server, which is handled as Git.
                 case "Microsoft.VisualStudio.TeamFoundation.VersionControl.BisSccCheckoutEnv": // TFS Git
                 case "GitAnalyzer":
-                    repositoryType = RepositoryType.GitServer;
+                    repositoryType = RepositoryType.Git;
                     break;
             }
 
@@ -176,6 +176,7 @@ namespace Devart.ReviewAssistant
             // The service exists only if Initialize got past hidden mode without failing.
             if (service != null)
             {
+                ((IDisposable)service).Dispose();
                 UninitializeService();
                 service = null; 
             }

@@ -80,12 +80,15 @@ namespace Devart.ReviewAssistant
         GlobalServiceProvider.AddService<IOperationFailedProvider>(new VsOperationFailedProvider());
 
         GlobalServiceProvider.AddService<IToolWindowManager>(VsToolWindowManager.Instance);
+        // The options tab the code opens by its control type (AddMembersDialog) lives in the options window.
+        VsToolWindowManager.Instance.RegisterToolWindow(typeof(UsersControl), typeof(OptionsToolWindow));
         GlobalServiceProvider.AddService<IDocumentObserver>(EditorServices.GetInstance());
         GlobalServiceProvider.AddService<IDiffExecutor>(VsDiffExecutor.Instance);
         GlobalServiceProvider.AddService<IBarManager>(VsBarManager.Instance);
         GlobalServiceProvider.AddService<IResourceManager>(VsResourceManager.Instance);
         GlobalServiceProvider.AddService<ICommentHighlighter>(new VsCommentHighlighter());
         GlobalServiceProvider.AddService<ReviewStateService>(new ReviewStateService());
+        GlobalServiceProvider.GetService<ReviewStateService>().Start();
         GlobalServiceProvider.AddService<IReportManager>(new VsReportManager());
 
         AppCloseListener.InitializeListener();
@@ -176,13 +179,13 @@ namespace Devart.ReviewAssistant
             if (operationResult.Status == OperationResultStatus.UrlIsNotSet || e.Param.IsSilentMode)
               return;
 
-            if (operationResult.Status != OperationResultStatus.PasswordIsNotSet)
+            if (operationResult.Status != OperationResultStatus.EmptyUserPassword)
             {
               ProcessSuccessResponce(string.Format(
                 CultureInfo.InvariantCulture, @"{0}: {1}", Strings.Panel_LastOperationError, EnumDescription.GetText(operationResult.Status)));
             }
 
-            if (operationResult.Status == OperationResultStatus.PasswordIsNotSet)
+            if (operationResult.Status == OperationResultStatus.EmptyUserPassword)
             {
               var view = new SetPasswordDialog();
               bool? result = DialogHelper.ShowDialog(view, false);
@@ -328,7 +331,7 @@ namespace Devart.ReviewAssistant
       {
         // ReviewAssistant.Framework assembly loading by dll file name and version.
         string[] parts = args.Name.Split(new[] { "," }, StringSplitOptions.RemoveEmptyEntries);
-        string frameworkFileName = searchFolder + parts[0] + ".dll";
+        string frameworkFileName = Path.Combine(searchFolder, parts[0] + ".dll");
         // The version check applies only when the requested name has more than the simple name. In
         // that case both the file version and the loaded full name must match, or null is
         // returned.
@@ -360,7 +363,7 @@ namespace Devart.ReviewAssistant
       if (e is CommunicationException || e is TimeoutException || e is UriFormatException ||
           (e is ArgumentException && ((ArgumentException)e).ParamName == "address"))
       {
-        result = new OperationResult(OperationResultStatus.InvalidConnectionSettings, e.Message);
+        result = new OperationResult(OperationResultStatus.CommunicationError, e.Message);
       }
       else if (e is OperationResultException)
       {
@@ -391,7 +394,7 @@ namespace Devart.ReviewAssistant
                        + "Traceback:" + Environment.NewLine;
           }
 
-          return new OperationResult(OperationResultStatus.InvalidConnectionSettings, message);
+          return new OperationResult(OperationResultStatus.CommunicationError, message);
         }
 
         ex = ex.InnerException;
@@ -461,7 +464,7 @@ namespace Devart.ReviewAssistant
       // Other repository types keep the client path the connection already has.
       switch (connection.RepositoryInfo.Type)
       {
-        case RepositoryType.Subversion:
+        case RepositoryType.SVN:
           connection.CommandLineClientFullPath = ReviewAssistantOptions.Instance.VersionControlOptions.SubversionPath;
           break;
         case RepositoryType.Git:

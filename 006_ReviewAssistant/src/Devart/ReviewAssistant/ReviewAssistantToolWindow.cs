@@ -25,8 +25,11 @@ namespace Devart.ReviewAssistant {
     /// </summary>
     private const int CommandNotSupported = unchecked((int)0x80040100);
 
+    private readonly Func<Control> createControl;
+
     public ReviewAssistantToolWindow(string caption, int bitmapIndex, string toolWindowId, Func<Control> createControl)
       : base(null) {
+      this.createControl = createControl;
       try {
         Caption = caption;
 
@@ -42,7 +45,7 @@ namespace Devart.ReviewAssistant {
         BitmapIndex = bitmapIndex;
 
         try {
-          Control content = createControl();
+          Control content = InitializeControl();
           // Scroll tracking is attached on Loaded so it only runs once the control is in the
           // visual tree.
           content.Loaded += (sender, e) => MouseScrollHelper.Track((UIElement)sender, toolWindowId);
@@ -123,6 +126,13 @@ namespace Devart.ReviewAssistant {
       catch (Exception ex) {
         VsOperationFailedProvider.HandleException(ex);
       }
+    }
+
+    /// <summary>
+    /// Makes the window's content: by default with the function the constructor was given.
+    /// </summary>
+    protected virtual Control InitializeControl() {
+      return createControl();
     }
 
     protected virtual bool Cancel(bool perform) {

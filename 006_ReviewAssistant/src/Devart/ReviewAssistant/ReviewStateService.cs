@@ -2,6 +2,7 @@ namespace Devart.ReviewAssistant
 {
   using System;
   using System.ComponentModel.Design;
+  using Devart.Common;
   using EnvDTE;
   using Microsoft.VisualStudio;
   using Microsoft.VisualStudio.Shell;
@@ -148,6 +149,21 @@ namespace Devart.ReviewAssistant
     }
 
     /// <summary>
+    /// Brings the marker items in line with the editor background before a comment is highlighted:
+    /// starts tracking on the first call, later calls read the background again.
+    /// </summary>
+    internal void Reset()
+    {
+      if (!this.initialized)
+      {
+        this.Start();
+        return;
+      }
+
+      this.UpdateCommentItemData();
+    }
+
+    /// <summary>
     /// Update comment item data.
     /// </summary>
     private void UpdateCommentItemData()
@@ -228,7 +244,7 @@ namespace Devart.ReviewAssistant
       }
       catch (Exception ex)
       {
-        Tracer.WriteException(ex);
+        Tracer.WriteError(ex);
       }
     }
 

@@ -306,7 +306,7 @@ namespace Devart.ReviewAssistant {
       if ((docFrame == null) || (GetDocumentParentHwnd(docFrame) == IntPtr.Zero)) {
         return null;
       }
-      return GetDocumentFrameProperty(docFrame, (int)__VSFPROPID.VSFPROPID_ParentFrame, false) as IVsWindowFrame;
+      return GetDocumentFrameProperty(docFrame, (int)__VSFPROPID2.VSFPROPID_ParentFrame, false) as IVsWindowFrame;
     }
 
     public static IntPtr GetDocumentParentHwnd(IVsWindowFrame docFrame) {
@@ -314,7 +314,7 @@ namespace Devart.ReviewAssistant {
         return IntPtr.Zero;
       }
       // The handle is read as Int32. A failed read converts to 0, which gives IntPtr.Zero.
-      return new IntPtr(Convert.ToInt32(GetDocumentFrameProperty(docFrame, (int)__VSFPROPID.VSFPROPID_ParentHwnd, false)));
+      return new IntPtr(Convert.ToInt32(GetDocumentFrameProperty(docFrame, (int)__VSFPROPID2.VSFPROPID_ParentHwnd, false)));
     }
 
     public static IVsCodeWindow GetCodeWindow(IVsWindowFrame docFrame) {
@@ -399,7 +399,7 @@ namespace Devart.ReviewAssistant {
     }
 
     public static bool SetDocumentParentFrame(IVsWindowFrame childFrame, IVsWindowFrame parentFrame, bool isThrowException) {
-      return SetDocumentFrameProperty(childFrame, (int)__VSFPROPID.VSFPROPID_ParentFrame, parentFrame, isThrowException);
+      return SetDocumentFrameProperty(childFrame, (int)__VSFPROPID2.VSFPROPID_ParentFrame, parentFrame, isThrowException);
     }
 
     public static bool SetDocumentParentHwnd(IVsWindowFrame childFrame, IntPtr hwnd) {
@@ -407,7 +407,7 @@ namespace Devart.ReviewAssistant {
     }
 
     public static bool SetDocumentParentHwnd(IVsWindowFrame childFrame, IntPtr hwnd, bool isThrowException) {
-      return SetDocumentFrameProperty(childFrame, (int)__VSFPROPID.VSFPROPID_ParentHwnd, hwnd, isThrowException);
+      return SetDocumentFrameProperty(childFrame, (int)__VSFPROPID2.VSFPROPID_ParentHwnd, hwnd, isThrowException);
     }
 
     public static bool SetDocumentViewHelper(IVsWindowFrame docFrame, object viewHelper) {
@@ -433,7 +433,7 @@ namespace Devart.ReviewAssistant {
 
     /// <returns>Returns "true" otherwise "false" if action was failed</returns>
     public static bool SetUIHierarchyIsNewUnsavedItem(IVsUIHierarchy pUIHier, uint itemID, bool isNew, bool isThrowException) {
-      return SetUIHierarchyProperty(pUIHier, itemID, (int)__VSHPROPID2.VSHPROPID_IsNewUnsavedItem, isNew, isThrowException);
+      return SetUIHierarchyProperty(pUIHier, itemID, (int)__VSHPROPID.VSHPROPID_IsNewUnsavedItem, isNew, isThrowException);
     }
 
     /// <summary>
@@ -472,7 +472,7 @@ namespace Devart.ReviewAssistant {
     }
 
     public static bool SetUIHierarchyOnlyItemCaptionShowing(IVsUIHierarchy pUIHier, uint itemID, bool value, bool isThrowException) {
-      return SetUIHierarchyProperty(pUIHier, itemID, (int)__VSHPROPID2.VSHPROPID_OnlyItemCaptionShowing, value, isThrowException);
+      return SetUIHierarchyProperty(pUIHier, itemID, (int)__VSHPROPID.VSHPROPID_ShowOnlyItemCaption, value, isThrowException);
     }
 
     /// <param name="text">Specifies the description of command.
@@ -631,7 +631,7 @@ namespace Devart.ReviewAssistant {
       uint itemIdx;
 
       if (IsFileOpen(fileName, out vsHierarchy, out itemIdx) && vsHierarchy != null) {
-        object isNew = GetUIHierarchyProperty(vsHierarchy, itemIdx, (int)__VSHPROPID2.VSHPROPID_IsNewUnsavedItem);
+        object isNew = GetUIHierarchyProperty(vsHierarchy, itemIdx, (int)__VSHPROPID.VSHPROPID_IsNewUnsavedItem);
         return (isNew is bool) && ((bool)isNew);
       }
       return false;
@@ -1127,7 +1127,7 @@ namespace Devart.ReviewAssistant {
             }
           }
         } catch (Exception ex) {
-          Tracer.WriteException(ex);
+          Tracer.WriteError(ex);
           return null;
         }
         return null;

@@ -95,7 +95,7 @@ namespace Devart.ReviewAssistant
 
 		public static void TraceException(Exception exception)
 		{
-			Tracer.WriteException(exception);
+			Tracer.WriteError(exception);
 		}
 
 		public static void HandleException(Exception ex)
@@ -745,7 +745,7 @@ Please, send this information to support manually
 				}
 				catch (Win32Exception ex)
 				{
-					Tracer.WriteException(ex);
+					Tracer.WriteError(ex);
 				}
 			}
 
@@ -765,7 +765,7 @@ Please, send this information to support manually
 				}
 				catch (Win32Exception ex)
 				{
-					Tracer.WriteException(ex);
+					Tracer.WriteError(ex);
 					processes.RemoveAt(idx);
 				}
 			}

@@ -31,7 +31,7 @@ namespace Devart.ReviewAssistant
 				{
 					try
 					{
-						Properties propertiesOptions = DTE2.Properties[category, page];
+						EnvDTE.Properties propertiesOptions = DTE2.Properties[category, page];
 						if (propertiesOptions.Count > 0)
 						{
 							prop = propertiesOptions.Item(propertyName);

@@ -7,7 +7,6 @@ namespace Devart.ReviewAssistant
 
 	using Microsoft.VisualStudio.Shell.Interop;
 
-	using Devart.ReviewAssistant.Resources;
 	using Devart.ReviewAssistant.Utils;
 	using Devart.ReviewAssistant.View;
 

@@ -35,7 +35,7 @@ namespace Devart.ReviewAssistant.View {
       this.markerButton = new ImageButton {
         Width = 16,
         Height = 16,
-        Style = ResourceHelper.CommonStyles["BaseImageButtonStyle"] as Style,
+        Style = ResourceHelper.CommonStyles["BaseImageButtonStyle"] as System.Windows.Style,
         Focusable = false
       };
 
@@ -77,8 +77,8 @@ namespace Devart.ReviewAssistant.View {
     /// defect shows fixed. An empty array yields the normal icon.
     /// </summary>
     public string GetImageKey() {
-      int fixedCount = this.comments.Count(i => i.StatusValue != CommentStatus.Normal);
-      int defectCount = this.comments.Count(i => i.HasDefect && i.StatusValue == CommentStatus.Normal);
+      int fixedCount = this.comments.Count(i => i.StatusValue != CommentStatus.Open);
+      int defectCount = this.comments.Count(i => i.HasDefect && i.StatusValue == CommentStatus.Open);
 
       if (this.comments.Length > 1) {
         if (this.comments.Length == fixedCount) {
