@@ -2,9 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Devart.Common;
+using Devart.ReviewAssistant;
+using Devart.ReviewAssistant.Common;
 using Devart.ReviewAssistant.Models;
 using Devart.ReviewAssistant.Store;
+using Devart.ReviewAssistant.TeamFoundation;
+using Devart.ReviewAssistant.VersionControl;
 using Xunit;
 
 namespace ReviewAssistant.Tests
@@ -20,6 +25,40 @@ namespace ReviewAssistant.Tests
 		public TeamFoundationTests(ApiTests.StandInServer standIn)
 		{
 			url = standIn.Url;
+		}
+
+		[Fact]
+		public void FactoryGivesATfsConnectionWhoseFailedSignInReachesTheLoginPrompt()
+		{
+			var info = new RepositoryInfo { Type = RepositoryType.TFS, Host = "http://127.0.0.1:8080/tfs/DefaultCollection", RemoteDirectory = "$/Compiler" };
+			using (VCConnection connection = VCConnectionFactory.CreateConnection(info, null))
+			{
+				Assert.IsType<TfsConnection>(connection);
+				var errors = new List<string>();
+				connection.CredentialsRequired += (sender, e) =>
+				{
+					// The first failure is retried without a prompt; the user cancels the next one.
+					if (!string.IsNullOrEmpty(e.PreviousLogOnError))
+					{
+						errors.Add(e.PreviousLogOnError);
+						e.Cancel = true;
+					}
+				};
+
+				VCOperationResult<VCRevision[]> result = connection.GetRevisions(new VCRevisionsFilter(string.Empty));
+
+				Assert.Equal(VCOperationResultType.Canceled, result.ResultType);
+				Assert.Equal("Failed to authenticate with the server http://127.0.0.1:8080/tfs/DefaultCollection: TFS is not available here", errors.Single());
+			}
+		}
+
+		[Fact]
+		public void VisualStudioIntegrationIsTheTfsOneWhosePickerCannotOpenHere()
+		{
+			var error = Assert.Throws<TargetInvocationException>(() => IntegrationFactory.CreateIntegration(IntegrationSystem.VisualStudio));
+
+			Assert.IsType<NotSupportedException>(error.InnerException);
+			Assert.Contains("TfsIntegration..ctor", error.InnerException.StackTrace);
 		}
 
 		[Fact]
