@@ -13,6 +13,7 @@ namespace ReviewAssistant.Tests
 	/// The TFS side: the connection (011) on the TFS stand-in and the review cache (004) of the
 	/// check-in policy over the data of the stand-in server.
 	/// </summary>
+	[Collection("Storage")]
 	public class TeamFoundationTests : IClassFixture<ApiTests.StandInServer>
 	{
 		private readonly string url;
