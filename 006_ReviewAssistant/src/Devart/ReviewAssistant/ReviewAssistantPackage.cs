@@ -53,6 +53,9 @@ namespace Devart.ReviewAssistant
     [Guid("2612f0cc-a116-412b-bcb5-73a27d9ecb59")]
     [PackageRegistration(UseManagedResourcesOnly = true)]
     [ProvideAutoLoad("{ADFC4E64-0397-11D1-9F4E-00A0C911004F}")]
+    // The extension's folder is a binding path, so the assemblies loaded by name (the TFS integration,
+    // Devart.ReviewAssistant.VisualStudio.StandardVcs) and the check-in policy's references resolve from it.
+    [ProvideBindingPath]
     public sealed class ReviewAssistantPackage : Package
     {
         /// <summary>
