@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using Devart.ReviewAssistant;
-using Devart.ReviewAssistant.View.Framework.Behaviors;
 
 internal static class FocusRestorer
 {

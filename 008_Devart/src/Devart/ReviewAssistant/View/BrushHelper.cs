@@ -10,13 +10,13 @@ namespace Devart.ReviewAssistant.View
         /// Shared by the comment background converter and the status brushes below.
         /// </summary>
         public static readonly Color NormalCommentColor
-            = (Color)(ColorConverter.ConvertFromString("#f1c232"));
+            = (Color)(System.Windows.Media.ColorConverter.ConvertFromString("#f1c232"));
         public static readonly Color DefectCommentColor
-            = (Color)(ColorConverter.ConvertFromString("#cc0000"));
+            = (Color)(System.Windows.Media.ColorConverter.ConvertFromString("#cc0000"));
         public static readonly Color FixedCommentColor
-            = (Color)(ColorConverter.ConvertFromString("#67a41f"));
+            = (Color)(System.Windows.Media.ColorConverter.ConvertFromString("#67a41f"));
         public static readonly Color QuestionCommentColor
-            = (Color)(ColorConverter.ConvertFromString("#3d85c6"));
+            = (Color)(System.Windows.Media.ColorConverter.ConvertFromString("#3d85c6"));
 
         /// <summary>
         /// These brushes are shared static instances, so callers must not change them.

@@ -1,4 +1,5 @@
 using System;
+using Devart.Common;
 using Devart.ReviewAssistant.Common;
 using System.Windows.Data;
 using System.Windows.Media;
@@ -28,7 +29,8 @@ namespace Devart.ReviewAssistant.View
             if(factors.Length > 2)
                 hslColor.Luminosity *= factors[2];
             
-            return new SolidColorBrush(hslColor.ToColor());
+            System.Drawing.Color color = hslColor.ToColor();
+            return new SolidColorBrush(Color.FromArgb(color.A, color.R, color.G, color.B));
         }
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {

@@ -11,7 +11,6 @@ using Devart.ReviewAssistant.VersionControl;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Markup;
 using Devart.ReviewAssistant.Store;
-using Devart.ReviewAssistant.Actions;
 
 namespace Devart.ReviewAssistant.View
 {
@@ -19,7 +18,7 @@ namespace Devart.ReviewAssistant.View
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            var status = CommentStatusWithDefect.None;
+            var status = CommentStatusWithDefect.Open;
             // Accepts either the bare enum or its description wrapper; any other value falls back
             // to the normal-comment icon.
             if(value is CommentStatusWithDefect)
@@ -29,18 +28,18 @@ namespace Devart.ReviewAssistant.View
 
             switch(status)
             {
-                case CommentStatusWithDefect.BugCorrected:
+                case CommentStatusWithDefect.Fixed | CommentStatusWithDefect.HasDefect:
                     return Images.CommentBugFixedKey;
-                case CommentStatusWithDefect.BugClosed:
+                case CommentStatusWithDefect.Closed | CommentStatusWithDefect.HasDefect:
                     return Images.CommentBugClosedKey;
-                case CommentStatusWithDefect.BugOpen:
+                case CommentStatusWithDefect.Open | CommentStatusWithDefect.HasDefect:
                     return Images.CommentBugKey;
-                case CommentStatusWithDefect.Corrected:
+                case CommentStatusWithDefect.Fixed:
                     return Images.CommentNormalFixedKey;
                 case CommentStatusWithDefect.Closed:
                     return Images.CommentNormalClosedKey;
                 default:
-                    // None and any status not listed share the plain comment icon.
+                    // Open and any status not listed share the plain comment icon.
                     return Images.CommentNormalKey;
             }
         }

@@ -43,8 +43,8 @@ namespace Devart.ReviewAssistant.View
             var type = (CommentType)values[0];
             var status = (CommentStatus)values[1];
 
-            // Obsolete status takes precedence over the comment type.
-            if (status == CommentStatus.Obsolete)
+            // Closed status takes precedence over the comment type.
+            if (status == CommentStatus.Closed)
                 return Brushes.Gray;
 
             // Types with no case here get a transparent background.
@@ -57,7 +57,7 @@ namespace Devart.ReviewAssistant.View
                 case CommentType.Question:
                     color = BrushHelper.QuestionCommentColor;
                     break;
-                case CommentType.Normal:
+                case CommentType.Comment:
                     color = BrushHelper.NormalCommentColor;
                     break;
             }
