@@ -28,6 +28,11 @@ namespace Devart.ReviewAssistant.Store
 
         public StorageChangeContext StorageContext { get; private set; }
 
+        /// <summary>
+        /// Raised with the item when it is about to be added.
+        /// </summary>
+        public event ParamEventHandler<T> ItemAdding;
+
         public WeakEvent<EventHandler<ItemChangesEventArgs<T>>, ItemChangesEventArgs<T>> Changed
         {
             get { return changes.Changed; }
@@ -88,6 +93,8 @@ namespace Devart.ReviewAssistant.Store
 
         public void AddItem(T item)
         {
+            if (ItemAdding != null)
+                ItemAdding(this, ParamEventArgs.From(item));
             SetContext(item);
             addedItems.Add(item);
             changes.Add(new ItemChange<T>(item, ItemChangeType.Added));

@@ -28,7 +28,8 @@ namespace Devart.ReviewAssistant.Store
             LayoutOptions = new LayoutOptions();
             GeneralOptions = new GeneralOptions();
             RecentReviewersOptions = new RecentReviewersOptions();
-            foreach (ModelBase part in new ModelBase[] { ConnectionOptions, FilterOptions, UnreadOptions, ChooseRevisionDialogOptions, VersionControlOptions, DiffToolOptions, ReportOptions, LayoutOptions, GeneralOptions, RecentReviewersOptions })
+            RevisionFilterOptions = new RevisionFilterOptions();
+            foreach (ModelBase part in new ModelBase[] { ConnectionOptions, FilterOptions, UnreadOptions, ChooseRevisionDialogOptions, VersionControlOptions, DiffToolOptions, ReportOptions, LayoutOptions, GeneralOptions, RecentReviewersOptions, RevisionFilterOptions })
                 part.Changed.AddHandler(this, PartChanged);
         }
 
@@ -56,6 +57,8 @@ namespace Devart.ReviewAssistant.Store
         public GeneralOptions GeneralOptions { get; set; }
 
         public RecentReviewersOptions RecentReviewersOptions { get; set; }
+
+        public RevisionFilterOptions RevisionFilterOptions { get; set; }
 
         /// <summary>
         /// True while Load assigns the values read from the file.
@@ -97,6 +100,7 @@ namespace Devart.ReviewAssistant.Store
             LayoutOptions.Assign(obj.LayoutOptions);
             GeneralOptions.Assign(obj.GeneralOptions);
             RecentReviewersOptions.Assign(obj.RecentReviewersOptions);
+            RevisionFilterOptions.Assign(obj.RevisionFilterOptions);
         }
 
         private void PartChanged(object sender, EventArgs e)
@@ -129,6 +133,18 @@ namespace Devart.ReviewAssistant.Store
                 {
                     EndUpdate();
                 }
+            }
+        }
+
+        /// <summary>
+        /// The name of the one project the filter picks; null when it picks no single loaded project.
+        /// </summary>
+        public string ProjectName
+        {
+            get
+            {
+                Project project = projectFilter.FilterType == ProjectFilterType.Specified ? Storage.Instance.Projects.GetItemById(projectFilter.ProjectId) : null;
+                return project != null ? project.Name : null;
             }
         }
 

@@ -6,6 +6,7 @@ using System.ServiceModel;
 using Devart.Common;
 using Devart.ReviewAssistant.Contracts;
 using Devart.ReviewAssistant.Models;
+using Devart.ReviewAssistant.VersionControl;
 
 namespace Devart.ReviewAssistant.Store
 {
@@ -205,6 +206,18 @@ namespace Devart.ReviewAssistant.Store
             ReportData data = null;
             OperationResult result = Perform(true, (service, loginInfo) => service.GetReport(loginInfo, parameters, out data));
             return result.IsOk ? data : null;
+        }
+
+        /// <summary>
+        /// The review state of each of the revisions on the server, by revision id; null when the
+        /// server gave none.
+        /// </summary>
+        public Dictionary<string, RevisionInfo> GetRevisionsStatus(Guid repositoryId, VCRevision[] revisions)
+        {
+            Dictionary<string, RevisionInfo> status = null;
+            string[] ids = revisions.Select(revision => revision.Id).ToArray();
+            OperationResult result = Perform(true, (service, loginInfo) => service.GetRevisionsInformation(repositoryId, ids, null, out status));
+            return result.IsOk ? status : null;
         }
 
         public IList<string> GetAvailableDomains()

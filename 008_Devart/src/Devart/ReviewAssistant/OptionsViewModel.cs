@@ -1,3 +1,8 @@
+using System.Collections.Generic;
+using System.Linq;
+using Devart.ReviewAssistant.Models;
+using Devart.ReviewAssistant.Store;
+
 namespace Devart.ReviewAssistant
 {
     /// <summary>
@@ -10,6 +15,7 @@ namespace Devart.ReviewAssistant
         private DiffToolViewModel diffTool;
         private VersionControlViewModel versionControl;
         private UsersViewModel users;
+        private List<RepositoryViewModel> repositories;
 
         public AccountViewModel Account
         {
@@ -41,6 +47,28 @@ namespace Devart.ReviewAssistant
                     users.Update();
                 }
                 return users;
+            }
+        }
+
+        /// <summary>
+        /// The current project, whose users and repositories the options show.
+        /// </summary>
+        public Project Project
+        {
+            get { return Storage.Instance.CurrentProject; }
+        }
+
+        public IList<RepositoryViewModel> Repositories
+        {
+            get
+            {
+                if (repositories == null)
+                {
+                    repositories = Project == null
+                        ? new List<RepositoryViewModel>()
+                        : Project.Repositories.Select(r => new RepositoryViewModel(r)).ToList();
+                }
+                return repositories;
             }
         }
     }

@@ -9,6 +9,7 @@ using Devart.Common;
 using Devart.ReviewAssistant.Common;
 using Devart.ReviewAssistant.Contracts;
 using Devart.ReviewAssistant.Models;
+using Devart.ReviewAssistant.Resources;
 using Devart.ReviewAssistant.Store;
 using Devart.ReviewAssistant.VersionControl;
 using Application = System.Windows.Application;
@@ -143,8 +144,8 @@ namespace Devart.ReviewAssistant.View
             {
                 get
                 {
-                    if (RevisionChange.ChangeType == FileItemOperation.Delete) return Strings.ChangeDelete;
-                    if (RevisionChange.ChangeType == FileItemOperation.Add) return Strings.ChangeAdd;
+                    if (RevisionChange.ChangeType == FileItemOperation.Removed) return Strings.ChangeDelete;
+                    if (RevisionChange.ChangeType == FileItemOperation.Added) return Strings.ChangeAdd;
                     return Strings.ChangeEdit;
                 }
             }
@@ -556,7 +557,7 @@ namespace Devart.ReviewAssistant.View
                     {
                         VCOperationResult<VCRevisionChange[]> result = VCConnection.GetChanges(revisionSet.RevisionIds);
                         _operationResultType = result.ResultType;
-                        succeeded = result.ResultType == VCOperationResultType.Normal;
+                        succeeded = result.ResultType == VCOperationResultType.Success;
                         if (succeeded)
                         {
                             foreach (VCRevisionChange ch in result.Value)
@@ -693,7 +694,7 @@ namespace Devart.ReviewAssistant.View
             var branches = new List<string>();
             VCOperationResult<string[]> branchesResult = VCConnection.GetAllBranches();
             _operationResultType = branchesResult.ResultType;
-            bool returnResult = branchesResult.ResultType == VCOperationResultType.Normal;
+            bool returnResult = branchesResult.ResultType == VCOperationResultType.Success;
             if (returnResult)
             {
                 branches.AddRange(branchesResult.Value);
@@ -739,7 +740,7 @@ namespace Devart.ReviewAssistant.View
             {
                 _isRefreshingFromGrid = false;
             }
-            if (revisionsResult.ResultType != VCOperationResultType.Normal) return false;
+            if (revisionsResult.ResultType != VCOperationResultType.Success) return false;
             VCRevision[] revisions = revisionsResult.Value;
 
             Dictionary<string, RevisionInfo> status = Storage.Instance.GetRevisionsStatus(_repository.Id, revisions);
@@ -1036,9 +1037,9 @@ namespace Devart.ReviewAssistant.View
                     RefreshFiles(_addedFilesPaths.Count > 0);
                 }
             }
-            // A failure with an observable exception closes the dialog, but execution carries on
-            // through the rest of this handler.
-            if (_operationResultType == VCOperationResultType.ObservableExceptionOccurred)
+            // A failed operation, whose error the connection has shown, closes the dialog, but
+            // execution carries on through the rest of this handler.
+            if (_operationResultType == VCOperationResultType.CommonError)
             {
                 Close();
             }
@@ -1066,7 +1067,7 @@ namespace Devart.ReviewAssistant.View
                     {
                         try
                         {
-                            var presenter = PanelLocator.jt<System.Windows.Controls.Primitives.DataGridCellsPresenter>(lastRow);
+                            var presenter = PanelLocator.FindChild<System.Windows.Controls.Primitives.DataGridCellsPresenter>(lastRow);
                             var firstCell = presenter.ItemContainerGenerator.ContainerFromIndex(0) as DataGridCell;
                             if(firstCell != null)
                             {

@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using Devart.Common;
 using Devart.ReviewAssistant.Models;
-using Devart.ReviewAssistant.Store.ChangeContexts;
+using static Devart.ReviewAssistant.Store.ChangeContexts;
 
 namespace Devart.ReviewAssistant.View
 {

@@ -1,0 +1,33 @@
+using Devart.ReviewAssistant.Models;
+
+namespace Devart.ReviewAssistant
+{
+    /// <summary>
+    /// A repository of the current project as the options show it, with its working folder on
+    /// this computer.
+    /// </summary>
+    public class RepositoryViewModel : ViewModelBase
+    {
+        private readonly Repository repository;
+
+        public RepositoryViewModel(Repository repository)
+        {
+            this.repository = repository;
+        }
+
+        public Repository Repository
+        {
+            get { return repository; }
+        }
+
+        public string WorkingDirectory
+        {
+            get { return repository.WorkingDirectory; }
+            set
+            {
+                repository.WorkingDirectory = value;
+                OnPropertyChanged("WorkingDirectory");
+            }
+        }
+    }
+}
