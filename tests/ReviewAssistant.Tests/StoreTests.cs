@@ -156,6 +156,7 @@ namespace ReviewAssistant.Tests
 			options.UnreadOptions.BeginSynchonization();
 			options.UnreadOptions.Reviews.SetValue(review, new ItemReadState<DateTime> { Stamp = new DateTime(2024, 5, 1), ReadState = ReadState.IsRead });
 			options.UnreadOptions.EndSynchonization();
+			options.RevisionFilterOptions.GetAuthors(RepositoryType.Git).Add("bob");
 			string file = Path.GetTempFileName();
 
 			options.Save(file);
@@ -168,6 +169,7 @@ namespace ReviewAssistant.Tests
 			ItemReadState<DateTime> state;
 			Assert.True(loaded.UnreadOptions.Reviews.TryGetValue(review, out state));
 			Assert.Equal(ReadState.IsRead, state.ReadState);
+			Assert.Equal(new[] { "bob" }, loaded.RevisionFilterOptions.GetAuthors(RepositoryType.Git));
 		}
 	}
 }
