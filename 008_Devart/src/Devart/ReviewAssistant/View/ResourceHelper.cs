@@ -23,7 +23,7 @@ namespace Devart.ReviewAssistant.View
             {
                 dictionary = new ResourceDictionary
                 {
-                    Source = new Uri("/Devart.ReviewAssistant;component/src/Devart/ReviewAssistant/View/Resources/" + name + ".xaml", UriKind.Relative)
+                    Source = new Uri("pack://application:,,,/Devart.ReviewAssistant;component/src/Devart/ReviewAssistant/View/Resources/" + name + ".xaml")
                 };
                 dictionaries.Add(name, dictionary);
             }

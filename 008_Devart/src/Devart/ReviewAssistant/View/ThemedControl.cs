@@ -14,8 +14,12 @@ namespace Devart.ReviewAssistant.View
         protected ThemedControl()
         {
             Resources.MergedDictionaries.Add(ResourceManager.ResourceDictionary);
-            Loaded += (sender, e) => Initialize();
-            VSColorTheme.ThemeChanged += e => Initialize();
+            Loaded += (sender, e) =>
+            {
+                Initialize();
+                VSColorTheme.ThemeChanged += OnThemeChanged;
+            };
+            Unloaded += (sender, e) => VSColorTheme.ThemeChanged -= OnThemeChanged;
         }
 
         protected Brush MainBackgroundBrush
@@ -44,6 +48,11 @@ namespace Devart.ReviewAssistant.View
             ValidateEditorColors();
             ValidateListBoxItemColors();
             ValidateToolbarColors();
+        }
+
+        private void OnThemeChanged(ThemeChangedEventArgs e)
+        {
+            Initialize();
         }
 
         protected virtual void ValidateMainColors()
