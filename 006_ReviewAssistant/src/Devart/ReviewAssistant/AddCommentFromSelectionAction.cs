@@ -418,11 +418,13 @@ namespace Devart.ReviewAssistant
               // Yes remembers the document for this review. No switches the filter to the project.
               // Cancel aborts.
               operation = Resources.ActionShowReviewAddingPrompt;
-              var result = View.MessageWindow.ShowPromptYesNoCancel(
+              var result = View.MessageWindow.Show(
                 Resources.CommentActionAllAllow,
+                MessageIconType.Question,
                 string.Format(
                   Resources.CommentActionAllPromptMessageUseCurrent,
-                  Common.TextHelper.GetBriefText(allowedReview2.Title, 40)));
+                  Common.TextHelper.GetBriefText(allowedReview2.Title, 40)),
+                MessageBoxButton.YesNoCancel);
 
               if (result == MessageBoxResult.Cancel)
               {

@@ -19,8 +19,8 @@ namespace Devart.ReviewAssistant
     public const string ActionShowReviewAddingPrompt = "asking which review to use";
     public const string ActionSwitchToProject = "switching to the project";
 
-    public const string CommentActionAllAllow = "Add Comment";
-    public const string CommentActionAllPromptMessageUseCurrent = "The document is not in the review \"{0}\". Add the comment to this review anyway?\nChoose No to add it to the project instead.";
+    public const string CommentActionAllAllow = "The document is not in the review the board shows.";
+    public const string CommentActionAllPromptMessageUseCurrent = "Add the comment to the review \"{0}\" anyway? Choose No to add it to the project instead.";
     public const string CommentActionFail = "The comment cannot be added: an error occurred while {0}.";
     public const string CommentActionFileFail = "The comment cannot be added to the document ({0}): an error occurred while {1}.";
 

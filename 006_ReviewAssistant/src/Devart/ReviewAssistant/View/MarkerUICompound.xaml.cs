@@ -76,7 +76,7 @@ namespace Devart.ReviewAssistant.View {
     /// defect if any normal comment has a defect. A single comment that is both non-normal and a
     /// defect shows fixed. An empty array yields the normal icon.
     /// </summary>
-    public string GetImageKey() {
+    public object GetImageKey() {
       int fixedCount = this.comments.Count(i => i.StatusValue != CommentStatus.Open);
       int defectCount = this.comments.Count(i => i.HasDefect && i.StatusValue == CommentStatus.Open);
 
