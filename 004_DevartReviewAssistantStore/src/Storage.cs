@@ -231,9 +231,12 @@ namespace Devart.ReviewAssistant.Store
             return domains;
         }
 
+        /// <summary>
+        /// The new password comes encoded, as the password boxes and the connection options hold it.
+        /// </summary>
         public bool SetNewPassword(string userLogin, string newPassword)
         {
-            return Perform(true, (service, loginInfo) => service.SetNewPassword(userLogin, newPassword)).IsOk;
+            return Perform(true, (service, loginInfo) => service.SetNewPassword(userLogin, PasswordEncodeHelper.DecodePassword(newPassword))).IsOk;
         }
 
         #endregion
@@ -515,7 +518,8 @@ namespace Devart.ReviewAssistant.Store
             try
             {
                 IReviewAssistantService service = factory.CreateChannel();
-                var loginInfo = new LoginInfo { UserName = options.UserName, Password = options.Password };
+                // The options hold the password encoded, as the connection dialog's password box gives it.
+                var loginInfo = new LoginInfo { UserName = options.UserName, Password = PasswordEncodeHelper.DecodePassword(options.Password) };
                 BindingHelper.PerformServerOperation(address, () => { result = operation(service, loginInfo); });
                 ((IClientChannel)service).Close();
             }

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel.Design;
 using System.Collections.Generic;
 using System.Linq;
+using Devart.Common;
 using Devart.ReviewAssistant;
 using Devart.ReviewAssistant.Common;
 using Devart.ReviewAssistant.Models;
@@ -31,7 +32,7 @@ namespace ReviewAssistant.Tests
 			ConnectionOptions options = ReviewAssistantOptions.Instance.ConnectionOptions;
 			options.ServerUrl = url;
 			options.UserName = user;
-			options.Password = password;
+			options.Password = PasswordEncodeHelper.EncodePassword(password);
 			Storage.Instance.GetData(true);
 			return Storage.Instance;
 		}

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using Devart.Common;
 using Devart.ReviewAssistant;
 using Devart.ReviewAssistant.Common;
 using Devart.ReviewAssistant.Models;
@@ -102,7 +103,7 @@ namespace ReviewAssistant.Tests
 			ConnectionOptions options = ReviewAssistantOptions.Instance.ConnectionOptions;
 			options.ServerUrl = url;
 			options.UserName = "bob";
-			options.Password = "bob2";
+			options.Password = PasswordEncodeHelper.EncodePassword("bob2");
 			Storage storage = Storage.Instance;
 			storage.GetData(true);
 			Review review = storage.Reviews.Items.First(r => r.Title == "Parser fixes");

@@ -30,7 +30,7 @@ namespace ReviewAssistant.Tests
 			ConnectionOptions options = ReviewAssistantOptions.Instance.ConnectionOptions;
 			options.ServerUrl = url;
 			options.UserName = user;
-			options.Password = password;
+			options.Password = PasswordEncodeHelper.EncodePassword(password);
 			Storage.Instance.GetData(true);
 			return Storage.Instance;
 		}

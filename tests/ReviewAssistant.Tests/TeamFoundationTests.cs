@@ -68,7 +68,7 @@ namespace ReviewAssistant.Tests
 			ConnectionOptions options = ReviewAssistantOptions.Instance.ConnectionOptions;
 			options.ServerUrl = url;
 			options.UserName = "alice";
-			options.Password = "alice1";
+			options.Password = PasswordEncodeHelper.EncodePassword("alice1");
 			Storage.Instance.GetData(true);
 			Review review = Storage.Instance.Reviews.Items.First(r => r.Title == "Parser tests");
 			ReviewRepository reviewRepository = review.Repositories.Single();
