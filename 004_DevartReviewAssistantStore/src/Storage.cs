@@ -43,6 +43,7 @@ namespace Devart.ReviewAssistant.Store
             Updating = new WeakEvent<EventHandler<StorageChangeEventArgs>, StorageChangeEventArgs>(this);
             Updated = new WeakEvent<EventHandler<StorageChangeEventArgs>, StorageChangeEventArgs>(this);
             IsEmpty = true;
+            ReviewAssistantOptions.Instance.FilterOptions.Changed.AddHandler(this, FilterOptionsChanged);
         }
 
         public static Storage Instance
@@ -327,11 +328,24 @@ namespace Devart.ReviewAssistant.Store
                 list.Add(position);
             }
 
-            if (currentProject != null)
+            ProjectFilter projectFilter = ReviewAssistantOptions.Instance.FilterOptions.ProjectFilter;
+            if (projectFilter.FilterType == ProjectFilterType.Specified)
+                SetCurrentProject(Projects.GetItemById(projectFilter.ProjectId));
+            else if (currentProject != null)
                 SetCurrentProject(Projects.GetItemById(currentProject.Id));
             IsEmpty = CurrentUser == null;
             if (projectsLoaded != null)
                 projectsLoaded(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// The filters decide what is loaded, so a change of them outside the loading of the
+        /// options file loads the data again.
+        /// </summary>
+        private void FilterOptionsChanged(object sender, EventArgs e)
+        {
+            if (!ReviewAssistantOptions.Instance.IsLoading)
+                GetData(true);
         }
 
         private static Project LinkProject(ProjectInfo projectInfo)

@@ -146,6 +146,24 @@ namespace ReviewAssistant.Tests
 		}
 
 		[Fact]
+		public void ChangingTheProjectFilterLoadsThatProjectOnly()
+		{
+			Storage storage = LogIn("bob", "bob2");
+			Guid website = storage.Projects.Items.First(p => p.Name == "Website").Id;
+
+			ReviewAssistantOptions.Instance.FilterOptions.ProjectFilter = new ProjectFilter(website);
+			try
+			{
+				Assert.Equal(new[] { "Website" }, storage.Projects.Items.Select(p => p.Name));
+				Assert.Equal(website, storage.CurrentProject.Id);
+			}
+			finally
+			{
+				ReviewAssistantOptions.Instance.FilterOptions.ProjectFilter = new ProjectFilter(true);
+			}
+		}
+
+		[Fact]
 		public void OptionsSavedToAFileAreLoadedBack()
 		{
 			var options = new ReviewAssistantOptions();
