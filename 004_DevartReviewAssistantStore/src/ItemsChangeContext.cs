@@ -54,14 +54,12 @@ namespace Devart.ReviewAssistant.Store
         }
 
         /// <summary>
-        /// The stored items, with the pending copies in place of the modified ones, then the added ones.
+        /// The stored items, then the added ones; a pending copy of a stored item is reached
+        /// through EditItem, so a list shows the stored item and its editor the copy.
         /// </summary>
         public IEnumerable<T> Items
         {
-            get
-            {
-                return Parent.Items.Select(item => modifiedItems.FirstOrDefault(m => m.Id == item.Id) ?? item).Concat(addedItems).ToList();
-            }
+            get { return Parent.Items.Concat(addedItems).ToList(); }
         }
 
         private ItemsSynchronizer<T> Parent
