@@ -172,7 +172,7 @@ namespace Devart.ReviewAssistant
         private static Version GetNewVersion(UpdateRequest arg, bool ignoreMinorVersion, Version currentVersion)
         {
             LicenseType licenseType = LicenseType.Trial;
-            // A missing or non-integer registry value leaves the license type as Evaluation.
+            // A missing or non-integer registry value leaves the license type as Trial.
             object registryValue = RegistryHelper.LoadUserValue(ProductPaths.RegistryKey, @"TypeLicense");
 
             if (registryValue is int)
