@@ -59,7 +59,7 @@ namespace ReviewAssistant.Tests
 			Assert.Equal(VCOperationResultType.Success, connection.DownloadFileTo("a.txt", first, target));
 			Assert.Equal("one", File.ReadAllText(target).Trim());
 
-			Assert.Equal(new[] { "a.txt", "c.txt" }, connection.GetAllFiles().OrderBy(file => file));
+			Assert.Equal(new[] { "a.txt", "c.txt", "src/d.txt" }, connection.GetAllFiles().OrderBy(file => file));
 		}
 
 		[Theory]
@@ -89,7 +89,8 @@ namespace ReviewAssistant.Tests
 		}
 
 		/// <summary>
-		/// Three commits: a.txt and b.txt; a.txt changed, b.txt removed, c.txt added; a.txt changed.
+		/// Three commits: a.txt and b.txt; a.txt changed, b.txt removed, c.txt added; a.txt changed, src/d.txt
+		/// added. A Subversion working copy is not updated after them.
 		/// </summary>
 		private string CreateRepository(RepositoryType type)
 		{
@@ -117,9 +118,10 @@ namespace ReviewAssistant.Tests
 			Run(dir, client, "rm b.txt");
 			Run(dir, client, commit + "second");
 			File.WriteAllText(Path.Combine(dir, "a.txt"), "three");
+			Directory.CreateDirectory(Path.Combine(dir, "src"));
+			File.WriteAllText(Path.Combine(dir, "src", "d.txt"), "d");
+			Run(dir, client, "add src");
 			Run(dir, client, commit + "third");
-			if (type == RepositoryType.SVN)
-				Run(dir, client, "update -q");
 			return dir;
 		}
 

@@ -89,11 +89,14 @@ namespace Devart.ReviewAssistant.VersionControl {
     }
 
     /// <summary>
-    /// Folders are listed with a trailing slash and are left out.
+    /// The files of the working copy, each at the revision it has there, so that a file committed after
+    /// the checkout is listed with no update between. Folders are left out.
     /// </summary>
     protected override string[] GetAllFilesInternal(VCLogOnInfo logOnInfo)
     {
-      return VCConnectionHelper.GetFilePaths(RunSvnCommand("list --recursive")).Where(path => !path.EndsWith("/", StringComparison.Ordinal)).ToArray();
+      var info = XDocument.Load(RunSvnCommand("info --recursive --xml"));
+      return info.Root.Elements("entry").Where(entry => (string)entry.Attribute("kind") == "file")
+        .Select(entry => (string)entry.Attribute("path")).ToArray();
     }
 
     private static string FormatDate(DateTime date)
