@@ -759,11 +759,12 @@ namespace Devart.ReviewAssistant
 
         protected override OperationResult ApplyEntity()
         {
-            // Replies are committed before the comment itself. If the comment is unchanged, its
-            // own commit is skipped and Ok is returned.
+            // Replies are committed before the comment itself. If a stored comment is unchanged,
+            // its own commit is skipped and Ok is returned; a new one is edited in place (Editable
+            // is Entity), so it is always committed.
             if (!CommitReplies())
                 return new OperationResult(OperationResultStatus.SilentError);
-            if (Entity.MemberwiseEquals(Editable))
+            if (!IsNew && Entity.MemberwiseEquals(Editable))
                 return OperationResult.Ok;
 
             return ChangeContext.CommitItem(Editable);

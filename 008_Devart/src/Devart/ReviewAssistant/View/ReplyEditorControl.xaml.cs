@@ -12,6 +12,14 @@ namespace Devart.ReviewAssistant.View
 		{
 			// Builds the editable text block that holds the reply body.
 			InitializeComponent();
+			// The comment's menu opens over this reply: the comment takes it as the reply that the
+			// menu's reply commands act on.
+			this.ContextMenuOpening += (o, e) =>
+				{
+					var viewModel = this.DataContext as ReplyViewModel;
+					if (viewModel != null)
+						viewModel.OnOpeningReplyMenu();
+				};
 		}
 	}
 }
