@@ -1,7 +1,7 @@
 // Stand-in for DevExpress printing and reports (DevExpress.Xpf.Printing, DevExpress.XtraPrinting,
 // DevExpress.XtraReports), which are not served: only the members that 010 uses. Reports keep their
-// data source, parameters, filter and bands; building, previewing and exporting documents throw
-// NotSupportedException. See Xmlns.cs.
+// data source and member, parameters, filter and bands (with their controls and data bindings);
+// building, previewing and exporting documents throw NotSupportedException. See Xmlns.cs.
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
@@ -88,12 +88,75 @@ namespace DevExpress.XtraReports.UI
         public Band()
         {
             Visible = true;
+            Controls = new Collection<XRControl>();
         }
 
         public bool Visible { get; set; }
+        public Collection<XRControl> Controls { get; private set; }
     }
 
     public class BottomMarginBand : Band
+    {
+    }
+
+    public class DetailBand : Band
+    {
+    }
+
+    public class XRBinding
+    {
+        public XRBinding(string propertyName, object dataSource, string dataMember)
+        {
+            PropertyName = propertyName;
+            DataSource = dataSource;
+            DataMember = dataMember;
+        }
+
+        public string PropertyName { get; private set; }
+        public object DataSource { get; private set; }
+        public string DataMember { get; private set; }
+    }
+
+    public class XRBindingCollection : Collection<XRBinding>
+    {
+        public void Add(string propertyName, object dataSource, string dataMember)
+        {
+            Add(new XRBinding(propertyName, dataSource, dataMember));
+        }
+    }
+
+    public class XRControl : Component
+    {
+        public XRControl()
+        {
+            DataBindings = new XRBindingCollection();
+        }
+
+        public XRBindingCollection DataBindings { get; private set; }
+        public float WidthF { get; set; }
+    }
+
+    public class XRTable : XRControl
+    {
+        public XRTable()
+        {
+            Rows = new Collection<XRTableRow>();
+        }
+
+        public Collection<XRTableRow> Rows { get; private set; }
+    }
+
+    public class XRTableRow : XRControl
+    {
+        public XRTableRow()
+        {
+            Cells = new Collection<XRTableCell>();
+        }
+
+        public Collection<XRTableCell> Cells { get; private set; }
+    }
+
+    public class XRTableCell : XRControl
     {
     }
 
@@ -107,6 +170,7 @@ namespace DevExpress.XtraReports.UI
         }
 
         public object DataSource { get; set; }
+        public string DataMember { get; set; }
         public string FilterString { get; set; }
         public Collection<Band> Bands { get; private set; }
         public ParameterCollection Parameters { get; private set; }

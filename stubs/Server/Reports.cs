@@ -7,6 +7,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
+using System.Xml.Schema;
 using Devart.Common;
 using Devart.ReviewAssistant.Common;
 using Devart.ReviewAssistant.Contracts;
@@ -109,7 +111,9 @@ namespace StandIn.Server
         }
 
         /// <summary>
-        /// The reviews as the serialized data set of the review details report: a Reviews table.
+        /// The reviews as the serialized data set of the review details report: the rows of its
+        /// Reviews table after an inline schema that only names each table holding rows
+        /// (Table name="..."); the client's data set holds the columns.
         /// </summary>
         private static ReportData Details(IEnumerable<StoredReview> reviews)
         {
@@ -132,8 +136,13 @@ namespace StandIn.Server
                     string.Join(", ", r.Info.Participants.Where(p => p.Role == ReviewRole.Reviewer).Select(p => p.Name)), review.RowInfo.Created, r.Comments.Count);
             }
             var writer = new StringWriter();
-            dataSet.WriteXml(writer, XmlWriteMode.WriteSchema);
-            return new ReportData(writer.ToString());
+            dataSet.WriteXml(writer, XmlWriteMode.IgnoreSchema);
+            XDocument document = XDocument.Parse(writer.ToString());
+            XNamespace xs = XmlSchema.Namespace;
+            document.Root.AddFirst(new XElement(xs + "schema", new XAttribute("id", dataSet.DataSetName), new XAttribute(XNamespace.Xmlns + "xs", xs.NamespaceName),
+                new XElement(xs + "annotation", new XElement(xs + "appinfo", dataSet.Tables.Cast<DataTable>().Where(t => t.Rows.Count > 0)
+                    .Select(t => new XElement("Table", new XAttribute("name", t.TableName)))))));
+            return new ReportData(document.ToString());
         }
 
         private static ReportRow Row(params ReportValue[] values)
