@@ -18,14 +18,18 @@ namespace Devart.ReviewAssistant.Reports
 		}
 
 		/// <summary>
-		/// The status of a cell value: a RevisionStatus, a report status value or a status name;
-		/// null for anything else.
+		/// The status of a cell value: a RevisionStatus, its Int32 value (as a DataTable column of
+		/// the enum type holds it), a report status value or a status name; null for anything else.
 		/// </summary>
 		protected static RevisionStatus? GetRevisionStatus(object value)
 		{
 			if (value is RevisionStatus)
 			{
 				return (RevisionStatus)value;
+			}
+			if (value is int)
+			{
+				return (RevisionStatus)(int)value;
 			}
 			var reportValue = value as ReportRevisionStatusValue;
 			if (reportValue != null)
