@@ -1,8 +1,8 @@
 // Stand-in for the Review Assistant server's implementation of IReviewAssistantService, which is
 // not part of this code. It does for real what the clients call (contract and product version,
 // login, the project hierarchy, the filtered reviews, the client store's loading and sending of
-// projects, users, reviews, comments, replies and positions, the reports) over ServerData; licence operations
-// refuse; every other operation throws NotSupportedException.
+// projects, users, reviews, comments, replies and positions, the reports, the review of a link) over
+// ServerData; licence operations refuse; every other operation throws NotSupportedException.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -135,7 +135,38 @@ namespace StandIn.Server
             return OperationResult.Ok;
         }
 
-        public OperationResult GetReviewStatus(LoginInfo loginInfo, DataFilterType clientFilterType, string projectId, int reviewNumericId, int commentNumericId, out ReviewStatusData statusData) { throw new NotSupportedException(); }
+        /// <summary>
+        /// The review of that number (and its comment, when one is asked for) in the project named
+        /// by its name or id among those the user may see, with the board filter that shows it: the
+        /// archive if it is closed, else the reviews; the user's own if the user takes part. The
+        /// stand-in keeps no row versions.
+        /// </summary>
+        public OperationResult GetReviewStatus(LoginInfo loginInfo, DataFilterType clientFilterType, string projectId, int reviewNumericId, int commentNumericId, out ReviewStatusData statusData)
+        {
+            statusData = null;
+            User user = Login(loginInfo);
+            if (user == null)
+            {
+                return new OperationResult(OperationResultStatus.InvalidLogin);
+            }
+            ProjectInfo project = Visible(user).FirstOrDefault(p => Same(projectId, p.Project.Name) || Same(projectId, p.Project.Id.ToString()));
+            StoredReview review = data.Reviews.FirstOrDefault(r => project != null && r.Info.Project.Id == project.Project.Id && r.Info.Review.NumericId == reviewNumericId);
+            Comment comment = review == null ? null : review.Comments.FirstOrDefault(c => c.NumericId == commentNumericId);
+            if (review == null || (commentNumericId != 0 && comment == null))
+            {
+                return new OperationResult(OperationResultStatus.DataNotFound);
+            }
+            bool mine = review.Info.Participants.Any(p => p.Id == user.Id && p.Role != ReviewRole.Watcher);
+            statusData = new ReviewStatusData
+            {
+                ProjectId = project.Project.Id,
+                ReviewId = review.Info.Review.Id,
+                CommentId = comment == null ? Guid.Empty : comment.Id,
+                FilterType = review.Info.Review.Status == ReviewStatus.Closed ? (mine ? DataFilterType.MyClosed : DataFilterType.AllClosed)
+                    : (mine ? DataFilterType.MyReviews : DataFilterType.AllReviews)
+            };
+            return OperationResult.Ok;
+        }
 
         /// <summary>
         /// Keeps the projects (with their members and repositories) and the users sent: a known id
@@ -165,7 +196,7 @@ namespace StandIn.Server
 
         /// <summary>
         /// Keeps the comments, replies and positions sent; a new comment gets the next number of
-        /// its review, which is returned by the comment's id.
+        /// its review, which is returned by the comment's id. Comments are dated as they are kept.
         /// </summary>
         public OperationResult SendComments(LoginInfo loginInfo, CommentsData commentsData, out Dictionary<Guid, int> generatedNumericIds)
         {
@@ -183,6 +214,8 @@ namespace StandIn.Server
                 }
                 Comment known = review.Comments.FirstOrDefault(c => c.Id == comment.Id);
                 comment.NumericId = known != null ? known.NumericId : review.Comments.Select(c => c.NumericId).DefaultIfEmpty(0).Max() + 1;
+                comment.RowInfo.Created = known != null ? known.RowInfo.Created : DateTimeHelper.Now;
+                comment.RowInfo.Modified = DateTimeHelper.Now;
                 Replace(review.Comments, c => c.Id == comment.Id, comment);
                 generatedNumericIds[comment.Id] = comment.NumericId;
             }
@@ -198,7 +231,9 @@ namespace StandIn.Server
         }
 
         /// <summary>
-        /// Keeps the review with all its parts; a new review gets the next number of its project.
+        /// Keeps the review with all its parts, dated as it is kept, and takes its participants and
+        /// repositories (with the revisions of their editions) from them; a new review gets the
+        /// next number of its project.
         /// </summary>
         public OperationResult SendReview(LoginInfo loginInfo, ref ReviewInfo reviewInfo)
         {
@@ -212,16 +247,34 @@ namespace StandIn.Server
             {
                 review.NumericId = data.Reviews.Where(r => r.Full.Review.ProjectId == review.ProjectId).Select(r => r.Full.Review.NumericId).DefaultIfEmpty(0).Max() + 1;
                 ProjectInfo project = data.Projects.First(p => p.Project.Id == review.ProjectId);
-                data.Reviews.Add(known = new StoredReview { Comments = new List<Comment>(),
-                    Info = new ReviewApiInfo { Project = project.Project, Participants = new List<ParticipantApiInfo>(), Repositories = new List<RepositoryApiInfo>() } });
+                review.RowInfo.Created = DateTimeHelper.Now;
+                data.Reviews.Add(known = new StoredReview { Comments = new List<Comment>(), Info = new ReviewApiInfo { Project = project.Project } });
             }
             else
             {
                 review.NumericId = known.Full.Review.NumericId;
+                review.RowInfo.Created = known.Full.Review.RowInfo.Created;
             }
-            known.Full = reviewInfo;
+            review.RowInfo.Modified = DateTimeHelper.Now;
+            ReviewInfo sent = known.Full = reviewInfo;
             known.Info.Review = review;
+            known.Info.Participants = (reviewInfo.Assignees ?? new ReviewAssignee[0]).Select(a => Participant(a.UserId, ReviewRole.Assignee, ReviewerStatus.Waiting))
+                .Concat((reviewInfo.Reviewers ?? new Reviewer[0]).Select(r => Participant(r.UserId, ReviewRole.Reviewer, r.Status)))
+                .Concat(review.ModeratorId.HasValue ? new[] { Participant(review.ModeratorId.Value, ReviewRole.Moderator, ReviewerStatus.Waiting) } : new ParticipantApiInfo[0])
+                .Concat((reviewInfo.Watchers ?? new Watcher[0]).Select(w => Participant(w.UserId, ReviewRole.Watcher, ReviewerStatus.Waiting))).ToList();
+            known.Info.Repositories = (reviewInfo.Repositories ?? new ReviewRepository[0]).Select(x => new RepositoryApiInfo
+            {
+                Id = x.RepositoryId,
+                Name = data.Projects.SelectMany(p => p.Repositories).First(r => r.Id == x.RepositoryId).Description,
+                Revisions = string.Join(";", (sent.Editions ?? new ReviewEdition[0]).Where(e => e.ReviewRepositoryId == x.Id && e.Revisions != null)
+                    .SelectMany(e => e.Revisions.RevisionIds).Distinct())
+            }).ToList();
             return OperationResult.Ok;
+        }
+
+        private ParticipantApiInfo Participant(Guid userId, ReviewRole role, ReviewerStatus state)
+        {
+            return new ParticipantApiInfo { Id = userId, Name = data.Users.First(u => u.Id == userId).FullName, Role = role, State = state };
         }
 
         public OperationResult GetRevisionsInformation(Guid repositoryId, string[] revisions, DateTime? startTime, out Dictionary<string, RevisionInfo> revisionsInfo) { throw new NotSupportedException(); }

@@ -1,5 +1,4 @@
 using System;
-using System.Web;
 
 using Devart.Common;
 using Devart.ReviewAssistant.Common;
@@ -65,9 +64,9 @@ namespace Devart.ReviewAssistant
         {
             var serverUrl = ReviewAssistantOptions.Instance.ConnectionOptions.ServerUrl;
             var slashpos = serverUrl.IndexOf("//");
-            return @"crucible://" +
-                   serverUrl.Substring(slashpos + 1) +
-                   "/project/" + HttpUtility.UrlPathEncode(project) + "/review/" + reviewNumericId;
+            return ReviewUriParser.UriScheme + "://" +
+                   serverUrl.Substring(slashpos + 2).TrimEnd('/') +
+                   "/comment?project=" + Uri.EscapeDataString(project) + "&review=" + reviewNumericId;
         }
 
         /// <summary>
