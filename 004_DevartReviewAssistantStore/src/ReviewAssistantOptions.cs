@@ -199,11 +199,13 @@ namespace Devart.ReviewAssistant.Store
     }
 
     /// <summary>
-    /// The paths of the version-control clients and the log-on data entered per repository.
+    /// The paths of the version-control clients, the working folder chosen per repository and the
+    /// log-on data entered per repository.
     /// </summary>
     public class VersionControlOptions : ModelBase<VersionControlOptions>
     {
         private readonly Dictionary<string, VCLogOnInfo> loginCache = new Dictionary<string, VCLogOnInfo>();
+        private readonly Dictionary<Guid, string> workingDirectories = new Dictionary<Guid, string>();
         private string subversionPath;
         private string gitPath;
         private string mercurialPath;
@@ -231,6 +233,33 @@ namespace Devart.ReviewAssistant.Store
         {
             get { return perforcePath; }
             set { SetPath(ref perforcePath, value); }
+        }
+
+        /// <summary>
+        /// Exposed only for XML serialization; each entry is written as a Repository element.
+        /// </summary>
+        [XmlArrayItem("Repository")]
+        [XmlArray("WorkingDirectories")]
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        public DictionarySerializationAdapter<Guid, string> WorkingDirectories
+        {
+            get { return DictionarySerializationAdapter.From(workingDirectories); }
+        }
+
+        /// <summary>
+        /// The working folder chosen on this computer for the repository; null when none was chosen.
+        /// </summary>
+        public string GetWorkingDirectory(Guid repositoryId)
+        {
+            string workingDirectory;
+            workingDirectories.TryGetValue(repositoryId, out workingDirectory);
+            return workingDirectory;
+        }
+
+        public void SetWorkingDirectory(Guid repositoryId, string workingDirectory)
+        {
+            workingDirectories[repositoryId] = workingDirectory;
+            OnChange();
         }
 
         /// <summary>
@@ -280,6 +309,9 @@ namespace Devart.ReviewAssistant.Store
             GitPath = obj.GitPath;
             MercurialPath = obj.MercurialPath;
             PerforcePath = obj.PerforcePath;
+            workingDirectories.Clear();
+            foreach (KeyValuePair<Guid, string> item in obj.workingDirectories)
+                workingDirectories.Add(item.Key, item.Value);
         }
 
         private static string GetCacheKey(RepositoryInfo repositoryInfo)

@@ -360,6 +360,10 @@ namespace Devart.ReviewAssistant.Store
             {
                 repository.Project = project;
                 project.Repositories.Add(repository);
+                // The server knows only the default folder; the one chosen on this computer is kept in the options.
+                string workingDirectory = ReviewAssistantOptions.Instance.VersionControlOptions.GetWorkingDirectory(repository.Id);
+                if (workingDirectory != null)
+                    repository.WorkingDirectory = workingDirectory;
             }
             return project;
         }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Devart.Common;
+using Devart.ReviewAssistant;
 using Devart.ReviewAssistant.Common;
 using Devart.ReviewAssistant.Contracts;
 using Devart.ReviewAssistant.Models;
@@ -164,17 +165,35 @@ namespace ReviewAssistant.Tests
 		}
 
 		[Fact]
+		public void ChosenWorkingFolderIsStillSetAfterTheProjectsLoadAgain()
+		{
+			Storage storage = LogIn("bob", "bob2");
+			Repository repository = storage.Projects.Items.First(p => p.Name == "Compiler").Repositories.First(r => r.Description == "compiler");
+			string folder = Path.Combine(Path.GetTempPath(), "compiler-work");
+
+			new RepositoryViewModel(repository).WorkingDirectory = folder;
+			LogIn("bob", "bob2");
+			Repository loaded = storage.Projects.Items.First(p => p.Name == "Compiler").Repositories.First(r => r.Description == "compiler");
+			ReviewAssistantOptions.Instance.VersionControlOptions.SetWorkingDirectory(repository.Id, null);
+
+			Assert.NotSame(repository, loaded);
+			Assert.Equal(folder, loaded.WorkingDirectory);
+		}
+
+		[Fact]
 		public void OptionsSavedToAFileAreLoadedBack()
 		{
 			var options = new ReviewAssistantOptions();
 			Guid project = Guid.NewGuid();
 			Guid review = Guid.NewGuid();
+			Guid repository = Guid.NewGuid();
 			options.ConnectionOptions.ServerUrl = "http://127.0.0.1:85/review_assistant/";
 			options.FilterOptions.ProjectFilter = new ProjectFilter(project);
 			options.UnreadOptions.BeginSynchonization();
 			options.UnreadOptions.Reviews.SetValue(review, new ItemReadState<DateTime> { Stamp = new DateTime(2024, 5, 1), ReadState = ReadState.IsRead });
 			options.UnreadOptions.EndSynchonization();
 			options.RevisionFilterOptions.GetAuthors(RepositoryType.Git).Add("bob");
+			options.VersionControlOptions.SetWorkingDirectory(repository, "/src/compiler");
 			string file = Path.GetTempFileName();
 
 			options.Save(file);
@@ -188,6 +207,7 @@ namespace ReviewAssistant.Tests
 			Assert.True(loaded.UnreadOptions.Reviews.TryGetValue(review, out state));
 			Assert.Equal(ReadState.IsRead, state.ReadState);
 			Assert.Equal(new[] { "bob" }, loaded.RevisionFilterOptions.GetAuthors(RepositoryType.Git));
+			Assert.Equal("/src/compiler", loaded.VersionControlOptions.GetWorkingDirectory(repository));
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using Devart.ReviewAssistant.Models;
+using Devart.ReviewAssistant.Store;
 
 namespace Devart.ReviewAssistant
 {
@@ -25,6 +26,8 @@ namespace Devart.ReviewAssistant
             get { return repository.WorkingDirectory; }
             set
             {
+                // Kept in the options, so the store gives it to the repository again at each load.
+                ReviewAssistantOptions.Instance.VersionControlOptions.SetWorkingDirectory(repository.Id, value);
                 repository.WorkingDirectory = value;
                 OnPropertyChanged("WorkingDirectory");
             }
