@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.ServiceModel;
 using Devart.Common;
+using Devart.ReviewAssistant.Common;
 using Devart.ReviewAssistant.Contracts;
 using Devart.ReviewAssistant.Models;
 using Devart.ReviewAssistant.VersionControl;
@@ -536,8 +537,11 @@ namespace Devart.ReviewAssistant.Store
             try
             {
                 IReviewAssistantService service = factory.CreateChannel();
-                // The options hold the password encoded, as the connection dialog's password box gives it.
-                var loginInfo = new LoginInfo { UserName = options.UserName, Password = PasswordEncodeHelper.DecodePassword(options.Password) };
+                // The options hold the password encoded, as the connection dialog's password box gives it;
+                // with Windows authentication the user is named by the domain id of the Windows user.
+                var loginInfo = options.UseWindowsAuthentication
+                    ? new LoginInfo { PrincipalGuid = DomainUtils.GetCurrentUserGuid() }
+                    : new LoginInfo { UserName = options.UserName, Password = PasswordEncodeHelper.DecodePassword(options.Password) };
                 BindingHelper.PerformServerOperation(address, () => { result = operation(service, loginInfo); });
                 ((IClientChannel)service).Close();
             }
