@@ -31,9 +31,10 @@ namespace Devart.ReviewAssistant
             {
                 if (ComparerType != value)
                 {
-                    // The warning shows for an external tool, or for the VisualStudio11 comparer
-                    // when the host reports version 10; && binds tighter than ||.
-                    IsWarningTextBoxVisible = value == DiffToolOptions.ComparerType.External || value == DiffToolOptions.ComparerType.BuiltIn && GlobalServiceProvider.GetService<IResourceManager>().GetVsVersion() == 10;
+                    // The warning shows for an external tool, or for CodeCompare when the host reports
+                    // version 10 (VsDiffExecutor opens the host's own diff viewer for it only above
+                    // version 10); && binds tighter than ||.
+                    IsWarningTextBoxVisible = value == DiffToolOptions.ComparerType.External || value == DiffToolOptions.ComparerType.CodeCompare && GlobalServiceProvider.GetService<IResourceManager>().GetVsVersion() == 10;
                     BeginUpdate();
                     try
                     {
