@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Devart.ReviewAssistant.Models;
@@ -16,6 +17,13 @@ namespace Devart.ReviewAssistant
         private VersionControlViewModel versionControl;
         private UsersViewModel users;
         private List<RepositoryViewModel> repositories;
+
+        public OptionsViewModel()
+        {
+            // The project pages follow the store: a load, a sign-out or another current project.
+            Storage.Instance.Updated.AddHandler(this, OnProjectChanged);
+            Storage.Instance.CurrentProjectChanged += OnProjectChanged;
+        }
 
         public AccountViewModel Account
         {
@@ -70,6 +78,12 @@ namespace Devart.ReviewAssistant
                 }
                 return repositories;
             }
+        }
+
+        private void OnProjectChanged(object sender, EventArgs e)
+        {
+            repositories = null;
+            OnPropertyChanged("Project", "Repositories");
         }
     }
 }
