@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
+using System.Windows.Input;
+using Devart.ReviewAssistant.Common;
 using Devart.ReviewAssistant.Models;
 using Devart.ReviewAssistant.Store;
 
@@ -16,12 +19,15 @@ namespace Devart.ReviewAssistant
         private DiffToolViewModel diffTool;
         private VersionControlViewModel versionControl;
         private UsersViewModel users;
-        private List<RepositoryViewModel> repositories;
+        private ObservableCollection<RepositoryViewModel> repositories;
+        private ICommand addNewEntityCommand;
 
         public OptionsViewModel()
         {
-            // The project pages follow the store: a load, a sign-out or another current project.
+            // The project pages follow the store: a load, a sign-out, a project sent or another
+            // current project.
             Storage.Instance.Updated.AddHandler(this, OnProjectChanged);
+            Storage.Instance.Projects.DataChanged += OnProjectChanged;
             Storage.Instance.CurrentProjectChanged += OnProjectChanged;
         }
 
@@ -72,12 +78,29 @@ namespace Devart.ReviewAssistant
             {
                 if (repositories == null)
                 {
-                    repositories = Project == null
-                        ? new List<RepositoryViewModel>()
-                        : Project.Repositories.Select(r => new RepositoryViewModel(r)).ToList();
+                    repositories = new ObservableCollection<RepositoryViewModel>(Project == null
+                        ? Enumerable.Empty<RepositoryViewModel>()
+                        : Project.Repositories.Select(r => new RepositoryViewModel(r)));
                 }
                 return repositories;
             }
+        }
+
+        /// <summary>
+        /// Adds a repository to the pending copy of the current project; the repository's Apply
+        /// sends the project.
+        /// </summary>
+        public ICommand AddNewEntityCommand
+        {
+            get { return addNewEntityCommand ?? (addNewEntityCommand = new DelegateCommand(() => Project != null && AccessHelper.CanModifyProject(Project), AddNewEntity)); }
+        }
+
+        private void AddNewEntity()
+        {
+            Project project = ChangeContexts.Projects.EditItem(Project);
+            var repository = new Repository { Id = GuidHelper.NewGuid(), Project = project };
+            project.Repositories.Add(repository);
+            Repositories.Add(new RepositoryViewModel(repository, true));
         }
 
         private void OnProjectChanged(object sender, EventArgs e)

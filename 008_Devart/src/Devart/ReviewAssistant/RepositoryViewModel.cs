@@ -1,3 +1,5 @@
+using System.Windows.Input;
+using Devart.ReviewAssistant.Contracts;
 using Devart.ReviewAssistant.Models;
 using Devart.ReviewAssistant.Store;
 
@@ -10,10 +12,31 @@ namespace Devart.ReviewAssistant
     public class RepositoryViewModel : ViewModelBase
     {
         private readonly Repository repository;
+        private ICommand applyCommand;
 
         public RepositoryViewModel(Repository repository)
+            : this(repository, false)
+        {
+        }
+
+        public RepositoryViewModel(Repository repository, bool isNew)
         {
             this.repository = repository;
+            IsNew = isNew;
+        }
+
+        /// <summary>
+        /// True for a repository added on the page and not sent yet: its description, type and
+        /// address are edited until Apply.
+        /// </summary>
+        public bool IsNew { get; private set; }
+
+        /// <summary>
+        /// Sends the pending project that holds the new repository.
+        /// </summary>
+        public ICommand ApplyCommand
+        {
+            get { return applyCommand ?? (applyCommand = new DelegateCommand(() => IsNew, Apply)); }
         }
 
         public Repository Repository
@@ -31,6 +54,13 @@ namespace Devart.ReviewAssistant
                 repository.WorkingDirectory = value;
                 OnPropertyChanged("WorkingDirectory");
             }
+        }
+
+        private void Apply()
+        {
+            OperationResult result = ChangeContexts.Projects.CommitItem(repository.Project);
+            if (result.IsError)
+                ErrorHelper.ShowConnectionError(result);
         }
     }
 }
