@@ -29,7 +29,8 @@ namespace Devart.ReviewAssistant.Store
             GeneralOptions = new GeneralOptions();
             RecentReviewersOptions = new RecentReviewersOptions();
             RevisionFilterOptions = new RevisionFilterOptions();
-            foreach (ModelBase part in new ModelBase[] { ConnectionOptions, FilterOptions, UnreadOptions, ChooseRevisionDialogOptions, VersionControlOptions, DiffToolOptions, ReportOptions, LayoutOptions, GeneralOptions, RecentReviewersOptions, RevisionFilterOptions })
+            RepositoryOptions = new RepositoryOptions();
+            foreach (ModelBase part in new ModelBase[] { ConnectionOptions, FilterOptions, UnreadOptions, ChooseRevisionDialogOptions, VersionControlOptions, DiffToolOptions, ReportOptions, LayoutOptions, GeneralOptions, RecentReviewersOptions, RevisionFilterOptions, RepositoryOptions })
                 part.Changed.AddHandler(this, PartChanged);
         }
 
@@ -59,6 +60,8 @@ namespace Devart.ReviewAssistant.Store
         public RecentReviewersOptions RecentReviewersOptions { get; set; }
 
         public RevisionFilterOptions RevisionFilterOptions { get; set; }
+
+        public RepositoryOptions RepositoryOptions { get; set; }
 
         /// <summary>
         /// True while Load assigns the values read from the file.
@@ -101,6 +104,7 @@ namespace Devart.ReviewAssistant.Store
             GeneralOptions.Assign(obj.GeneralOptions);
             RecentReviewersOptions.Assign(obj.RecentReviewersOptions);
             RevisionFilterOptions.Assign(obj.RevisionFilterOptions);
+            RepositoryOptions.Assign(obj.RepositoryOptions);
         }
 
         private void PartChanged(object sender, EventArgs e)
@@ -199,13 +203,11 @@ namespace Devart.ReviewAssistant.Store
     }
 
     /// <summary>
-    /// The paths of the version-control clients, the working folder chosen per repository and the
-    /// log-on data entered per repository.
+    /// The paths of the version-control clients and the log-on data entered per repository.
     /// </summary>
     public class VersionControlOptions : ModelBase<VersionControlOptions>
     {
         private readonly Dictionary<string, VCLogOnInfo> loginCache = new Dictionary<string, VCLogOnInfo>();
-        private readonly Dictionary<Guid, string> workingDirectories = new Dictionary<Guid, string>();
         private string subversionPath;
         private string gitPath;
         private string mercurialPath;
@@ -233,33 +235,6 @@ namespace Devart.ReviewAssistant.Store
         {
             get { return perforcePath; }
             set { SetPath(ref perforcePath, value); }
-        }
-
-        /// <summary>
-        /// Exposed only for XML serialization; each entry is written as a Repository element.
-        /// </summary>
-        [XmlArrayItem("Repository")]
-        [XmlArray("WorkingDirectories")]
-        [EditorBrowsable(EditorBrowsableState.Never)]
-        public DictionarySerializationAdapter<Guid, string> WorkingDirectories
-        {
-            get { return DictionarySerializationAdapter.From(workingDirectories); }
-        }
-
-        /// <summary>
-        /// The working folder chosen on this computer for the repository; null when none was chosen.
-        /// </summary>
-        public string GetWorkingDirectory(Guid repositoryId)
-        {
-            string workingDirectory;
-            workingDirectories.TryGetValue(repositoryId, out workingDirectory);
-            return workingDirectory;
-        }
-
-        public void SetWorkingDirectory(Guid repositoryId, string workingDirectory)
-        {
-            workingDirectories[repositoryId] = workingDirectory;
-            OnChange();
         }
 
         /// <summary>
@@ -309,9 +284,6 @@ namespace Devart.ReviewAssistant.Store
             GitPath = obj.GitPath;
             MercurialPath = obj.MercurialPath;
             PerforcePath = obj.PerforcePath;
-            workingDirectories.Clear();
-            foreach (KeyValuePair<Guid, string> item in obj.workingDirectories)
-                workingDirectories.Add(item.Key, item.Value);
         }
 
         private static string GetCacheKey(RepositoryInfo repositoryInfo)
@@ -334,6 +306,49 @@ namespace Devart.ReviewAssistant.Store
                     EndUpdate();
                 }
             }
+        }
+    }
+
+    /// <summary>
+    /// The working folder chosen on this computer for each repository; the server knows only the
+    /// default one.
+    /// </summary>
+    public class RepositoryOptions : ModelBase<RepositoryOptions>
+    {
+        private readonly Dictionary<Guid, string> workingDirectories = new Dictionary<Guid, string>();
+
+        /// <summary>
+        /// Exposed only for XML serialization; each entry is written as a Repository element.
+        /// </summary>
+        [XmlArrayItem("Repository")]
+        [XmlArray("WorkingDirectories")]
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        public DictionarySerializationAdapter<Guid, string> WorkingDirectories
+        {
+            get { return DictionarySerializationAdapter.From(workingDirectories); }
+        }
+
+        /// <summary>
+        /// Null for a repository with no chosen folder.
+        /// </summary>
+        public string GetWorkingDirectory(Guid repositoryId)
+        {
+            string workingDirectory;
+            workingDirectories.TryGetValue(repositoryId, out workingDirectory);
+            return workingDirectory;
+        }
+
+        public void SetWorkingDirectory(Guid repositoryId, string workingDirectory)
+        {
+            workingDirectories[repositoryId] = workingDirectory;
+            OnChange();
+        }
+
+        protected override void AssignInternal(RepositoryOptions obj)
+        {
+            workingDirectories.Clear();
+            foreach (KeyValuePair<Guid, string> item in obj.workingDirectories)
+                workingDirectories.Add(item.Key, item.Value);
         }
     }
 

@@ -362,7 +362,7 @@ namespace Devart.ReviewAssistant.Store
                 repository.Project = project;
                 project.Repositories.Add(repository);
                 // The server knows only the default folder; the one chosen on this computer is kept in the options.
-                string workingDirectory = ReviewAssistantOptions.Instance.VersionControlOptions.GetWorkingDirectory(repository.Id);
+                string workingDirectory = ReviewAssistantOptions.Instance.RepositoryOptions.GetWorkingDirectory(repository.Id);
                 if (workingDirectory != null)
                     repository.WorkingDirectory = workingDirectory;
             }

@@ -174,7 +174,7 @@ namespace ReviewAssistant.Tests
 			new RepositoryViewModel(repository).WorkingDirectory = folder;
 			LogIn("bob", "bob2");
 			Repository loaded = storage.Projects.Items.First(p => p.Name == "Compiler").Repositories.First(r => r.Description == "compiler");
-			ReviewAssistantOptions.Instance.VersionControlOptions.SetWorkingDirectory(repository.Id, null);
+			ReviewAssistantOptions.Instance.RepositoryOptions.SetWorkingDirectory(repository.Id, null);
 
 			Assert.NotSame(repository, loaded);
 			Assert.Equal(folder, loaded.WorkingDirectory);
@@ -193,7 +193,7 @@ namespace ReviewAssistant.Tests
 			options.UnreadOptions.Reviews.SetValue(review, new ItemReadState<DateTime> { Stamp = new DateTime(2024, 5, 1), ReadState = ReadState.IsRead });
 			options.UnreadOptions.EndSynchonization();
 			options.RevisionFilterOptions.GetAuthors(RepositoryType.Git).Add("bob");
-			options.VersionControlOptions.SetWorkingDirectory(repository, "/src/compiler");
+			options.RepositoryOptions.SetWorkingDirectory(repository, "/src/compiler");
 			string file = Path.GetTempFileName();
 
 			options.Save(file);
@@ -207,7 +207,7 @@ namespace ReviewAssistant.Tests
 			Assert.True(loaded.UnreadOptions.Reviews.TryGetValue(review, out state));
 			Assert.Equal(ReadState.IsRead, state.ReadState);
 			Assert.Equal(new[] { "bob" }, loaded.RevisionFilterOptions.GetAuthors(RepositoryType.Git));
-			Assert.Equal("/src/compiler", loaded.VersionControlOptions.GetWorkingDirectory(repository));
+			Assert.Equal("/src/compiler", loaded.RepositoryOptions.GetWorkingDirectory(repository));
 		}
 	}
 }

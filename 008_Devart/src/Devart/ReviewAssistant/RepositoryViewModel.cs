@@ -50,7 +50,7 @@ namespace Devart.ReviewAssistant
             set
             {
                 // Kept in the options, so the store gives it to the repository again at each load.
-                ReviewAssistantOptions.Instance.VersionControlOptions.SetWorkingDirectory(repository.Id, value);
+                ReviewAssistantOptions.Instance.RepositoryOptions.SetWorkingDirectory(repository.Id, value);
                 repository.WorkingDirectory = value;
                 OnPropertyChanged("WorkingDirectory");
             }
