@@ -361,7 +361,8 @@ namespace Devart.ReviewAssistant.Store
             {
                 repository.Project = project;
                 project.Repositories.Add(repository);
-                // The server knows only the default folder; the one chosen on this computer is kept in the options.
+                // The server knows only the default folder; the one chosen on this computer is kept
+                // in the options.
                 string workingDirectory = ReviewAssistantOptions.Instance.RepositoryOptions.GetWorkingDirectory(repository.Id);
                 if (workingDirectory != null)
                     repository.WorkingDirectory = workingDirectory;
@@ -537,8 +538,8 @@ namespace Devart.ReviewAssistant.Store
             try
             {
                 IReviewAssistantService service = factory.CreateChannel();
-                // The options hold the password encoded, as the connection dialog's password box gives it;
-                // with Windows authentication the user is named by the domain id of the Windows user.
+                // The options hold the password encoded, as the connection dialog's password box
+                // gives it; with Windows authentication the domain id of the Windows user names the user.
                 var loginInfo = options.UseWindowsAuthentication
                     ? new LoginInfo { PrincipalGuid = DomainUtils.GetCurrentUserGuid() }
                     : new LoginInfo { UserName = options.UserName, Password = PasswordEncodeHelper.DecodePassword(options.Password) };
