@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.ServiceModel;
 using Devart.Common;
+using Devart.ReviewAssistant.Common;
 using Devart.ReviewAssistant.Contracts;
 using Devart.ReviewAssistant.Models;
 using Devart.ReviewAssistant.VersionControl;
@@ -360,6 +361,11 @@ namespace Devart.ReviewAssistant.Store
             {
                 repository.Project = project;
                 project.Repositories.Add(repository);
+                // The server knows only the default folder; the one chosen on this computer is kept
+                // in the options.
+                string workingDirectory = ReviewAssistantOptions.Instance.RepositoryOptions.GetWorkingDirectory(repository.Id);
+                if (workingDirectory != null)
+                    repository.WorkingDirectory = workingDirectory;
             }
             return project;
         }
@@ -532,8 +538,11 @@ namespace Devart.ReviewAssistant.Store
             try
             {
                 IReviewAssistantService service = factory.CreateChannel();
-                // The options hold the password encoded, as the connection dialog's password box gives it.
-                var loginInfo = new LoginInfo { UserName = options.UserName, Password = PasswordEncodeHelper.DecodePassword(options.Password) };
+                // The options hold the password encoded, as the connection dialog's password box
+                // gives it; with Windows authentication the domain id of the Windows user names the user.
+                var loginInfo = options.UseWindowsAuthentication
+                    ? new LoginInfo { PrincipalGuid = DomainUtils.GetCurrentUserGuid() }
+                    : new LoginInfo { UserName = options.UserName, Password = PasswordEncodeHelper.DecodePassword(options.Password) };
                 BindingHelper.PerformServerOperation(address, () => { result = operation(service, loginInfo); });
                 ((IClientChannel)service).Close();
             }
