@@ -117,17 +117,35 @@ namespace Devart.ReviewAssistant.Store
         }
 
         /// <summary>
-        /// Sends the item to the store; once the server took it, it is no longer pending.
+        /// Sends the item to the store; once the server took it, it is no longer pending. A new
+        /// item leaves the added ones before the store raises it, and its draft is raised as
+        /// removed in the same batch as the stored item's addition.
         /// </summary>
         public OperationResult CommitItem(T item)
         {
-            OperationResult result = Parent.CommitItem(item);
-            if (result.IsOk)
+            BeginUpdate();
+            try
             {
-                addedItems.Remove(item);
-                modifiedItems.Remove(item);
+                int index = addedItems.IndexOf(item);
+                if (index >= 0)
+                    addedItems.RemoveAt(index);
+                OperationResult result = Parent.CommitItem(item);
+                if (result.IsOk)
+                {
+                    if (index >= 0)
+                        changes.Add(new ItemChange<T>(item, ItemChangeType.Removed));
+                    modifiedItems.Remove(item);
+                }
+                else if (index >= 0)
+                {
+                    addedItems.Insert(index, item);
+                }
+                return result;
             }
-            return result;
+            finally
+            {
+                EndUpdate();
+            }
         }
 
         /// <summary>
