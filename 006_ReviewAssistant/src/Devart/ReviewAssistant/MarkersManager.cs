@@ -544,7 +544,7 @@ namespace Devart.ReviewAssistant
             // Closed comments get a marker only while the filter shows the archive.
             if (comment.Status == CommentStatus.Closed)
             {
-                DataFilterType filter = ViewOptions.Instance.FilterOptions.FilterType;
+                DataFilterType filter = ReviewAssistantOptions.Instance.FilterOptions.FilterType;
                 if (filter != DataFilterType.AllClosed && filter != DataFilterType.MyClosed && filter != DataFilterType.RecentlyClosed)
                 {
                     return;

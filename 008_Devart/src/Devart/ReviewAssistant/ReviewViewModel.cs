@@ -1226,7 +1226,7 @@ namespace Devart.ReviewAssistant
                     };
                     Storage.Instance.Comments.CommitItem(commentEntity);
                 }
-                var dataFilterType = ViewOptions.Instance.FilterOptions.FilterType;
+                var dataFilterType = ReviewAssistantOptions.Instance.FilterOptions.FilterType;
                 // If the active list filter would hide the new review while the Standard filter
                 // would show it, the filter switches to Standard so the new review stays visible.
                 if (dataFilterType != DataFilterType.MyReviews && dataFilterType != DataFilterType.AllReviews)
@@ -1238,7 +1238,7 @@ namespace Devart.ReviewAssistant
                     if (!ReviewFilters.IsReviewMatched(dataFilterType, ReviewStatus.Pending, roles, reviewerStatus)
                         && ReviewFilters.IsReviewMatched(DataFilterType.MyReviews, ReviewStatus.Pending, roles, reviewerStatus))
                     {
-                        ViewOptions.Instance.FilterOptions.FilterType = DataFilterType.MyReviews;
+                        ReviewAssistantOptions.Instance.FilterOptions.FilterType = DataFilterType.MyReviews;
                     }
                 }
             }
