@@ -21,6 +21,7 @@ namespace ReviewAssistant.Tests
 	{
 		private readonly string url;
 		private bool applied;
+		private readonly List<IList<ItemChange<Review>>> reviewBatches = new List<IList<ItemChange<Review>>>();
 
 		public BoardTests(ApiTests.StandInServer standIn)
 		{
@@ -100,6 +101,64 @@ namespace ReviewAssistant.Tests
 			ReviewerStatus? reviewerStatus;
 			AccessHelper.GetReviewRoles(review, out roles, out reviewerStatus);
 			return ReviewFilters.GetReviewFilterType(review.Status, roles, reviewerStatus, false, DataFilterType.MyReviews);
+		}
+
+		private void OnReviewsChanged(object sender, ItemChangesEventArgs<Review> e)
+		{
+			reviewBatches.Add(e.Changes);
+		}
+
+		[Fact]
+		public void CommittedReviewLeavesOneEntryNoLongerNewAndItsDraftIsRemovedWithTheAddition()
+		{
+			Storage storage = LogIn("bob", "bob2");
+			Project compiler = storage.Projects.Items.First(p => p.Name == "Compiler");
+			var review = new Review { Id = Guid.NewGuid(), Title = "Tokens", ProjectId = compiler.Id, AuthorId = storage.CurrentUser.Id };
+			ChangeContexts.Reviews.AddItem(review);
+			ChangeContexts.Reviews.Changed.AddHandler(this, OnReviewsChanged);
+			try
+			{
+				Assert.True(ChangeContexts.Reviews.CommitItem(review).IsOk);
+
+				IList<ItemChange<Review>> batch = Assert.Single(reviewBatches);
+				Assert.Equal(new[] { ItemChangeType.Added, ItemChangeType.Removed }, batch.Where(c => c.Item == review).Select(c => c.ChangeType).ToArray());
+				Assert.Same(review, Assert.Single(ChangeContexts.Reviews.Items, r => r.Id == review.Id));
+				Assert.False(ChangeContexts.Reviews.IsItemNew(review));
+			}
+			finally
+			{
+				ChangeContexts.Reviews.Changed.RemoveHandler(this, OnReviewsChanged);
+				// Deleted, so that the other tests list the server's reviews only.
+				ChangeContexts.Reviews.RemoveItem(review);
+			}
+		}
+
+		[Fact]
+		public void FilterChosenOnTheToolbarReachesTheFilterOptions()
+		{
+			Storage storage = LogIn("bob", "bob2");
+			Guid website = storage.Projects.Items.First(p => p.Name == "Website").Id;
+			FilterOptions options = ReviewAssistantOptions.Instance.FilterOptions;
+			// Under Mono the clipboard watcher's message-only window can't be made, so the toolbar's
+			// view model is taken without its constructor, which subscribes it to the clipboard, the
+			// options and the store only.
+			var toolbar = (ToolbarViewModel)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(ToolbarViewModel));
+			try
+			{
+				Assert.Equal(new[] { Devart.ReviewAssistant.Resources.Strings.AllProjects, "Compiler", "Website" }, toolbar.ProjectFilters.Select(f => f.Key));
+				toolbar.ProjectId = website;
+				toolbar.FilterType = DataFilterType.AllReviews;
+
+				Assert.Equal(website, options.ProjectFilter.ProjectId);
+				Assert.Equal(DataFilterType.AllReviews, options.FilterType);
+				Assert.Equal(new[] { "Website" }, storage.Projects.Items.Select(p => p.Name));
+				Assert.DoesNotContain(DataFilterType.AuthoredByMe, toolbar.FilterTypes);
+			}
+			finally
+			{
+				toolbar.ProjectId = Guid.Empty;
+				toolbar.FilterType = DataFilterType.MyReviews;
+			}
 		}
 
 		private void OnApplied(object sender, Devart.Common.ParamEventArgs<Reply> e)

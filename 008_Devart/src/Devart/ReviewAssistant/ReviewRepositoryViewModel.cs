@@ -48,6 +48,10 @@ namespace Devart.ReviewAssistant
 
     private ICommand _hideOrShowReadFilesCommand;
 
+    private ICommand _compareFilesCommand;
+
+    private ICommand _openContainingFolderCommand;
+
     private int _unreadFileCount = -1;
 
     private int _unreadEditionOfFilesIndex = -1;
@@ -113,6 +117,31 @@ namespace Devart.ReviewAssistant
         return _hideOrShowReadFilesCommand ?? (_hideOrShowReadFilesCommand = new DelegateCommand(
                                                                           () => this.CanHideOrShowReadFiles,
                                                                           () => this.HideOrShowReadFiles(this.HideOrShowCommandTitle == AppResources.ReviewFilesShowReadFiles)));
+      }
+    }
+
+    /// <summary>
+    /// Opens the selected file, or the two files of a rename: a file added from the working folder
+    /// against its working copy, an added file at the range's last revision, any other between its
+    /// base revision and the range's last one.
+    /// </summary>
+    public ICommand CompareFilesCommand
+    {
+      get
+      {
+        return _compareFilesCommand ?? (_compareFilesCommand = new DelegateCommand(
+                                                               () => this.IsOneOrRenamedFileSelected,
+                                                               this.CompareFiles));
+      }
+    }
+
+    public ICommand OpenContainingFolderCommand
+    {
+      get
+      {
+        return _openContainingFolderCommand ?? (_openContainingFolderCommand = new DelegateCommand(
+                                                                               () => this.IsOneOrRenamedFileSelected,
+                                                                               () => new FileItemOpenContainingFolderAction().Execute(this.SelectedItems)));
       }
     }
 
@@ -1630,6 +1659,18 @@ namespace Devart.ReviewAssistant
       }
     }
     #endregion DeleteFile
+
+    private void CompareFiles()
+    {
+      RevisionActionBase action;
+      if (this.Editable.AllowFileAdd)
+        action = new CompareNewFileAction();
+      else if (this.SelectedItems.Count == 1 && this.SelectedItems[0].ChangeType == FileItemOperation.Added)
+        action = new EarlyRemovalFileKeyAction();
+      else
+        action = new OldAndNewFileKeyAction();
+      action.Execute(this.SelectedItems);
+    }
 
     private void UpdateDependentValues()
     {

@@ -89,7 +89,7 @@ namespace Devart.ReviewAssistant
                 if (_isInEditMode != value)
                 {
                     _isInEditMode = value;
-                    OnPropertyChanged("ProfileViewMode");
+                    OnPropertyChanged("IsInEditMode");
                     if (_isInEditMode)
                         ResetProjectUsers();
                 }

@@ -112,10 +112,14 @@ namespace Devart.ReviewAssistant
                 {
                     review = value;
                     SetSelectedReview(value.ListItemId, true);
+                    OnPropertyChanged("Review");
                     // Selecting an actual review also makes its project the current one in
                     // Storage.
                     if (review.Review != null)
                         Storage.Instance.SetCurrentProject(review.Review.Editable.Project);
+                    // A selected entry shows its details.
+                    if (review.ListItemId != null)
+                        boardViewModel.LayoutViewModel.SwitchToReviewDetails();
                 }
             }
         }

@@ -1,6 +1,8 @@
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Devart.ReviewAssistant.Models;
+using Devart.ReviewAssistant.WorkItems;
 
 namespace Devart.ReviewAssistant.View
 {
@@ -30,6 +32,34 @@ namespace Devart.ReviewAssistant.View
 					review.IsDescriptionSetManually = !string.IsNullOrEmpty(((TextBox)b.Source).Text);
 				}
 			};
+		}
+
+		/// <summary>
+		/// Adds a reviewer row whose user is yet to be chosen.
+		/// </summary>
+		private void AddReviewerLink_Click(object sender, RoutedEventArgs e)
+		{
+			ReviewViewModel review = DataContext as ReviewViewModel;
+			if (review != null)
+				review.Participants.Reviewers.AddNewParticipant();
+		}
+
+		/// <summary>
+		/// The files selected in a repository's list are the ones its file commands work on.
+		/// </summary>
+		private void FileList_SelectionChanged(object sender, SelectionChangedEventArgs e)
+		{
+			ListBox fileList = (ListBox)sender;
+			ReviewRepositoryViewModel repository = fileList.DataContext as ReviewRepositoryViewModel;
+			if (repository != null)
+				repository.SelectedItems = fileList.SelectedItems.OfType<FileItemViewModel>().ToList();
+		}
+
+		private void WorkItemButton_Click(object sender, RoutedEventArgs e)
+		{
+			WorkItem workItem = ((FrameworkElement)sender).DataContext as WorkItem;
+			if (workItem != null)
+				WorkItemService.NavigateToWorkItem(workItem);
 		}
 	}
 }
