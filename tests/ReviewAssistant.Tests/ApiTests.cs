@@ -7,6 +7,7 @@ using System.ServiceModel;
 using System.Xml.Linq;
 using Devart.Common;
 using Devart.ReviewAssistant.Api;
+using Devart.ReviewAssistant.Store;
 using Xunit;
 
 namespace ReviewAssistant.Tests
@@ -30,6 +31,19 @@ namespace ReviewAssistant.Tests
 			public void Dispose()
 			{
 				host.Close();
+			}
+
+			/// <summary>
+			/// Signs the client store in to this server as the user and loads the user's data.
+			/// </summary>
+			public Storage LogIn(string user, string password)
+			{
+				ConnectionOptions options = ReviewAssistantOptions.Instance.ConnectionOptions;
+				options.ServerUrl = Url;
+				options.UserName = user;
+				options.Password = PasswordEncodeHelper.EncodePassword(password);
+				Storage.Instance.GetData(true);
+				return Storage.Instance;
 			}
 		}
 

@@ -19,23 +19,13 @@ namespace ReviewAssistant.Tests
 	[Collection("Storage")]
 	public class BoardTests : IClassFixture<ApiTests.StandInServer>
 	{
-		private readonly string url;
+		private readonly ApiTests.StandInServer standIn;
 		private bool applied;
 		private readonly List<IList<ItemChange<Review>>> reviewBatches = new List<IList<ItemChange<Review>>>();
 
 		public BoardTests(ApiTests.StandInServer standIn)
 		{
-			url = standIn.Url;
-		}
-
-		private Storage LogIn(string user, string password)
-		{
-			ConnectionOptions options = ReviewAssistantOptions.Instance.ConnectionOptions;
-			options.ServerUrl = url;
-			options.UserName = user;
-			options.Password = PasswordEncodeHelper.EncodePassword(password);
-			Storage.Instance.GetData(true);
-			return Storage.Instance;
+			this.standIn = standIn;
 		}
 
 		public class ProbeAction : AddReviewAction
@@ -75,7 +65,7 @@ namespace ReviewAssistant.Tests
 		[Fact]
 		public void ReviewListPutsUnsavedReviewsFirstThenTheLatestAndTellsTheUsersPart()
 		{
-			Storage storage = LogIn("bob", "bob2");
+			Storage storage = standIn.LogIn("bob", "bob2");
 			Project compiler = storage.Projects.Items.First(p => p.Name == "Compiler");
 			var draft = new Review { Id = Guid.NewGuid(), Title = "Draft", ProjectId = compiler.Id, AuthorId = storage.CurrentUser.Id };
 			ChangeContexts.Reviews.AddItem(draft);
@@ -111,7 +101,7 @@ namespace ReviewAssistant.Tests
 		[Fact]
 		public void CommittedReviewLeavesOneEntryNoLongerNewAndItsDraftIsRemovedWithTheAddition()
 		{
-			Storage storage = LogIn("bob", "bob2");
+			Storage storage = standIn.LogIn("bob", "bob2");
 			Project compiler = storage.Projects.Items.First(p => p.Name == "Compiler");
 			var review = new Review { Id = Guid.NewGuid(), Title = "Tokens", ProjectId = compiler.Id, AuthorId = storage.CurrentUser.Id };
 			ChangeContexts.Reviews.AddItem(review);
@@ -136,7 +126,7 @@ namespace ReviewAssistant.Tests
 		[Fact]
 		public void FilterChosenOnTheToolbarReachesTheFilterOptions()
 		{
-			Storage storage = LogIn("bob", "bob2");
+			Storage storage = standIn.LogIn("bob", "bob2");
 			Guid website = storage.Projects.Items.First(p => p.Name == "Website").Id;
 			FilterOptions options = ReviewAssistantOptions.Instance.FilterOptions;
 			// Under Mono the clipboard watcher's message-only window can't be made, so the toolbar's
@@ -169,7 +159,7 @@ namespace ReviewAssistant.Tests
 		[Fact]
 		public void AppliedReplyLeavesTheChangeContextForTheServer()
 		{
-			Storage storage = LogIn("bob", "bob2");
+			Storage storage = standIn.LogIn("bob", "bob2");
 			Comment comment = storage.Comments.Items.First(c => c.Text == "A null check is missing here.");
 			// As CommentViewModel.CreateReply makes it, and as its CommitReplies applies it.
 			var reply = new Reply { Id = Guid.NewGuid(), Comment = comment, Author = storage.CurrentUser, Context = comment.Context, Text = "Added the check." };
@@ -182,7 +172,7 @@ namespace ReviewAssistant.Tests
 
 			Assert.True(applied);
 			Assert.DoesNotContain(reply, ChangeContexts.Replies.AddedItems);
-			LogIn("bob", "bob2");
+			standIn.LogIn("bob", "bob2");
 			Assert.Contains("Added the check.", storage.Replies.GetReplies(comment.Id).Select(r => r.Text));
 		}
 	}

@@ -20,22 +20,12 @@ namespace ReviewAssistant.Tests
 	[Collection("Storage")]
 	public class ReportsTests : IClassFixture<ApiTests.StandInServer>
 	{
-		private readonly string url;
+		private readonly ApiTests.StandInServer standIn;
 
 		public ReportsTests(ApiTests.StandInServer standIn)
 		{
-			url = standIn.Url;
+			this.standIn = standIn;
 			ReviewUriParser.Register();
-		}
-
-		private Storage LogIn(string user, string password)
-		{
-			ConnectionOptions options = ReviewAssistantOptions.Instance.ConnectionOptions;
-			options.ServerUrl = url;
-			options.UserName = user;
-			options.Password = PasswordEncodeHelper.EncodePassword(password);
-			Storage.Instance.GetData(true);
-			return Storage.Instance;
 		}
 
 		private static ReportParameters Until(DateTime end, ReportType type, Guid projectId)
@@ -46,7 +36,7 @@ namespace ReviewAssistant.Tests
 		[Fact]
 		public void ReviewDetailsReadIntoTheReportsDataSet()
 		{
-			Storage storage = LogIn("alice", "alice1");
+			Storage storage = standIn.LogIn("alice", "alice1");
 			Guid compiler = storage.Projects.Items.First(p => p.Name == "Compiler").Id;
 
 			ReportData data = storage.GetReport(Until(new DateTime(2025, 1, 1), ReportType.CodeReviewDetails, compiler));
@@ -62,7 +52,7 @@ namespace ReviewAssistant.Tests
 		[Fact]
 		public void ReviewLinkOfAReportIsOpenedByTheLinkHandler()
 		{
-			Storage storage = LogIn("alice", "alice1");
+			Storage storage = standIn.LogIn("alice", "alice1");
 			Guid compiler = storage.Projects.Items.First(p => p.Name == "Compiler").Id;
 			ReportData report = storage.GetReport(Until(new DateTime(2025, 1, 1), ReportType.ReviewStatus, compiler));
 			ReviewDetails details = report.Rows.Select(r => ((ReportReviewValue)r.Values[1]).Value.Single()).Single(d => d.ReviewTitle == "Parser tests");
@@ -71,7 +61,7 @@ namespace ReviewAssistant.Tests
 			ReviewStatusData status = storage.GetReviewStatus(uri.Project(), uri.ReviewId(), uri.CommentId());
 
 			Assert.Equal(CommandNames.Review, uri.CommandName().ToUpperInvariant());
-			Assert.Equal(new Uri(url), new UriBuilder(Uri.UriSchemeHttp, uri.Host, uri.Port, uri.ServiceName() + "/").Uri);
+			Assert.Equal(new Uri(standIn.Url), new UriBuilder(Uri.UriSchemeHttp, uri.Host, uri.Port, uri.ServiceName() + "/").Uri);
 			Assert.Equal(storage.Reviews.Items.Single(r => r.Title == "Parser tests").Id, status.ReviewId);
 			Assert.Equal(DataFilterType.MyReviews, status.FilterType);
 		}
@@ -79,14 +69,14 @@ namespace ReviewAssistant.Tests
 		[Fact]
 		public void SentReviewIsDatedAndCountsForItsReviewers()
 		{
-			Storage storage = LogIn("bob", "bob2");
+			Storage storage = standIn.LogIn("bob", "bob2");
 			Project compiler = storage.Projects.Items.First(p => p.Name == "Compiler");
 			var review = new Review { Id = Guid.NewGuid(), Title = "Retry policy", ProjectId = compiler.Id, AuthorId = storage.CurrentUser.Id };
 			review.Reviewers.Add(new Reviewer { Id = Guid.NewGuid(), Review = review, UserId = storage.Users.Items.First(u => u.Name == "carol").Id });
 			ChangeContexts.Reviews.AddItem(review);
 			Assert.True(ChangeContexts.Reviews.CommitItem(review).IsOk);
 
-			LogIn("alice", "alice1");
+			standIn.LogIn("alice", "alice1");
 			ReportData report = storage.GetReport(Until(DateTime.Now.AddDays(1), ReportType.ReviewersStatistics, compiler.Id));
 
 			Assert.Equal(DateTimeHelper.Now.Date, storage.Reviews.GetItemById(review.Id).RowInfo.Created.Date);

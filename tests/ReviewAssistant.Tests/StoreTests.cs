@@ -18,22 +18,12 @@ namespace ReviewAssistant.Tests
 	[Collection("Storage")]
 	public class StoreTests : IClassFixture<ApiTests.StandInServer>
 	{
-		private readonly string url;
+		private readonly ApiTests.StandInServer standIn;
 		private int updates;
 
 		public StoreTests(ApiTests.StandInServer standIn)
 		{
-			url = standIn.Url;
-		}
-
-		private Storage LogIn(string user, string password)
-		{
-			ConnectionOptions options = ReviewAssistantOptions.Instance.ConnectionOptions;
-			options.ServerUrl = url;
-			options.UserName = user;
-			options.Password = PasswordEncodeHelper.EncodePassword(password);
-			Storage.Instance.GetData(true);
-			return Storage.Instance;
+			this.standIn = standIn;
 		}
 
 		private void OnUpdated(object sender, StorageChangeEventArgs e)
@@ -45,7 +35,7 @@ namespace ReviewAssistant.Tests
 		public void LogInLoadsTheServersDataAndAWrongPasswordIsAnError()
 		{
 			Storage.Instance.Updated.AddHandler(this, OnUpdated);
-			Storage storage = LogIn("bob", "bob2");
+			Storage storage = standIn.LogIn("bob", "bob2");
 
 			Assert.Equal("bob", storage.CurrentUser.Name);
 			Assert.Equal(new[] { "Compiler", "Website" }, storage.Projects.Items.Select(p => p.Name).OrderBy(n => n));
@@ -58,7 +48,7 @@ namespace ReviewAssistant.Tests
 			var errors = new List<StorageError>();
 			ParamEventHandler<StorageError> onError = (sender, e) => errors.Add(e.Param);
 			storage.Error += onError;
-			LogIn("bob", "wrong");
+			standIn.LogIn("bob", "wrong");
 			storage.Error -= onError;
 
 			Assert.Equal(OperationResultStatus.InvalidLogin, ((OperationResultException)errors.Single().Exception).OperationResult.Status);
@@ -68,7 +58,7 @@ namespace ReviewAssistant.Tests
 		[Fact]
 		public void CommittedCommentGetsItsNumberAndARevertedOneIsNotSent()
 		{
-			Storage storage = LogIn("bob", "bob2");
+			Storage storage = standIn.LogIn("bob", "bob2");
 			Review review = storage.Reviews.Items.First(r => r.Title == "Parser fixes");
 			var comment = new Comment { Id = Guid.NewGuid(), Text = "Check the bounds.", ReviewId = review.Id, ProjectId = review.ProjectId, AuthorId = storage.CurrentUser.Id };
 			var reverted = new Comment { Id = Guid.NewGuid(), Text = "Never sent.", ReviewId = review.Id, ProjectId = review.ProjectId, AuthorId = storage.CurrentUser.Id };
@@ -79,7 +69,7 @@ namespace ReviewAssistant.Tests
 			ChangeContexts.Comments.RevertAllItems();
 			Assert.DoesNotContain(reverted, ChangeContexts.Comments.Items);
 
-			LogIn("bob", "bob2");
+			standIn.LogIn("bob", "bob2");
 			Assert.Equal(3, storage.Comments.GetItemById(comment.Id).NumericId);
 			Assert.Null(storage.Comments.GetItemById(reverted.Id));
 		}
@@ -87,7 +77,7 @@ namespace ReviewAssistant.Tests
 		[Fact]
 		public void AddedReviewComesBackWithItsRepositoryAndReviewer()
 		{
-			Storage storage = LogIn("bob", "bob2");
+			Storage storage = standIn.LogIn("bob", "bob2");
 			Project project = storage.Projects.Items.First(p => p.Name == "Compiler");
 			User alice = storage.Users.Items.First(u => u.Name == "alice");
 			var review = new Review { Id = Guid.NewGuid(), Title = "Lexer", ProjectId = project.Id, AuthorId = storage.CurrentUser.Id };
@@ -97,7 +87,7 @@ namespace ReviewAssistant.Tests
 			ChangeContexts.Reviews.AddItem(review);
 			Assert.True(ChangeContexts.Reviews.CommitItem(review).IsOk);
 
-			LogIn("bob", "bob2");
+			standIn.LogIn("bob", "bob2");
 			Review loaded = storage.Reviews.GetItemById(review.Id);
 			Assert.Equal(3, loaded.NumericId);
 			Assert.Equal("compiler", loaded.Repositories.Single().Repository.Description);
@@ -107,7 +97,7 @@ namespace ReviewAssistant.Tests
 		[Fact]
 		public void ProjectRolesDecideWhatTheUserMayChange()
 		{
-			Storage storage = LogIn("bob", "bob2");
+			Storage storage = standIn.LogIn("bob", "bob2");
 			Guid compiler = storage.Projects.Items.First(p => p.Name == "Compiler").Id;
 			Guid website = storage.Projects.Items.First(p => p.Name == "Website").Id;
 
@@ -117,7 +107,7 @@ namespace ReviewAssistant.Tests
 			Assert.False(AccessHelper.CanModifyReview(website));
 			Assert.False(AccessHelper.CanAddComment(website));
 
-			LogIn("carol", "carol3");
+			standIn.LogIn("carol", "carol3");
 			Assert.True(AccessHelper.CanModifyProject(storage.Projects.GetItemById(website)));
 			Assert.False(AccessHelper.HasAccess(compiler));
 		}
@@ -125,7 +115,7 @@ namespace ReviewAssistant.Tests
 		[Fact]
 		public void CodeCoverageReportGivesEachRevisionTheStatusOfItsReviews()
 		{
-			Storage storage = LogIn("alice", "alice1");
+			Storage storage = standIn.LogIn("alice", "alice1");
 			Project compiler = storage.Projects.Items.First(p => p.Name == "Compiler");
 			var revisions = new[] { "a1b2c3", "0f1e2d", "ffffff" }.Select(id => new RevisionData { Id = id, DisplayId = id, Author = "bob", Date = new DateTime(2024, 2, 1) }).ToList();
 			var parameters = new CodeCoverageReportParameters
@@ -149,7 +139,7 @@ namespace ReviewAssistant.Tests
 		[Fact]
 		public void ChangingTheProjectFilterLoadsThatProjectOnly()
 		{
-			Storage storage = LogIn("bob", "bob2");
+			Storage storage = standIn.LogIn("bob", "bob2");
 			Guid website = storage.Projects.Items.First(p => p.Name == "Website").Id;
 
 			ReviewAssistantOptions.Instance.FilterOptions.ProjectFilter = new ProjectFilter(website);
@@ -167,12 +157,12 @@ namespace ReviewAssistant.Tests
 		[Fact]
 		public void ChosenWorkingFolderIsStillSetAfterTheProjectsLoadAgain()
 		{
-			Storage storage = LogIn("bob", "bob2");
+			Storage storage = standIn.LogIn("bob", "bob2");
 			Repository repository = storage.Projects.Items.First(p => p.Name == "Compiler").Repositories.First(r => r.Description == "compiler");
 			string folder = Path.Combine(Path.GetTempPath(), "compiler-work");
 
 			new RepositoryViewModel(repository).WorkingDirectory = folder;
-			LogIn("bob", "bob2");
+			standIn.LogIn("bob", "bob2");
 			Repository loaded = storage.Projects.Items.First(p => p.Name == "Compiler").Repositories.First(r => r.Description == "compiler");
 			ReviewAssistantOptions.Instance.RepositoryOptions.SetWorkingDirectory(repository.Id, null);
 
