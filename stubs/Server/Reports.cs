@@ -84,8 +84,8 @@ namespace StandIn.Server
         }
 
         /// <summary>
-        /// The revisions the client read from its repositories, each with the reviews that hold it:
-        /// none needs review; all accepted or closed is accepted; else any rejected is rejected, or open.
+        /// The revisions the client read from its repositories, each with the reviews that hold it
+        /// and the state they give it (StatusOf).
         /// </summary>
         private static ReportData CodeCoverage(CodeCoverageReportParameters parameters, IEnumerable<StoredReview> reviews)
         {
@@ -94,13 +94,9 @@ namespace StandIn.Server
             {
                 foreach (RevisionData revision in repository.Value)
                 {
-                    List<StoredReview> holding = reviews.Where(r => r.Info.Repositories.Any(x => x.Id == repository.Key
-                        && x.Revisions.Split(';').Any(v => v == revision.Id || v == revision.DisplayId))).ToList();
-                    RevisionStatus status = holding.Count == 0 ? RevisionStatus.NeedsReview
-                        : holding.All(r => r.Info.Review.Status == ReviewStatus.Accepted || r.Info.Review.Status == ReviewStatus.Closed) ? RevisionStatus.Accepted
-                        : holding.Any(r => r.Info.Review.Status == ReviewStatus.Rejected) ? RevisionStatus.Rejected : RevisionStatus.Open;
+                    List<StoredReview> holding = Holding(reviews, repository.Key, revision.Id, revision.DisplayId);
                     rows.Add(Row(new ReportStringValue(revision.DisplayId), new ReportStringValue(revision.Author), new ReportDateTimeValue(revision.Date),
-                        new ReportStringValue(revision.Description), new ReportRevisionStatusValue(status),
+                        new ReportStringValue(revision.Description), new ReportRevisionStatusValue(StatusOf(holding)),
                         new ReportReviewValue(holding.Select(Details).ToList())));
                 }
             }
@@ -108,6 +104,25 @@ namespace StandIn.Server
                 new ReportColumn("Date", ReportColumnType.DateTime, ReportColumnOptions.DateWithTime | ReportColumnOptions.SortDescending),
                 new ReportColumn("Description", ReportColumnType.String), new ReportColumn("Status", ReportColumnType.RevisionStatus),
                 new ReportColumn("Reviews", ReportColumnType.UriLink) }, rows.ToArray());
+        }
+
+        /// <summary>
+        /// The reviews whose revisions in the repository hold the revision, by any of its ids.
+        /// </summary>
+        public static List<StoredReview> Holding(IEnumerable<StoredReview> reviews, Guid repositoryId, params string[] ids)
+        {
+            return reviews.Where(r => r.Info.Repositories.Any(x => x.Id == repositoryId && x.Revisions.Split(';').Any(v => ids.Contains(v)))).ToList();
+        }
+
+        /// <summary>
+        /// The state a revision takes from the reviews that hold it: none needs review; all accepted
+        /// or closed is accepted; else any rejected is rejected, or open.
+        /// </summary>
+        public static RevisionStatus StatusOf(List<StoredReview> holding)
+        {
+            return holding.Count == 0 ? RevisionStatus.NeedsReview
+                : holding.All(r => r.Info.Review.Status == ReviewStatus.Accepted || r.Info.Review.Status == ReviewStatus.Closed) ? RevisionStatus.Accepted
+                : holding.Any(r => r.Info.Review.Status == ReviewStatus.Rejected) ? RevisionStatus.Rejected : RevisionStatus.Open;
         }
 
         /// <summary>

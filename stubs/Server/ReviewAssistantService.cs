@@ -1,12 +1,14 @@
 // Stand-in for the Review Assistant server's implementation of IReviewAssistantService, which is
 // not part of this code. It does for real what the clients call (contract and product version,
-// login, the project hierarchy, the filtered reviews, the client store's loading and sending of
-// projects, users, reviews, comments, replies and positions, the reports, the review of a link) over
+// login, the project hierarchy, the filtered reviews, the client store's loading (the reviews the
+// board's filter takes) and sending of projects, users (a user's own record too), reviews, comments,
+// replies and positions, the revisions' review state, the reports, the review of a link) over
 // ServerData; licence operations refuse; every other operation throws NotSupportedException.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;
+using Devart.ReviewAssistant;
 using Devart.ReviewAssistant.Common;
 using Devart.ReviewAssistant.Contracts;
 using Devart.ReviewAssistant.Models;
@@ -118,7 +120,7 @@ namespace StandIn.Server
                 return result;
             }
             HashSet<Guid> projects = new HashSet<Guid>(hierarchy.Projects.Select(p => p.Project.Id));
-            List<StoredReview> reviews = this.data.Reviews.Where(r => projects.Contains(r.Full.Review.ProjectId)).ToList();
+            List<StoredReview> reviews = this.data.Reviews.Where(r => projects.Contains(r.Full.Review.ProjectId) && IsMatched(r, hierarchy.CurrentUserGuid, filter.FilterType)).ToList();
             List<Comment> comments = reviews.SelectMany(r => r.Comments).ToList();
             HashSet<Guid> commentIds = new HashSet<Guid>(comments.Select(c => c.Id));
             data = new ReviewAssistantData
@@ -170,7 +172,8 @@ namespace StandIn.Server
 
         /// <summary>
         /// Keeps the projects (with their members and repositories) and the users sent: a known id
-        /// is replaced, a new one added. Only an administrator may send users.
+        /// is replaced, a new one added; a user sent without a password keeps the stored one. Only an
+        /// administrator may send other users or make one an administrator; a user may send their own.
         /// </summary>
         public OperationResult SendHierarchy(LoginInfo loginInfo, HierarchyData hierarchyData)
         {
@@ -179,12 +182,15 @@ namespace StandIn.Server
             {
                 return new OperationResult(OperationResultStatus.InvalidLogin);
             }
-            if (hierarchyData.Users != null && hierarchyData.Users.Length > 0 && !user.IsAdmin)
+            if (hierarchyData.Users != null && hierarchyData.Users.Any(u => u.Id != user.Id) && !user.IsAdmin)
             {
                 return new OperationResult(OperationResultStatus.AccessDenied);
             }
             foreach (User sent in hierarchyData.Users ?? new User[0])
             {
+                User stored = data.Users.FirstOrDefault(u => u.Id == sent.Id);
+                sent.Password = sent.Password ?? (stored == null ? null : stored.Password);
+                sent.IsAdmin = sent.IsAdmin && user.IsAdmin;
                 Replace(data.Users, u => u.Id == sent.Id, sent);
             }
             foreach (ProjectInfo sent in hierarchyData.Projects ?? new ProjectInfo[0])
@@ -277,7 +283,20 @@ namespace StandIn.Server
             return new ParticipantApiInfo { Id = userId, Name = data.Users.First(u => u.Id == userId).FullName, Role = role, State = state };
         }
 
-        public OperationResult GetRevisionsInformation(Guid repositoryId, string[] revisions, DateTime? startTime, out Dictionary<string, RevisionInfo> revisionsInfo) { throw new NotSupportedException(); }
+        /// <summary>
+        /// Each asked revision of the repository with the reviews that hold it and the state they
+        /// give it, by the rule of the code-coverage report. The client asks without a start time.
+        /// </summary>
+        public OperationResult GetRevisionsInformation(Guid repositoryId, string[] revisions, DateTime? startTime, out Dictionary<string, RevisionInfo> revisionsInfo)
+        {
+            revisionsInfo = new Dictionary<string, RevisionInfo>();
+            foreach (string revision in revisions)
+            {
+                List<StoredReview> holding = Reports.Holding(data.Reviews, repositoryId, revision);
+                revisionsInfo[revision] = new RevisionInfo { RelatedReviews = holding.Select(r => r.Info.Review.Id).ToList(), Status = Reports.StatusOf(holding) };
+            }
+            return OperationResult.Ok;
+        }
 
         public OperationResult GetLogData(LoginInfo loginInfo, LogFilter logFilter, out CommentLogData commentLogData, out ReviewLogData reviewLogData) { throw new NotSupportedException(); }
 
@@ -318,6 +337,17 @@ namespace StandIn.Server
         private IEnumerable<ProjectInfo> Visible(User user)
         {
             return data.Projects.Where(p => user.IsAdmin || p.Users.Any(m => m.UserId == user.Id));
+        }
+
+        /// <summary>
+        /// Whether the board's review filter takes the review for the user, by the user's roles in it
+        /// and verdict as its reviewer.
+        /// </summary>
+        private static bool IsMatched(StoredReview review, Guid userId, DataFilterType filterType)
+        {
+            List<ParticipantApiInfo> own = review.Info.Participants.Where(p => p.Id == userId).ToList();
+            ReviewerStatus? verdict = own.Where(p => p.Role == ReviewRole.Reviewer).Select(p => (ReviewerStatus?)p.State).FirstOrDefault();
+            return ReviewFilters.IsReviewMatched(filterType, review.Info.Review.Status, own.Select(p => p.Role).ToList(), verdict);
         }
 
         private bool IsSelected(ParticipantApiInfo participant, ReviewsFilter filter)

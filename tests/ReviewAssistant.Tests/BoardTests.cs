@@ -66,6 +66,7 @@ namespace ReviewAssistant.Tests
 		public void ReviewListPutsUnsavedReviewsFirstThenTheLatestAndTellsTheUsersPart()
 		{
 			Storage storage = standIn.LogIn("bob", "bob2");
+			ReviewAssistantOptions.Instance.FilterOptions.FilterType = DataFilterType.AllReviews;
 			Project compiler = storage.Projects.Items.First(p => p.Name == "Compiler");
 			var draft = new Review { Id = Guid.NewGuid(), Title = "Draft", ProjectId = compiler.Id, AuthorId = storage.CurrentUser.Id };
 			ChangeContexts.Reviews.AddItem(draft);
@@ -82,6 +83,7 @@ namespace ReviewAssistant.Tests
 			finally
 			{
 				ChangeContexts.Reviews.RevertAllItems();
+				ReviewAssistantOptions.Instance.FilterOptions.FilterType = DataFilterType.MyReviews;
 			}
 		}
 

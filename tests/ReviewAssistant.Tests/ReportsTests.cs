@@ -73,13 +73,15 @@ namespace ReviewAssistant.Tests
 			Project compiler = storage.Projects.Items.First(p => p.Name == "Compiler");
 			var review = new Review { Id = Guid.NewGuid(), Title = "Retry policy", ProjectId = compiler.Id, AuthorId = storage.CurrentUser.Id };
 			review.Reviewers.Add(new Reviewer { Id = Guid.NewGuid(), Review = review, UserId = storage.Users.Items.First(u => u.Name == "carol").Id });
+			review.Assignees.Add(new ReviewAssignee { Id = Guid.NewGuid(), Review = review, UserId = storage.CurrentUser.Id });
 			ChangeContexts.Reviews.AddItem(review);
 			Assert.True(ChangeContexts.Reviews.CommitItem(review).IsOk);
 
+			standIn.LogIn("bob", "bob2");
+			Assert.Equal(DateTimeHelper.Now.Date, storage.Reviews.GetItemById(review.Id).RowInfo.Created.Date);
 			standIn.LogIn("alice", "alice1");
 			ReportData report = storage.GetReport(Until(DateTime.Now.AddDays(1), ReportType.ReviewersStatistics, compiler.Id));
 
-			Assert.Equal(DateTimeHelper.Now.Date, storage.Reviews.GetItemById(review.Id).RowInfo.Created.Date);
 			Assert.Equal("1", report.Rows.Single(r => r.Values[0].DisplayString == "Carol White").Values[1].DisplayString);
 		}
 	}

@@ -40,7 +40,7 @@ namespace ReviewAssistant.Tests
 			Assert.Equal("bob", storage.CurrentUser.Name);
 			Assert.Equal(new[] { "Compiler", "Website" }, storage.Projects.Items.Select(p => p.Name).OrderBy(n => n));
 			Assert.Equal(3, storage.Users.Items.Count());
-			Assert.Subset(new HashSet<string>(storage.Reviews.Items.Select(r => r.Title)), new HashSet<string> { "New start page", "Parser fixes", "Parser tests" });
+			Assert.Subset(new HashSet<string>(storage.Reviews.Items.Select(r => r.Title)), new HashSet<string> { "Parser fixes", "Parser tests" });
 			Assert.Equal("A null check is missing here.", storage.Comments.Items.First(c => c.NumericId == 1 && c.Review.Title == "Parser fixes").Text);
 			Assert.Equal("compiler", storage.Reviews.Items.First(r => r.Title == "Parser fixes").Repositories.Single().Repository.Description);
 			Assert.True(updates > 0);
@@ -83,6 +83,7 @@ namespace ReviewAssistant.Tests
 			var review = new Review { Id = Guid.NewGuid(), Title = "Lexer", ProjectId = project.Id, AuthorId = storage.CurrentUser.Id };
 			review.Repositories.Add(new ReviewRepository { Id = Guid.NewGuid(), Review = review, RepositoryId = project.Repositories.First().Id });
 			review.Reviewers.Add(new Reviewer { Id = Guid.NewGuid(), Review = review, UserId = alice.Id });
+			review.Assignees.Add(new ReviewAssignee { Id = Guid.NewGuid(), Review = review, UserId = storage.CurrentUser.Id });
 
 			ChangeContexts.Reviews.AddItem(review);
 			Assert.True(ChangeContexts.Reviews.CommitItem(review).IsOk);
