@@ -73,9 +73,9 @@ namespace Devart.ReviewAssistant.Store
 
         /// <summary>
         /// Puts an item the server holds into the cache: a deleted one leaves it, a new one is
-        /// added, a known one takes the new values.
+        /// added (and raised as the given change), a known one takes the new values.
         /// </summary>
-        internal void Put(T item)
+        internal void Put(T item, ItemChangeType newItemChange = ItemChangeType.Added)
         {
             var items = GetItemCollection();
             T cached = items.GetItemById(item.Id);
@@ -93,7 +93,7 @@ namespace Devart.ReviewAssistant.Store
                 if (holder != null)
                     holder.Context = Storage.Owner;
                 items.Add(item);
-                OnChange(new ItemChange<T>(item, ItemChangeType.Added));
+                OnChange(new ItemChange<T>(item, newItemChange));
             }
             else if (!ReferenceEquals(cached, item))
             {
@@ -107,7 +107,9 @@ namespace Devart.ReviewAssistant.Store
         }
 
         /// <summary>
-        /// Replaces the cache with the items loaded from the server.
+        /// Replaces the cache with the items loaded from the server. A load is announced by
+        /// Storage.Updated, on which the lists rebuild, so its items are raised as changed:
+        /// Added and Removed stay for what this client adds, commits or removes.
         /// </summary>
         internal void Load(IEnumerable<T> items)
         {
@@ -117,12 +119,12 @@ namespace Devart.ReviewAssistant.Store
                 var collection = GetItemCollection();
                 foreach (T item in collection.ToList())
                 {
-                    OnChange(new ItemChange<T>(item, ItemChangeType.Removed));
+                    OnChange(new ItemChange<T>(item, ItemChangeType.Changed));
                 }
                 collection.Clear();
                 foreach (T item in items)
                 {
-                    Put(item);
+                    Put(item, ItemChangeType.Changed);
                 }
             }
             finally

@@ -99,7 +99,7 @@ namespace ReviewAssistant.Tests
 		}
 
 		[Fact]
-		public void CommittedReviewLeavesOneEntryNoLongerNewAndItsDraftIsRemovedWithTheAddition()
+		public void CommittedReviewReplacesItsDraftWithOneAdditionAndALoadRaisesNone()
 		{
 			Storage storage = standIn.LogIn("bob", "bob2");
 			Project compiler = storage.Projects.Items.First(p => p.Name == "Compiler");
@@ -114,6 +114,14 @@ namespace ReviewAssistant.Tests
 				Assert.Equal(new[] { ItemChangeType.Added, ItemChangeType.Removed }, batch.Where(c => c.Item == review).Select(c => c.ChangeType).ToArray());
 				Assert.Same(review, Assert.Single(ChangeContexts.Reviews.Items, r => r.Id == review.Id));
 				Assert.False(ChangeContexts.Reviews.IsItemNew(review));
+
+				// A load reaches the lists through Storage.Updated; the other listeners see its
+				// reviews changed.
+				reviewBatches.Clear();
+				standIn.LogIn("bob", "bob2");
+				List<ItemChange<Review>> loaded = reviewBatches.SelectMany(b => b).ToList();
+				Assert.Contains(loaded, c => c.Item.Id == review.Id);
+				Assert.All(loaded, c => Assert.Equal(ItemChangeType.Changed, c.ChangeType));
 			}
 			finally
 			{
