@@ -95,6 +95,29 @@ namespace ReviewAssistant.Tests
 		}
 
 		[Fact]
+		public void ReviewerAndRepositoryRemovedFromASavedReviewAreSentWithoutThem()
+		{
+			Storage storage = standIn.LogIn("bob", "bob2");
+			Project compiler = storage.Projects.Items.First(p => p.Name == "Compiler");
+			var saved = new Review { Id = Guid.NewGuid(), Title = "Scanner", ProjectId = compiler.Id, AuthorId = storage.CurrentUser.Id };
+			saved.Repositories.Add(new ReviewRepository { Id = Guid.NewGuid(), Review = saved, RepositoryId = compiler.Repositories.First().Id });
+			saved.Reviewers.Add(new Reviewer { Id = Guid.NewGuid(), Review = saved, UserId = storage.CurrentUser.Id });
+			Assert.True(storage.Reviews.CommitItem(saved).IsOk);
+
+			// As a reviewer row's Remove and a repository's Remove take them out of the review's
+			// edited copy, which its Apply commits.
+			Review editable = ChangeContexts.Reviews.EditItem(saved);
+			editable.Reviewers.Remove(editable.Reviewers.Single());
+			editable.Repositories.Remove(editable.Repositories.Single());
+			Assert.True(ChangeContexts.Reviews.CommitItem(editable).IsOk);
+
+			standIn.LogIn("bob", "bob2");
+			Review loaded = storage.Reviews.GetItemById(saved.Id);
+			Assert.Empty(loaded.Reviewers);
+			Assert.Empty(loaded.Repositories);
+		}
+
+		[Fact]
 		public void ProjectRolesDecideWhatTheUserMayChange()
 		{
 			Storage storage = standIn.LogIn("bob", "bob2");

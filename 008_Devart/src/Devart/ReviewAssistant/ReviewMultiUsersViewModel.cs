@@ -142,6 +142,7 @@ namespace Devart.ReviewAssistant
         {
             EditableParticipants.Remove(e.Param);
             BuildViewModels();
+            Review.IsDirty = true;
         }
     }
 }

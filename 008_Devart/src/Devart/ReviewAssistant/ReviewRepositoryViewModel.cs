@@ -1769,7 +1769,7 @@ namespace Devart.ReviewAssistant
       UpdateVisibleFilesAndHideCommand();
 
       _fileItemViewModels = null;
-      OnPropertyChanged("FileItemViewModels");
+      OnPropertyChanged("FileItemViewModels", "FileItems");
     }
 
     public void UpdateVisibleFilesAndHideCommand()

@@ -646,6 +646,7 @@ namespace Devart.ReviewAssistant
                             if (removedReviewRepository != null)
                             {
                                 Editable.Repositories.Remove(removedReviewRepository);
+                                IsDirty = true;
                             }
                             OnPropertyChanged("ReviewRepositories");
                         };

@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using Devart.ReviewAssistant.Models;
 using Devart.ReviewAssistant.WorkItems;
 
@@ -53,6 +54,17 @@ namespace Devart.ReviewAssistant.View
 			ReviewRepositoryViewModel repository = fileList.DataContext as ReviewRepositoryViewModel;
 			if (repository != null)
 				repository.SelectedItems = fileList.SelectedItems.OfType<FileItemViewModel>().ToList();
+		}
+
+		/// <summary>
+		/// A double-click on a file compares it, as the list's Compare does; each entry marks the
+		/// mouse press handled, so the list itself never sees the double-click.
+		/// </summary>
+		private void FileItem_MouseDoubleClick(object sender, MouseButtonEventArgs e)
+		{
+			ReviewRepositoryViewModel repository = ItemsControl.ItemsControlFromItemContainer((ListBoxItem)sender).DataContext as ReviewRepositoryViewModel;
+			if (repository != null && repository.CompareFilesCommand.CanExecute(null))
+				repository.CompareFilesCommand.Execute(null);
 		}
 
 		private void WorkItemButton_Click(object sender, RoutedEventArgs e)
