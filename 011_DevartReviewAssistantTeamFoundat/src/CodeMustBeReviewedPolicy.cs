@@ -96,12 +96,7 @@ namespace Devart.ReviewAssistant.TeamFoundation
 						(item.FilesHash.Count == 0 || !HashDictionaryChanged(item.FilesHash, changesFilesHash)));
 
 				if (review != null)
-				{
-					var firstIndex = ReviewAssistantOptions.Instance.ConnectionOptions.ServerUrl.IndexOf("/", StringComparison.Ordinal);
-					var uriString = string.Concat("tfs://", ReviewAssistantOptions.Instance.ConnectionOptions.ServerUrl.Substring(firstIndex + 1),
-						"/", review.ProjectId.ToString(), "/", review.ReviewNumericId);
-					ReviewUriHandler.NavigateToUri(new Uri(uriString));
-				}
+					ReviewUriHandler.NavigateToUri(new Uri(ReviewUriHandler.GetReviewUri(review.ReviewNumericId, review.ProjectId.ToString())));
 			}
 			else if (failure.Message.Equals(Resources.FailureMessageReviewRequired, StringComparison.Ordinal))
 			{

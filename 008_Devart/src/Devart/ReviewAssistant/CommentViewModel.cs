@@ -5,7 +5,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Web;
 using System.Windows.Data;
 using System.Windows.Input;
 using Devart.Common;
@@ -447,16 +446,8 @@ namespace Devart.ReviewAssistant
             {
                 return _copyLinkCommand ?? (_copyLinkCommand = new DelegateCommand(() =>
                 {
-                    var idx = ReviewAssistantOptions.Instance.ConnectionOptions.ServerUrl.IndexOf("/api/", StringComparison.Ordinal);
-                    var definition = ReviewAssistantOptions.Instance.ConnectionOptions.ServerUrl.Substring(idx + 1);
-                    // The link has this form:
-                    // ara:<definition>/ReviewAssistant/Detail/?<project>[/Review<n>]/Comment<n>.
-                    // Only the project name is URL-encoded.
-                    var uri = "ara:" + definition + "/ReviewAssistant/Detail/?" +
-                              HttpUtility.UrlPathEncode(Editable.Project.Name) +
-                              ((Editable.Review != null) ? ("/Review" + Editable.Review.NumericId) : (string.Empty)) + "/" + "Comment" + NumericId;
-
-                    ClipboardWatcher.SetText(uri);
+                    // A comment outside a review has review 0 in its link.
+                    ClipboardWatcher.SetText(ReviewUriHandler.GetReviewUri(Editable.Review != null ? Editable.Review.NumericId : 0, Editable.Project.Name, NumericId));
                 }));
             }
         }

@@ -60,13 +60,14 @@ namespace Devart.ReviewAssistant
             return true;
         }
 
-        public static string GetReviewUri(int reviewNumericId, string project)
+        public static string GetReviewUri(int reviewNumericId, string project, int commentNumericId = 0)
         {
             var serverUrl = ReviewAssistantOptions.Instance.ConnectionOptions.ServerUrl;
             var slashpos = serverUrl.IndexOf("//");
             return ReviewUriParser.UriScheme + "://" +
                    serverUrl.Substring(slashpos + 2).TrimEnd('/') +
-                   "/comment?project=" + Uri.EscapeDataString(project) + "&review=" + reviewNumericId;
+                   "/comment?project=" + Uri.EscapeDataString(project) + "&review=" + reviewNumericId +
+                   (commentNumericId != 0 ? "&comment=" + commentNumericId : string.Empty);
         }
 
         /// <summary>

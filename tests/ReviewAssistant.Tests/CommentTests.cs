@@ -1,0 +1,43 @@
+using System;
+using System.Linq;
+using Devart.ReviewAssistant;
+using Devart.ReviewAssistant.Common;
+using Devart.ReviewAssistant.Contracts;
+using Devart.ReviewAssistant.Models;
+using Devart.ReviewAssistant.Store;
+using Xunit;
+
+namespace ReviewAssistant.Tests
+{
+	/// <summary>
+	/// A comment's link, through the client store against the
+	/// stand-in server, hosted here over stubs/Server/data.xml.
+	/// </summary>
+	[Collection("Storage")]
+	public class CommentTests : IClassFixture<ApiTests.StandInServer>
+	{
+		private readonly ApiTests.StandInServer standIn;
+
+		public CommentTests(ApiTests.StandInServer standIn)
+		{
+			this.standIn = standIn;
+			ReviewUriParser.Register();
+		}
+
+		[Fact]
+		public void CommentLinkIsOpenedByTheLinkHandler()
+		{
+			Storage storage = standIn.LogIn("bob", "bob2");
+			Comment comment = storage.Comments.Items.First(c => c.Text == "Rename this method.");
+
+			// As CommentViewModel.CopyLinkCommand writes it.
+			var uri = new Uri(ReviewUriHandler.GetReviewUri(comment.Review.NumericId, comment.Project.Name, comment.NumericId));
+			ReviewStatusData status = storage.GetReviewStatus(uri.Project(), uri.ReviewId(), uri.CommentId());
+
+			Assert.Equal(CommandNames.Review, uri.CommandName().ToUpperInvariant());
+			Assert.Equal(new[] { 1, 2 }, new[] { uri.ReviewId(), uri.CommentId() });
+			Assert.Equal(comment.Id, status.CommentId);
+		}
+
+	}
+}
