@@ -1,8 +1,9 @@
 // Stand-in for the Review Assistant server's implementation of IReviewAssistantService, which is
 // not part of this code. It does for real what the clients call (contract and product version,
 // login, the project hierarchy, the filtered reviews, the client store's loading and sending of
-// projects, users, reviews, comments, replies and positions, the reports, the review of a link) over
-// ServerData; licence operations refuse; every other operation throws NotSupportedException.
+// projects, users, reviews, comments (of a review or of a project), replies and positions, the
+// reports, the review of a link) over ServerData; licence operations refuse; every other operation
+// throws NotSupportedException.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -120,6 +121,7 @@ namespace StandIn.Server
             HashSet<Guid> projects = new HashSet<Guid>(hierarchy.Projects.Select(p => p.Project.Id));
             List<StoredReview> reviews = this.data.Reviews.Where(r => projects.Contains(r.Full.Review.ProjectId)).ToList();
             List<Comment> comments = reviews.SelectMany(r => r.Comments).ToList();
+            comments.AddRange(this.data.ProjectComments.Where(c => projects.Contains(c.ProjectId)));
             HashSet<Guid> commentIds = new HashSet<Guid>(comments.Select(c => c.Id));
             data = new ReviewAssistantData
             {
@@ -196,7 +198,8 @@ namespace StandIn.Server
 
         /// <summary>
         /// Keeps the comments, replies and positions sent; a new comment gets the next number of
-        /// its review, which is returned by the comment's id. Comments are dated as they are kept.
+        /// its review, or of its project when it has no review, which is returned by the comment's
+        /// id. Comments are dated as they are kept.
         /// </summary>
         public OperationResult SendComments(LoginInfo loginInfo, CommentsData commentsData, out Dictionary<Guid, int> generatedNumericIds)
         {
@@ -208,15 +211,16 @@ namespace StandIn.Server
             foreach (Comment comment in commentsData.Comments ?? new Comment[0])
             {
                 StoredReview review = data.Reviews.FirstOrDefault(r => r.Full.Review.Id == comment.ReviewId);
-                if (review == null)
+                if (review == null && comment.ReviewId != null)
                 {
                     return new OperationResult(OperationResultStatus.DataNotFound);
                 }
-                Comment known = review.Comments.FirstOrDefault(c => c.Id == comment.Id);
-                comment.NumericId = known != null ? known.NumericId : review.Comments.Select(c => c.NumericId).DefaultIfEmpty(0).Max() + 1;
+                List<Comment> comments = review != null ? review.Comments : data.ProjectComments;
+                Comment known = comments.FirstOrDefault(c => c.Id == comment.Id);
+                comment.NumericId = known != null ? known.NumericId : comments.Where(c => c.ProjectId == comment.ProjectId).Select(c => c.NumericId).DefaultIfEmpty(0).Max() + 1;
                 comment.RowInfo.Created = known != null ? known.RowInfo.Created : DateTimeHelper.Now;
                 comment.RowInfo.Modified = DateTimeHelper.Now;
-                Replace(review.Comments, c => c.Id == comment.Id, comment);
+                Replace(comments, c => c.Id == comment.Id, comment);
                 generatedNumericIds[comment.Id] = comment.NumericId;
             }
             foreach (Reply reply in commentsData.Replies ?? new Reply[0])

@@ -1,6 +1,7 @@
 // Stand-in for the Review Assistant server's database, which is not part of this code: the users,
 // projects (with repositories and members) and reviews (with participants, repositories and
-// comments) of an XML data file, loaded once at start. data.xml shows the format.
+// comments) of an XML data file, loaded once at start. data.xml shows the format. A project's own
+// comments (outside its reviews) are those sent.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -24,6 +25,7 @@ namespace StandIn.Server
         public List<User> Users { get; } = new List<User>();
         public List<ProjectInfo> Projects { get; } = new List<ProjectInfo>();
         public List<StoredReview> Reviews { get; } = new List<StoredReview>();
+        public List<Comment> ProjectComments { get; } = new List<Comment>();
         public List<Reply> Replies { get; } = new List<Reply>();
         public List<CommentPosition> Positions { get; } = new List<CommentPosition>();
 

@@ -10,7 +10,7 @@ using Xunit;
 namespace ReviewAssistant.Tests
 {
 	/// <summary>
-	/// A comment's link, through the client store against the
+	/// A comment's link and a comment outside a review, through the client store against the
 	/// stand-in server, hosted here over stubs/Server/data.xml.
 	/// </summary>
 	[Collection("Storage")]
@@ -39,5 +39,21 @@ namespace ReviewAssistant.Tests
 			Assert.Equal(comment.Id, status.CommentId);
 		}
 
+		[Fact]
+		public void CommentOutsideAReviewIsKeptWithItsAssignee()
+		{
+			Storage storage = standIn.LogIn("bob", "bob2");
+			Project compiler = storage.Projects.Items.First(p => p.Name == "Compiler");
+			User alice = storage.Users.Items.First(u => u.Name == "alice");
+			var comment = new Comment { Id = Guid.NewGuid(), Text = "Split this file.", ProjectId = compiler.Id, AuthorId = storage.CurrentUser.Id, AssigneeId = alice.Id };
+
+			ChangeContexts.Comments.AddItem(comment);
+			Assert.True(ChangeContexts.Comments.CommitItem(comment).IsOk);
+
+			standIn.LogIn("bob", "bob2");
+			Comment loaded = storage.Comments.GetItemById(comment.Id);
+			Assert.Equal(1, loaded.NumericId);
+			Assert.Equal("alice", loaded.Assignee.Name);
+		}
 	}
 }
