@@ -142,7 +142,8 @@ namespace StandIn.Server
         /// <summary>
         /// The review of that number (and its comment, when one is asked for) in the project named
         /// by its name or id among those the user may see, with the board filter that shows it: the
-        /// archive if it is closed, else the reviews; the user's own if the user takes part. The
+        /// archive if it is closed, else the reviews; the user's own if the user takes part. Review 0
+        /// with a comment is the project's own comment, shown under the client's filter. The
         /// stand-in keeps no row versions.
         /// </summary>
         public OperationResult GetReviewStatus(LoginInfo loginInfo, DataFilterType clientFilterType, string projectId, int reviewNumericId, int commentNumericId, out ReviewStatusData statusData)
@@ -155,18 +156,20 @@ namespace StandIn.Server
             }
             ProjectInfo project = Visible(user).FirstOrDefault(p => Same(projectId, p.Project.Name) || Same(projectId, p.Project.Id.ToString()));
             StoredReview review = data.Reviews.FirstOrDefault(r => project != null && r.Info.Project.Id == project.Project.Id && r.Info.Review.NumericId == reviewNumericId);
-            Comment comment = review == null ? null : review.Comments.FirstOrDefault(c => c.NumericId == commentNumericId);
-            if (review == null || (commentNumericId != 0 && comment == null))
+            Comment comment = review != null ? review.Comments.FirstOrDefault(c => c.NumericId == commentNumericId)
+                : data.ProjectComments.FirstOrDefault(c => reviewNumericId == 0 && project != null && c.ProjectId == project.Project.Id && c.NumericId == commentNumericId);
+            if ((review == null && comment == null) || (commentNumericId != 0 && comment == null))
             {
                 return new OperationResult(OperationResultStatus.DataNotFound);
             }
-            bool mine = review.Info.Participants.Any(p => p.Id == user.Id && p.Role != ReviewRole.Watcher);
+            bool mine = review != null && review.Info.Participants.Any(p => p.Id == user.Id && p.Role != ReviewRole.Watcher);
             statusData = new ReviewStatusData
             {
                 ProjectId = project.Project.Id,
-                ReviewId = review.Info.Review.Id,
+                ReviewId = review == null ? Guid.Empty : review.Info.Review.Id,
                 CommentId = comment == null ? Guid.Empty : comment.Id,
-                FilterType = review.Info.Review.Status == ReviewStatus.Closed ? (mine ? DataFilterType.MyClosed : DataFilterType.AllClosed)
+                FilterType = review == null ? clientFilterType
+                    : review.Info.Review.Status == ReviewStatus.Closed ? (mine ? DataFilterType.MyClosed : DataFilterType.AllClosed)
                     : (mine ? DataFilterType.MyReviews : DataFilterType.AllReviews)
             };
             return OperationResult.Ok;

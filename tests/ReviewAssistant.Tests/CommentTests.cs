@@ -54,6 +54,9 @@ namespace ReviewAssistant.Tests
 			Comment loaded = storage.Comments.GetItemById(comment.Id);
 			Assert.Equal(1, loaded.NumericId);
 			Assert.Equal("alice", loaded.Assignee.Name);
+			// Its link has review 0, as CommentViewModel.CopyLinkCommand writes it.
+			var uri = new Uri(ReviewUriHandler.GetReviewUri(0, compiler.Name, loaded.NumericId));
+			Assert.Equal(comment.Id, storage.GetReviewStatus(uri.Project(), uri.ReviewId(), uri.CommentId()).CommentId);
 		}
 	}
 }

@@ -103,6 +103,7 @@ namespace ReviewAssistant.Tests
 			var saved = new Review { Id = Guid.NewGuid(), Title = "Scanner", ProjectId = compiler.Id, AuthorId = storage.CurrentUser.Id };
 			saved.Repositories.Add(new ReviewRepository { Id = Guid.NewGuid(), Review = saved, RepositoryId = compiler.Repositories.First().Id });
 			saved.Reviewers.Add(new Reviewer { Id = Guid.NewGuid(), Review = saved, UserId = storage.CurrentUser.Id });
+			saved.Assignees.Add(new ReviewAssignee { Id = Guid.NewGuid(), Review = saved, UserId = storage.CurrentUser.Id });
 			Assert.True(storage.Reviews.CommitItem(saved).IsOk);
 
 			// As a reviewer row's Remove and a repository's Remove take them out of the review's
