@@ -185,7 +185,7 @@ namespace Devart.ReviewAssistant.Contracts
                                                                                System.Security.Cryptography.X509Certificates.X509Chain chain, 
                                                                       SslPolicyErrors sslPolicyErrors)
                                                                   {
-                                                                      if (sslPolicyErrors == SslPolicyErrors.None || contractAddress == null)
+                                                                      if (sslPolicyErrors == SslPolicyErrors.None)
                                                                       {
                                                                           return true;
                                                                       }
