@@ -22,7 +22,7 @@ namespace Devart.ReviewAssistant.Contracts
     #region Overrides
     public override string DisplayString
     {
-      get { return Value.ToString(); }
+      get { return Value == null ? string.Empty : Value.ToString(); }
     }
 
     /// <summary>
@@ -30,7 +30,7 @@ namespace Devart.ReviewAssistant.Contracts
     /// </summary>
     public sealed override int HashCode
     {
-      get { return Value.GetHashCode(); }
+      get { return Value == null ? 0 : Value.GetHashCode(); }
     }
     #endregion
 
