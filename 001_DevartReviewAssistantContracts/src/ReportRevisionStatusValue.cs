@@ -33,7 +33,10 @@ namespace Devart.ReviewAssistant.Contracts
 
     public override int CompareTo(object obj)
     {
-      // Compares only against a boxed RevisionStatus; any other argument gives -1.
+      // Compares against another status cell or a boxed RevisionStatus; any other argument gives -1.
+      var other = obj as ReportRevisionStatusValue;
+      if (other != null)
+        return Value.CompareTo(other.Value);
       if (obj is RevisionStatus)
         return Value.CompareTo(obj);
       return -1;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -64,6 +65,16 @@ namespace ReviewAssistant.Tests
 			Assert.Equal(new Uri(standIn.Url), new UriBuilder(Uri.UriSchemeHttp, uri.Host, uri.Port, uri.ServiceName() + "/").Uri);
 			Assert.Equal(storage.Reviews.Items.Single(r => r.Title == "Parser tests").Id, status.ReviewId);
 			Assert.Equal(DataFilterType.MyReviews, status.FilterType);
+		}
+
+		[Fact]
+		public void StatusCellsSortByTheirStatus()
+		{
+			var cells = new List<ReportValue> { new ReportRevisionStatusValue(RevisionStatus.Rejected), new ReportRevisionStatusValue(RevisionStatus.NeedsReview) };
+
+			cells.Sort();
+
+			Assert.Equal(new[] { "NeedsReview", "Rejected" }, cells.Select(c => c.DisplayString));
 		}
 
 		[Fact]
