@@ -51,7 +51,7 @@ namespace Devart.ReviewAssistant.Data
             // previous value.
             if (migrations != null && migrations.Count() > 0)
             {
-                RegistryHelper.SetHKLM64StringValue(ProductPaths.RegistryKey, "DatabaseMigrationId", migrations.Last());
+                RegistryHelper.SetHKLM64StringValue(ProductPaths.RegistryKey, "DatabaseMigrationId", migrations.First());
             }
         }
 
