@@ -22,6 +22,10 @@ namespace Devart.ReviewAssistant.Models
 		public GuidItemCollection(IList<TItem> list) : base(list)
 		{
 			this.itemsMap = new Dictionary<Guid, TItem>();
+			foreach(var item in list)
+			{
+				itemsMap[item.Id] = item;
+			}
 		}
 
 		#endregion
