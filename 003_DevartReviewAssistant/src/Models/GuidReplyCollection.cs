@@ -4,8 +4,8 @@ using System.Collections.Generic;
 namespace Devart.ReviewAssistant.Models
 {
 	/// <summary>
-	/// Adds a lazily built index of replies by CommentId, dropped on every insert, remove or
-	/// replace.
+	/// Adds a lazily built index of replies by CommentId, dropped on every insert, remove, replace
+	/// or clear.
 	/// </summary>
 	public class GuidReplyCollection : GuidItemCollection<Reply>
 	{
@@ -69,6 +69,12 @@ namespace Devart.ReviewAssistant.Models
 		protected override void SetItem(int index, Reply item)
 		{
 			base.SetItem(index, item);
+			commentToReplyMap = null;
+		}
+
+		protected override void ClearItems()
+		{
+			base.ClearItems();
 			commentToReplyMap = null;
 		}
 
