@@ -106,10 +106,11 @@ namespace Devart.ReviewAssistant.Models
 			var isChanged = false;
 			var copyOfThis = new TModel();
 			copyOfThis.Assign((TModel)this);
-			// The listener needs no variable: its handler is held by the copy's Changed event.
-			new ModelChangeListener<TModel>(copyOfThis, () => isChanged = true);
+			// The listener is kept alive until the second assign ends, since Changed holds its handler weakly.
+			var listener = new ModelChangeListener<TModel>(copyOfThis, () => isChanged = true);
 
 			copyOfThis.Assign(other);
+			GC.KeepAlive(listener);
 
 			return !isChanged;
 		}
