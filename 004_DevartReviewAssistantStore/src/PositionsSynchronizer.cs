@@ -395,11 +395,10 @@ namespace Devart.ReviewAssistant.Store {
                 }
 
                 isModifiedIterationGreater = comment.RowInfo.Modified > commentPositions[idx].RowInfo.Modified;
-                // A position with a revision replaces the stored one only when its Modified is not
-                // greater. A position without a revision replaces it only when Modified is
-                // greater. For example, with a revision set, stored 5 and new 7 keep the stored
-                // entry, while stored 7 and new 5 replace it.
-                if (string.IsNullOrEmpty(comment.Revision) == isModifiedIterationGreater) {
+                // A position replaces the stored one only when its Modified is greater. For
+                // example, stored 5 and new 7 replace the stored entry, while stored 7 and new 5
+                // keep it.
+                if (isModifiedIterationGreater) {
                     commentPositions[idx] = comment;
                 }
             }
