@@ -99,7 +99,7 @@ namespace Devart.ReviewAssistant.VersionControl
 				new KeyValuePair<string, IList<VCRevisionChange>>(itemKey, changes);
 
 			if (TrySetCached(itemKey, important) != null)
-				_items[_items.Count - 1] = newItem;
+				_items[_items.FindIndex(pair => pair.Key == itemKey)] = newItem;
 			else
 				AddItem(newItem, important);
 		}
