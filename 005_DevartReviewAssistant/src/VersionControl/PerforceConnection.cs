@@ -201,7 +201,7 @@ namespace Devart.ReviewAssistant.VersionControl
     {
       CheckLogonInfoDelegate(logOnInfo);
 
-      // When ParentRevisionId is set, it is appended to the path inside the quotes.
+      // When ParentRevisionId is set, it is passed as a separate flag after the path-independent flags.
       string flags_4 = string.IsNullOrEmpty(filter.ParentRevisionId) ? string.Empty : "-e" + filter.ParentRevisionId;
       string flags_5 = string.IsNullOrEmpty(filter.Author) ? string.Empty : "-u " + CommandLineHelper.GetQuotedParam(filter.Author);
       string path =
@@ -231,8 +231,8 @@ namespace Devart.ReviewAssistant.VersionControl
         true, GetIsUnicodeUsing(logOnInfo),
         string.Empty, true,
         "-m" + filter.MaxCount, "-e",
-        @"...", flags_5,
-        CommandLineHelper.GetQuotedParam(path + flags_4) + rev_range);
+        @"...", flags_4, flags_5,
+        CommandLineHelper.GetQuotedParam(path) + rev_range);
       return ExtractRevisionInfoFromList(revisionInfomaitonList);
     }
 
@@ -458,7 +458,8 @@ namespace Devart.ReviewAssistant.VersionControl
       bool result;
       // The result is cached per host in a static dictionary shared by all connections. A host is
       // treated as Unicode when "monitor show" returns at least one entry with a "pid" key.
-      if (!unicodeHostsCache.TryGetValue(RepositoryInfo.Host, out result))
+      string hostKey = RepositoryInfo.Host ?? string.Empty;
+      if (!unicodeHostsCache.TryGetValue(hostKey, out result))
       {
         IList<PythonDictionary> serversList = Execute(logOnInfo,
           @"-ztag monitor show -e", true, false, string.Empty, true);
@@ -468,7 +469,7 @@ namespace Devart.ReviewAssistant.VersionControl
             result = true;
             break;
           }
-        CacheUnicodeParameter(RepositoryInfo.Host, result);
+        CacheUnicodeParameter(hostKey, result);
       }
 
       return result;
