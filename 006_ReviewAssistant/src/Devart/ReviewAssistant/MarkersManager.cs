@@ -633,31 +633,31 @@ namespace Devart.ReviewAssistant
 
         private void AdjustCommentsPosition(ICollection<Guid> ids, TextContentChangedEventArgs e)
         {
-            // Each change in e.Changes is applied in turn with old positions mapped through
-            // e.Before; ids are read back from commentPositions each time, so a later change sees
-            // the span moved by an earlier one.
-            foreach (ITextChange change in e.Changes)
+            // Each span is mapped through e.Before once, then the changes in e.Changes are applied
+            // from the last to the first, so every change still meets offsets that are valid in
+            // its own old-text coordinates; the result is mapped through e.After once.
+            // iterate over all comments, update their positions
+            foreach (Guid id in ids)
             {
-                int historyStart = change.OldPosition;
-                // OldEnd and NewEnd are exclusive, so one is subtracted to get the last touched
-                // character; the Max keeps a pure insertion (OldEnd equal to OldPosition) from
-                // ending before it starts.
-                int historyEnd = Math.Max(historyStart, change.OldEnd - 1);
-                int historyNewEnd = Math.Max(historyStart, change.NewEnd - 1);
-                int delta = change.Delta;
+                TextSpan span = this.GetCommentSpan(id);
 
-                // iterate over all comments, update their positions
-                foreach (Guid id in ids)
+                int spanStart = this.ToSnapshotPosition(e.Before, span.StartPosition);
+                int spanEnd = this.ToSnapshotPosition(e.Before, span.EndPosition);
+
+                if (spanEnd < spanStart)
                 {
-                    TextSpan span = this.GetCommentSpan(id);
+                    spanEnd = spanStart;
+                }
 
-                    int spanStart = this.ToSnapshotPosition(e.Before, span.StartPosition);
-                    int spanEnd = this.ToSnapshotPosition(e.Before, span.EndPosition);
-
-                    if (spanEnd < spanStart)
-                    {
-                        spanEnd = spanStart;
-                    }
+                foreach (ITextChange change in e.Changes.Reverse())
+                {
+                    int historyStart = change.OldPosition;
+                    // OldEnd and the new end are exclusive, so one is subtracted to get the last
+                    // touched character; the Max keeps a pure insertion (OldEnd equal to
+                    // OldPosition) from ending before it starts.
+                    int historyEnd = Math.Max(historyStart, change.OldEnd - 1);
+                    int historyNewEnd = Math.Max(historyStart, historyStart + change.NewLength - 1);
+                    int delta = change.Delta;
 
                     // A change ending exactly at the span start moves the span only when it grows
                     // the text, so typing just before a comment pushes it down while a deletion
@@ -701,22 +701,22 @@ namespace Devart.ReviewAssistant
                         // leaving a zero-length span rather than an inverted one.
                         spanStart = Math.Min(spanStart, spanEnd); // now if start is over end (because of deleting) make it zero-length
                     }
+                }
 
-                    TextPosition startPosition = this.ToTextPosition(e.After, spanStart);
-                    TextPosition endPosition = this.ToTextPosition(e.After, spanEnd);
-                    // Mapping back to line and column can move the end before the start, for
-                    // example when the end lands on a line break; the start is pulled back so the
-                    // span stays ordered.
-                    if (endPosition < startPosition)
-                    {
-                        startPosition = endPosition; // compress it in the case where it's zero-length, but end pos moved after start pos
-                    }
+                TextPosition startPosition = this.ToTextPosition(e.After, spanStart);
+                TextPosition endPosition = this.ToTextPosition(e.After, spanEnd);
+                // Mapping back to line and column can move the end before the start, for
+                // example when the end lands on a line break; the start is pulled back so the
+                // span stays ordered.
+                if (endPosition < startPosition)
+                {
+                    startPosition = endPosition; // compress it in the case where it's zero-length, but end pos moved after start pos
+                }
 
-                    if (startPosition != span.StartPosition
-                        || endPosition != span.EndPosition)
-                    {
-                        this.SetCommentSpan(id, new TextSpan(startPosition, endPosition));
-                    }
+                if (startPosition != span.StartPosition
+                    || endPosition != span.EndPosition)
+                {
+                    this.SetCommentSpan(id, new TextSpan(startPosition, endPosition));
                 }
             }
         }
