@@ -101,11 +101,13 @@ namespace Devart.ReviewAssistant {
         if (pguidCmdGroup == VsMenus.guidStandardCommandSet97) {
           // Only the first command in the array is examined; Help is always reported as supported.
           if (prgCmds[0].cmdID == HelpCommandId) {
+            prgCmds[0].cmdf = (uint)(OLECMDF.OLECMDF_SUPPORTED | OLECMDF.OLECMDF_ENABLED);
             return VSConstants.S_OK;
           }
           else if (prgCmds[0].cmdID == CancelCommandId) {
             // Passing false only asks whether a cancel is possible, without performing it.
             if (Cancel(false)) {
+              prgCmds[0].cmdf = (uint)(OLECMDF.OLECMDF_SUPPORTED | OLECMDF.OLECMDF_ENABLED);
               return VSConstants.S_OK;
             }
           }
