@@ -110,7 +110,7 @@ namespace Devart.ReviewAssistant {
           }
 
           if (file.LineIndex >= 0) {
-            paramsString += @" /title_line=" + (file.LineIndex + 1);
+            paramsString += @" /mine_line=" + (file.LineIndex + 1);
           }
 
           if (file.NoActivate || baseFile.NoActivate) {
