@@ -591,7 +591,7 @@ namespace Devart.ReviewAssistant {
 
       string message = String.Format("Source Editor documents '{0}' must be closed before comparison can start\n\nClose opened documents and proceed comparison?", String.Join(",", closedFileNames.ToArray()), (closedFileNames.Count > 1) ? "s" : String.Empty);
       // The user must agree to close the listed documents. Answering No returns false.
-      DialogResult result = MessageBox.Show(String.Empty, message, MessageBoxButtons.YesNo);
+      DialogResult result = MessageBox.Show(message, String.Empty, MessageBoxButtons.YesNo);
       if (result == DialogResult.Yes) {
         for (i = 0; i < files.Length; i++) {
           if (isFileOpeningProhibited[i]) {
