@@ -417,7 +417,7 @@ namespace Devart.ReviewAssistant
             {
                 List<Guid> tmp;
                 string lowerCaseExt;
-                foreach (var item in _extSupportedForNewWnd)
+                foreach (var item in _userLanguageKnownExtensions)
                 {
                     lowerCaseExt = item.Value.ToLower();
                     try
@@ -483,7 +483,7 @@ namespace Devart.ReviewAssistant
                 {
                     foreach (var keyName in subKeys.GetSubKeyNames())
                     {
-                        using (RegistryKey keySubKey = Registry.LocalMachine.OpenSubKey(otherLangProjPath + VSTemplates + keyName, false))
+                        using (RegistryKey keySubKey = Registry.LocalMachine.OpenSubKey(otherLangProjPath + keyName + VSTemplates, false))
                         {
                             string fileExtensions = keySubKey.GetValue("DefaultExtensions") as string;
                             if (fileExtensions != null)
@@ -508,14 +508,15 @@ namespace Devart.ReviewAssistant
         // Initialize dictionary contains editor types registered for extensions
         private static void InitEditorTypesByExt()
         {
-            const string LogicalViewsKey = @"\Editors\{0}\LogicalViews";
-            const string ExtensionsKey = @"\Editors\{0}";
+            const string EditorsKey = @"\Editors";
+            const string LogicalViewsKey = @"\LogicalViews";
+            const string ExtensionsKey = @"\Extensions";
 
             ILocalRegistry2 localRegistry = _serviceProviderr.GetService(typeof(SLocalRegistry)) as ILocalRegistry2;
             string rootKey;
             localRegistry.GetLocalRegistryRoot(out rootKey);
 
-            using (RegistryKey mainKey = Registry.LocalMachine.OpenSubKey(rootKey + LogicalViewsKey, false))
+            using (RegistryKey mainKey = Registry.LocalMachine.OpenSubKey(rootKey + EditorsKey, false))
             {
                 _editorTypesByExt = new Dictionary<string, List<EditorEntry>>();
                 foreach (var item in mainKey.GetSubKeyNames())
