@@ -416,7 +416,7 @@ Please, send this information to support manually
 				AssemblyName assemblyName = a.GetName();
 
 				builder.AppendFormat("Assembly {0}, version '{1}'" + Environment.NewLine + "at {2}{3}", assemblyName.FullName, assemblyName.Version,
-					assemblyName.CodeBase.Replace("file:///", string.Empty), Environment.NewLine
+					(assemblyName.CodeBase ?? string.Empty).Replace("file:///", string.Empty), Environment.NewLine
 				);
 			}
 		}
