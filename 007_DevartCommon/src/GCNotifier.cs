@@ -77,8 +77,9 @@ public class GCNotifier
 
 		new GCNotifier();
 
-		if (garbageCollected != null)
-			garbageCollected(null, EventArgs.Empty);
+		EventHandler handler = garbageCollected;
+		if (handler != null)
+			handler(null, EventArgs.Empty);
 	}
 
 	/// <summary>
