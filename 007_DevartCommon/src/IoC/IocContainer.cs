@@ -270,12 +270,15 @@ public class IocContainer : IDisposable
 			// self-recursion.
 			resolveStack.Add(componentType);
 
-			IocRegistration registration = registrations[componentType];
-			object instance = registration.Resolver.Resolve(this, registration);
-
-			resolveStack.Remove(componentType);
-
-			return instance;
+			try
+			{
+				IocRegistration registration = registrations[componentType];
+				return registration.Resolver.Resolve(this, registration);
+			}
+			finally
+			{
+				resolveStack.Remove(componentType);
+			}
 		}
 
 		// The parent throws ComponentNotFoundException when it has nothing, so null is returned
