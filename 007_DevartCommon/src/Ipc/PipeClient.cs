@@ -67,10 +67,10 @@ namespace Devart.Common.Ipc {
 			private void ThreadCanceler() {
 				waitHandle = new EventWaitHandle(false, EventResetMode.ManualReset);
 				try {
-					pipeClient.BeginRead(buffer, offset, count, ReadCallback, null);
-					// True only if the read completed within the timeout. Any exception leaves
-					// readResult false.
-					readResult = waitHandle.WaitOne(timeout, false);
+					IAsyncResult asyncResult = pipeClient.BeginRead(buffer, offset, count, ReadCallback, null);
+					// True only if the read completed within the timeout and returned count bytes.
+					// Any exception leaves readResult false.
+					readResult = waitHandle.WaitOne(timeout, false) && pipeClient.EndRead(asyncResult) == count;
 				}
 				catch { }
 				lock (locker) {
