@@ -56,8 +56,11 @@ namespace Devart.Common.Ipc {
 			try {
 				PipeSecurity ps = new PipeSecurity();
 				AllowAccessTo(ps, WellKnownSidType.BuiltinUsersSid, PipeAccessRights.ReadData | PipeAccessRights.WriteData | PipeAccessRights.ReadAttributes | PipeAccessRights.WriteAttributes |
-					PipeAccessRights.ReadExtendedAttributes | PipeAccessRights.WriteExtendedAttributes | PipeAccessRights.CreateNewInstance | PipeAccessRights.ReadPermissions);
+					PipeAccessRights.ReadExtendedAttributes | PipeAccessRights.WriteExtendedAttributes | PipeAccessRights.ReadPermissions);
 				AllowAccessTo(ps, WellKnownSidType.CreatorOwnerSid, PipeAccessRights.FullControl);
+				using (WindowsIdentity currentIdentity = WindowsIdentity.GetCurrent()) {
+					ps.AddAccessRule(new PipeAccessRule(currentIdentity.User, PipeAccessRights.FullControl, AccessControlType.Allow));
+				}
 				AllowAccessTo(ps, WellKnownSidType.LocalSystemSid, PipeAccessRights.FullControl);
 				bool waitLogged = false;
 				while (!stop) {
