@@ -124,7 +124,7 @@ namespace Devart.Common {
           process.BeginErrorReadLine();
 
           if (executorParameters.StandardInput != null) {
-            using (StreamWriter sw = new StreamWriter(process.StandardInput.BaseStream)) {
+            using (StreamWriter sw = new StreamWriter(process.StandardInput.BaseStream, executorParameters.InputEncoding ?? new UTF8Encoding(false))) {
               sw.WriteLine(executorParameters.StandardInput);
             }
           }
@@ -200,6 +200,12 @@ namespace Devart.Common {
         Thread th = new Thread(reader.StartFillingBuffer);
         th.IsBackground = true;
         th.Start();
+
+        if (executorParameters.StandardInput != null) {
+          using (StreamWriter sw = new StreamWriter(state.Process.StandardInput.BaseStream, executorParameters.InputEncoding ?? new UTF8Encoding(false))) {
+            sw.WriteLine(executorParameters.StandardInput);
+          }
+        }
 
         int maxDuration;
         if (executorParameters.TimeOut > 0)

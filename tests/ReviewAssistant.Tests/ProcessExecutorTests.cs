@@ -1,4 +1,5 @@
 using System.IO;
+using System.Text;
 using Devart.Common;
 using Xunit;
 
@@ -39,6 +40,15 @@ namespace ReviewAssistant.Tests
 
 			Assert.Equal(new byte[] { (byte)'a', 0, (byte)'b' }, output);
 			Assert.Equal(ProcessExecutorResult.Ok, parameters.Result);
+		}
+
+		[Fact]
+		public void StandardInputIsWrittenInTheInputEncoding()
+		{
+			Encoding latin = Encoding.GetEncoding(1252);
+			var parameters = new ProcessExecutorParameters { Path = "/usr/bin/head", CommandStr = "-n 1", StandardInput = "\u00e9", InputEncoding = latin, OutputEncoding = latin };
+
+			Assert.Equal("\u00e9", ProcessExecutor.Execute(parameters).ReadToEnd().Trim());
 		}
 
 		[Fact]
