@@ -182,7 +182,7 @@ internal sealed class ReviewFilter : ViewFilter<Review>
     searchText = searchText ?? string.Empty;
     VCShelveset shelveset = VCShelveset.Parse(realRevision);
     if (shelveset != null)
-      return shelveset.Name.Contains(searchText);
+      return shelveset.Name.IndexOf(searchText, StringComparison.InvariantCultureIgnoreCase) >= 0;
     int minLength = Math.Min(realRevision.Length, searchText.Length);
     if (minLength < 8)
       return realRevision.Equals(searchText, StringComparison.InvariantCultureIgnoreCase);
