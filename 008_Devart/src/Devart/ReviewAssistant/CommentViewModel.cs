@@ -355,7 +355,7 @@ namespace Devart.ReviewAssistant
                         var ideVersion = GlobalServiceProvider.GetService<IResourceManager>().GetVsVersion();
                         var canOpenRevisionForLocalChanges = 
                             comparerType == DiffToolOptions.ComparerType.BuiltIn || (comparerType == DiffToolOptions.ComparerType.CodeCompare && ideVersion > 10);
-                        var repoType = Editable.Repository.Info.Type;
+                        var repoType = Editable.Repository != null ? Editable.Repository.Info.Type : RepositoryType.None;
                         // A revision comparison is used only when a revision is known, the diff
                         // tool can show local changes, and the repository is versioned. Otherwise
                         // the working copy is opened.
@@ -551,7 +551,7 @@ namespace Devart.ReviewAssistant
                     if (value)
                         IsExpanded = true;
                     _isEditMode = value;
-                    OnPropertyChanged("IsEditMode", "CanEdit");
+                    OnPropertyChanged("IsInEdit", "CanEdit");
                     if (value)
                         IsDirty = true;
                 }
