@@ -54,8 +54,9 @@ namespace Devart.ReviewAssistant
   {
     get
     {
-      var commentParent = boardViewModel.ReviewsViewModel.Review;
-      if (commentParent.Id.Type != CommentParentType.Project)
+      var reviews = boardViewModel.ReviewsViewModel;
+      var commentParent = reviews != null ? reviews.Review : null;
+      if (commentParent == null || commentParent.Id.Type != CommentParentType.Project)
         return string.Empty;
       
       return commentParent.DistinctiveProjectName;
