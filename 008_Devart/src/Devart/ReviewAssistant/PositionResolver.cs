@@ -317,10 +317,20 @@ namespace Devart.ReviewAssistant
             int lineIndex = startPosition.LineIndex;
             TextPosition ep = prevPosition.EndPosition;
             int endLineIndex = ep.LineIndex;
-            CodeSnap codeSnap = new CodeSnap(lineIndex, this.GetLineHashFromText(text, lineIndex), prevPosition.StartPosition.ColumnIndex, new KeyValuePair<int, int>[0], endLineIndex, this.GetLineHashFromText(text, endLineIndex), prevPosition.EndPosition.ColumnIndex, new KeyValuePair<int, int>[0]);
+            CodeSnap codeSnap = new CodeSnap(lineIndex, this.GetLineHashFromText(text, lineIndex), prevPosition.StartPosition.ColumnIndex - this.GetIndentFromText(text, lineIndex), new KeyValuePair<int, int>[0], endLineIndex, this.GetLineHashFromText(text, endLineIndex), prevPosition.EndPosition.ColumnIndex - this.GetIndentFromText(text, endLineIndex), new KeyValuePair<int, int>[0]);
             prevPosition = this.GetTextSpanWithWeight(codeSnap, text, lineIndex, endLineIndex).Item1;
 
             return prevPosition;
+        }
+
+        private int GetIndentFromText(string[] text, int i)
+        {
+            if ((text == null) || (i >= text.Length) || (i < 0))
+            {
+                return 0;
+            }
+
+            return GetNumberWhiteSpace(text[i]);
         }
 
         private int GetLineHashFromText(string[] text, int i)
