@@ -1563,12 +1563,12 @@ namespace Devart.ReviewAssistant
         }
 
         /// <summary>
-        /// isActionAllowed is not passed to the command; these commands are enabled no matter what
-        /// the Show properties say.
+        /// isActionAllowed decides whether the command can execute; the Show properties only
+        /// decide whether its button is visible.
         /// </summary>
         private void AddReviewAction(ReviewTransitionType reviewActionType, Func<bool> isActionAllowed)
         {
-            reviewActions[reviewActionType] = new DelegateCommand(() => PerformTransition(reviewActionType));
+            reviewActions[reviewActionType] = new DelegateCommand(() => isActionAllowed(), () => PerformTransition(reviewActionType));
         }
 
         private bool IsActionAllowed(ReviewTransitionType actionType)
