@@ -79,10 +79,10 @@ namespace Devart.ReviewAssistant
                     return;
                 }
                 CommentParent newReview = FindCommentParent(value);
-                // For a Review-type id that is not listed, its ItemId is taken as a project to
+                // For a Project-type id that is not listed, its ItemId is taken as a project to
                 // force into the list, the list is rebuilt, and the lookup runs again; the result
                 // may still be null.
-                if (value.Type == CommentParentType.Review)
+                if (value.Type == CommentParentType.Project)
                 {
                     if (newReview != null)
                     {
@@ -202,7 +202,9 @@ namespace Devart.ReviewAssistant
 
         protected override void Dispose(bool disposing)
         {
+            Storage.Instance.GetChanges -= Instance_GetChanges;
             EventAggregator.Instance.NavigateToComment -= OnNavigateToComment;
+            EventAggregator.Instance.NavigateToReview -= OnNavigateToReview;
             ViewOptions.Instance.FilterOptions.Changed.RemoveHandler<ReviewsViewModel>(this, OnFilterOptionsChanged);
             base.Dispose(disposing);
         }
