@@ -17,13 +17,18 @@ namespace Devart.ReviewAssistant.View
         {
             InitializeComponent();
             // The menu commands are rebound each time the menu opens, so they always act on the
-            // reply under the cursor; with no current reply, the previous bindings stay.
+            // reply under the cursor; with no current reply, the commands are cleared.
             this.ContextMenuOpening += (o, e) =>
                 {
                 	if(viewModel.CurrentReply != null)
                 	{
                 		editMenuItem.Command = viewModel.CurrentReply.EditCommand;
                 		removeMenuItem.Command = viewModel.CurrentReply.RemoveCommand;
+                	}
+                	else
+                	{
+                		editMenuItem.Command = null;
+                		removeMenuItem.Command = null;
                 	}
                 };
             
