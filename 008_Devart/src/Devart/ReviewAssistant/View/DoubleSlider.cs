@@ -446,8 +446,8 @@ namespace Devart.ReviewAssistant.View
 			if (point.X >= to && point.X <= ActualWidth - to)
 			{
 				// Rounds to the nearest tick; e.g. width 222 with 5 ticks gives spacing 50, so x
-				// 130 maps to 3.
-				int position = (int)Math.Round(point.X / CalculateOffset(ActualWidth));
+				// 130 maps to 2.
+				int position = Math.Min(Ticks.Count - 1, (int)Math.Round((point.X - 10) / CalculateOffset(ActualWidth)));
 				if (left)
 				{
 					// Left thumb must stay strictly before the right one; equal positions are
