@@ -120,12 +120,13 @@ namespace Devart.ReviewAssistant.View
 						testString = Path.Combine(Path.Combine(pathRoot, testString), fileName);
 					}
 
-					actualWidth = GetFormattedText(element, testString).Width;
+					double testWidth = GetFormattedText(element, testString).Width;
 
-					if (actualWidth <= newWidth)
+					if (testWidth <= newWidth)
 					{
 						kept += keep;
 						result = testString;
+						actualWidth = testWidth;
 					}
 				}
 			}
@@ -137,11 +138,13 @@ namespace Devart.ReviewAssistant.View
 			{
 				if (!isPath)
 				{
+					actualWidth = GetFormattedText(element, EllipsisChars).Width;
 					return EllipsisChars;
 				}
 
 				if (pathRoot.Length == 0 && path.Length == 0)
 				{
+					actualWidth = GetFormattedText(element, fileName).Width;
 					return fileName;
 				}
 
@@ -151,6 +154,7 @@ namespace Devart.ReviewAssistant.View
 				if (actualWidth > newWidth)
 				{
 					result = Path.Combine(EllipsisChars, fileName);
+					actualWidth = GetFormattedText(element, result).Width;
 				}
 			}
 
