@@ -240,7 +240,7 @@ internal abstract class RevisionOperationBase : RevisionActionBase
       || string.IsNullOrEmpty(baseRevision)
       || VCConnectionHelper.HasFlatRevisionList(info.VCConnection.RepositoryInfo.Type))
     {
-      return baseRevision;
+      return baseRevision ?? string.Empty;
     }
 
     // Paths are compared case-insensitively, so both sides are lowered with the invariant culture.
