@@ -127,12 +127,12 @@ namespace Devart.ReviewAssistant.Common
     		{
     			string escapedLogOn = EscapeFilterValue(logOn, false);
     			StringBuilder query = new StringBuilder("(&(objectClass=user)(objectCategory=person)");
-    			// A logon containing '@' is matched only on userPrincipalName. Without '@', both
-    			// sAMAccountName and userPrincipalName must match, because the clauses sit inside
-    			// the same '&'.
+    			// A logon containing '@' is matched only on userPrincipalName. Without '@', only
+    			// sAMAccountName is matched.
     			if (!logOn.Contains("@"))
     				query.Append(string.Format(CultureInfo.InvariantCulture, "(sAMAccountName={0})", escapedLogOn));
-    			query.Append(string.Format(CultureInfo.InvariantCulture, "(userPrincipalName={0})", escapedLogOn));
+    			else
+    				query.Append(string.Format(CultureInfo.InvariantCulture, "(userPrincipalName={0})", escapedLogOn));
     			// Null is replaced by an empty password so that FindUser always validates
     			// credentials. Only the Guid overload passes null, which skips validation.
     			return FindUserByFilter(query.ToString(), password ?? string.Empty);
@@ -161,9 +161,8 @@ namespace Devart.ReviewAssistant.Common
     			using (DirectoryEntry searchEntry = new DirectoryEntry("LDAP://" + unit.DistinguishedName))
     				using (DirectorySearcher searcher = new DirectorySearcher(searchEntry))
     				{
-    					// Every SID is added inside one '&' clause, so with more than one SID no
-    					// single object can match. This filter only returns results when exactly
-    					// one SID is still being searched.
+    					// The SIDs still being searched are OR-ed together, so one query can
+    					// find every remaining SID in this unit.
     					searcher.Filter = GetSidsFilter(sidsToSearch);
     					searcher.PageSize = int.MaxValue; // reduce server load
     					SafeNativeCall(() =>
@@ -184,9 +183,8 @@ namespace Devart.ReviewAssistant.Common
     									if (resultSid != null)
     									{
     										result[resultSid.Value] = user;
-    										// Removes every listed SID that has the same domain
-    										// part as the result, not only the SID that was found.
-    										sidsToSearch.RemoveAll(sid => sid.IsEqualDomainSid(resultSid));
+    										// Removes only the SID that was found.
+    										sidsToSearch.RemoveAll(sid => sid.Equals(resultSid));
     									}
     								}
     							}
@@ -274,7 +272,7 @@ namespace Devart.ReviewAssistant.Common
 
     					List<string> realNames = new List<string>();
 
-    					// The first pass finds distinguished names whose cn matches the text,
+    					// The first pass finds cn values that match the text,
     					// wildcards kept. The second pass then matches those exact cn values or a
     					// sAMAccountName, all OR-ed together.
     					if (!string.IsNullOrEmpty(filterText))
@@ -293,7 +291,7 @@ namespace Devart.ReviewAssistant.Common
     								{
     									exceptionCaught = false;
 
-    									string nameValue = GetPropertyWithCast<string>(result0, "distinguishedName");
+    									string nameValue = GetPropertyWithCast<string>(result0, "cn");
     									if (!string.IsNullOrEmpty(nameValue))
     										realNames.Add(nameValue);
     								}
@@ -440,10 +438,10 @@ namespace Devart.ReviewAssistant.Common
 
     	private static string GetSidsFilter(List<SecurityIdentifier> sids)
     	{
-    		StringBuilder result = new StringBuilder("(&(objectClass=user)(objectCategory=person)");
+    		StringBuilder result = new StringBuilder("(&(objectClass=user)(objectCategory=person)(|");
     		foreach (SecurityIdentifier sid in sids)
     			result.Append(string.Format(CultureInfo.InvariantCulture, "(objectSid={0})", ConvertSidToFilterValue(sid)));
-    		result.Append(')');
+    		result.Append("))");
     		return result.ToString();
     	}
 
