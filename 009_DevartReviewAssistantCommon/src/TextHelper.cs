@@ -42,8 +42,8 @@ namespace Devart.ReviewAssistant.Common
 		[SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes", Justification = "We rethrow all exceptions to our exception helper class.")]
 		public static List<FormattedTextStyles> GetCharStyles(string text)
 		{
-			// Padding by one space on each side keeps the Index+1 and Length-2 offsets in range at
-			// the text edges; it is removed again before returning.
+			// The text is padded by one space on each side; the padding is removed again before
+			// returning.
 			text = ' ' + text + ' ';
 
 			List<FormattedTextStyles> result = new List<FormattedTextStyles>(text.Length);
@@ -55,14 +55,14 @@ namespace Devart.ReviewAssistant.Common
 				MatchCollection matches = _styleRegexps[style].Matches(text);
 				foreach (Match matche in matches)
 				{
-					// Skips the padding and marker positions, so in " *ab* " only a and b get the
+					// Skips the marker positions, so in " *ab* " only a and b get the
 					// style.
-					for (int j = matche.Index + 2; j < matche.Index + matche.Length - 2; j++)
+					for (int j = matche.Index + 1; j < matche.Index + matche.Length - 1; j++)
 						if (result[j] != FormattedTextStyles.Ignore)
 							result[j] = result[j] | style;
 					// Marker characters are flagged Ignore so that GetPlainText drops them.
-					result[matche.Index + 1] = FormattedTextStyles.Ignore;
-					result[matche.Index + matche.Length - 2] = FormattedTextStyles.Ignore;
+					result[matche.Index] = FormattedTextStyles.Ignore;
+					result[matche.Index + matche.Length - 1] = FormattedTextStyles.Ignore;
 				}
 			}
 

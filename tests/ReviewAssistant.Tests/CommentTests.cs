@@ -40,6 +40,13 @@ namespace ReviewAssistant.Tests
 		}
 
 		[Fact]
+		public void BoldAndItalicMarkersAreLeftOutOfACommentsText()
+		{
+			// As CommentViewModel.Title shows a comment.
+			Assert.Equal("Fix this and that now.", TextHelper.GetPlainText("Fix *this* and /that/ now.", true));
+		}
+
+		[Fact]
 		public void CommentOutsideAReviewIsKeptWithItsAssignee()
 		{
 			Storage storage = standIn.LogIn("bob", "bob2");
