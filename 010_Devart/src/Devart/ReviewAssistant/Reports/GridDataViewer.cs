@@ -476,7 +476,7 @@ namespace Devart.ReviewAssistant.Reports {
 			// restore.
 			reportSettings.GroupColumns.Clear();
 			foreach (GridColumn column in gridControl.Columns) {
-				if (column.Visible)
+				if (column.Visible || column.IsGrouped)
 					if (column.IsGrouped != groupedColumns.Contains(column.FieldName))
 						reportSettings.GroupColumns.Add(column.FieldName, column.IsGrouped);
 			}
