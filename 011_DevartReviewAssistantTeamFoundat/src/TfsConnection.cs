@@ -148,6 +148,8 @@ namespace Devart.ReviewAssistant.TeamFoundation
 				            },
 				            (id, shelveset) =>
 				            {
+					            if (revisionChangesMap.ContainsKey(id))
+						            return;
 					            var changes = new List<VCRevisionChange>();
 					            revisionChangesMap.Add(id, changes);
 
