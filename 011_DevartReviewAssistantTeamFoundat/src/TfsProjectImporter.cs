@@ -48,9 +48,10 @@ namespace Devart.ReviewAssistant.TeamFoundation {
                                 currentProject.ExternalServerUrl = collectionConnection.Uri.ToString();
                             }
 
-                            // Adds a new repository on every import, including for projects that
-                            // already exist.
-                            CreateTfsRepository(collectionConnection.Uri.AbsoluteUri, currentProject, tpInfo.Name);
+                            // Adds a repository only when the project has none with the same
+                            // host and path.
+                            if(!currentProject.Repositories.Any(r => r.Info.Host == collectionConnection.Uri.AbsoluteUri && r.Info.RemoteDirectory == tpInfo.Name))
+                                CreateTfsRepository(collectionConnection.Uri.AbsoluteUri, currentProject, tpInfo.Name);
                         }
 
                         CheckLocksForTfsProjects();
