@@ -42,7 +42,8 @@ public sealed class SchemaUpgrader
 		{
 			using (var command = _Connection.CreateCommand())
 			{
-				command.CommandText = "SELECT [DBVersion] FROM [sysSettings]";
+				command.CommandText = "SELECT [Value] FROM [sysSettings] WHERE [Key] = @Key";
+				command.Parameters.AddWithValue("Key", "DBVersion");
 				dbVersion = int.Parse(command.ExecuteScalar().ToString());
 			}
 		}
