@@ -111,25 +111,25 @@ namespace Devart.ReviewAssistant.VersionControl
     {
       CheckLogonInfoDelegate(logOnInfo);
       string result = string.Empty;
-      IList<PythonDictionary> infomaitonList = Execute(logOnInfo,
+      IList<PythonDictionary> informationList = Execute(logOnInfo,
         @"-ztag info",
         true, GetIsUnicodeUsing(logOnInfo),
         string.Empty, true);
       string userName = logOnInfo == null ? string.Empty : logOnInfo.User;
       // Without a matching client workspace, "#have" cannot be resolved, so an error naming the
       // working directory is raised.
-      string clientWorkspace = FindClientWorkspace(infomaitonList, userName);
+      string clientWorkspace = FindClientWorkspace(informationList, userName);
       if (!string.IsNullOrEmpty(clientWorkspace))
       {
         if (filePath == null)
           filePath = string.Empty;
-        IList<PythonDictionary> revisionInfomaitonList = Execute(logOnInfo,
+        IList<PythonDictionary> revisionInformationList = Execute(logOnInfo,
           @"-ztag changes",
           true, GetIsUnicodeUsing(logOnInfo),
           clientWorkspace, true, "-m1",
           CommandLineHelper.GetQuotedPath(EncodeFilePath(filePath) + "...#have"));
-        if (revisionInfomaitonList != null && revisionInfomaitonList.Count > 0)
-          revisionInfomaitonList[0].TryGetValue("change", out result);
+        if (revisionInformationList != null && revisionInformationList.Count > 0)
+          revisionInformationList[0].TryGetValue("change", out result);
       }
       else
         throw new VCException(
@@ -185,13 +185,13 @@ namespace Devart.ReviewAssistant.VersionControl
     protected override string GetParentRevisionIdInternal(VCLogOnInfo logOnInfo, string revisionId)
     {
       CheckLogonInfoDelegate(logOnInfo);
-      IList<PythonDictionary> revisionInfomaitonList = Execute(logOnInfo,
+      IList<PythonDictionary> revisionInformationList = Execute(logOnInfo,
         @"-ztag changes",
         true, GetIsUnicodeUsing(logOnInfo),
         string.Empty, true,
         "-m1", "-e",
         CommandLineHelper.GetQuotedParam(EncodeFilePath(GetWorkingDirectory()) + @"..." + "@" + revisionId));
-      VCRevision[] revisionInformationArray = ExtractRevisionInfoFromList(revisionInfomaitonList);
+      VCRevision[] revisionInformationArray = ExtractRevisionInfoFromList(revisionInformationList);
       if (revisionInformationArray.Length == 1)
         return revisionInformationArray[0].Id;
       return RevisionHelper.GetParentRevisionId(revisionId);
@@ -202,61 +202,61 @@ namespace Devart.ReviewAssistant.VersionControl
       CheckLogonInfoDelegate(logOnInfo);
 
       // When ParentRevisionId is set, it is passed as a separate flag after the path-independent flags.
-      string flags_4 = string.IsNullOrEmpty(filter.ParentRevisionId) ? string.Empty : "-e" + filter.ParentRevisionId;
-      string flags_5 = string.IsNullOrEmpty(filter.Author) ? string.Empty : "-u " + CommandLineHelper.GetQuotedParam(filter.Author);
+      string parentRevisionFlag = string.IsNullOrEmpty(filter.ParentRevisionId) ? string.Empty : "-e" + filter.ParentRevisionId;
+      string authorFlag = string.IsNullOrEmpty(filter.Author) ? string.Empty : "-u " + CommandLineHelper.GetQuotedParam(filter.Author);
       string path =
         GetWorkingDirectory();
 
-      string filter_on_client_path = filter.RelativePath;
-      if (!string.IsNullOrEmpty(filter_on_client_path))
+      string filterRelativePath = filter.RelativePath;
+      if (!string.IsNullOrEmpty(filterRelativePath))
       {
         path = path.TrimEnd('.');
         // A leading backslash is removed so that joining with the depot path ending in '/' does
         // not produce "//".
-        if (filter_on_client_path[0] == '\\')
-          filter_on_client_path = filter_on_client_path.Substring(1);
-        path += filter_on_client_path.Replace('\\', '/');
+        if (filterRelativePath[0] == '\\')
+          filterRelativePath = filterRelativePath.Substring(1);
+        path += filterRelativePath.Replace('\\', '/');
       }
 
-      string rev_range = string.Empty;
+      string revisionRange = string.Empty;
       // A missing bound is open-ended: "@0,now". Dates use the yyyy/MM/dd:HH:mm:ss format, for
       // example "@2020/01/02:03:04:05,now".
       if (filter.StartDate != null || filter.EndDate != null)
-        rev_range = string.Format(System.Globalization.CultureInfo.InvariantCulture, @"""@{0},{1}""",
+        revisionRange = string.Format(System.Globalization.CultureInfo.InvariantCulture, @"""@{0},{1}""",
                   filter.StartDate == null ? "0" : filter.StartDate.Value.ToString("yyyy/MM/dd:HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture),
                   filter.EndDate == null ? "now" : filter.EndDate.Value.ToString("yyyy/MM/dd:HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
       path = EncodeFilePath(path);
-      IList<PythonDictionary> revisionInfomaitonList = Execute(logOnInfo,
+      IList<PythonDictionary> revisionInformationList = Execute(logOnInfo,
         @"-ztag changes",
         true, GetIsUnicodeUsing(logOnInfo),
         string.Empty, true,
         "-m" + filter.MaxCount, "-e",
-        @"...", flags_4, flags_5,
-        CommandLineHelper.GetQuotedParam(path) + rev_range);
-      return ExtractRevisionInfoFromList(revisionInfomaitonList);
+        @"...", parentRevisionFlag, authorFlag,
+        CommandLineHelper.GetQuotedParam(path) + revisionRange);
+      return ExtractRevisionInfoFromList(revisionInformationList);
     }
 
     protected override string[] GetAllFilesInternal(VCLogOnInfo logOnInfo)
     {
       CheckLogonInfoDelegate(logOnInfo);
-      IList<PythonDictionary> revisionInfomaitonList = Execute(logOnInfo,
+      IList<PythonDictionary> revisionInformationList = Execute(logOnInfo,
         @"-ztag files -e",
         true, GetIsUnicodeUsing(logOnInfo),
         string.Empty, true, CommandLineHelper.GetQuotedPath(GetWorkingDirectory()));
 
-      return ExtractAllRevisionFilesFromList(revisionInfomaitonList);
+      return ExtractAllRevisionFilesFromList(revisionInformationList);
     }
 
     #region Static and private members
 
-    private static VCRevision[] ExtractRevisionInfoFromList(IList<PythonDictionary> infomaitonList)
+    private static VCRevision[] ExtractRevisionInfoFromList(IList<PythonDictionary> informationList)
     {
       string id, description, dateTimeStringSecond = String.Empty, userName = String.Empty;
       List<VCRevision> result = new List<VCRevision>();
       id = string.Empty;
       description = string.Empty;
       userName = string.Empty;
-      foreach (PythonDictionary re in infomaitonList)
+      foreach (PythonDictionary re in informationList)
       {
         re.TryGetValue("change", out id);
         re.TryGetValue("time", out dateTimeStringSecond);
@@ -270,8 +270,8 @@ namespace Devart.ReviewAssistant.VersionControl
           description = string.Empty;
         description = description.TrimEnd('\n');
 
-        VCRevision currentRevisiomInfo = new VCRevision(id, id, userName, dateTime, description);
-        result.Add(currentRevisiomInfo);
+        VCRevision currentRevisionInfo = new VCRevision(id, id, userName, dateTime, description);
+        result.Add(currentRevisionInfo);
         // The fields are reset so that a key missing from one entry does not carry over a value
         // from the previous entry.
         id = string.Empty;
@@ -356,7 +356,7 @@ namespace Devart.ReviewAssistant.VersionControl
     /// <summary>
     /// Returns the client name, or null when no workspace root lies within the working directory.
     /// </summary>
-    private string FindClientWorkspace(IList<PythonDictionary> infomaitonList, string userName)
+    private string FindClientWorkspace(IList<PythonDictionary> informationList, string userName)
     {
       string result = null;
       int level = 0;
@@ -364,7 +364,7 @@ namespace Devart.ReviewAssistant.VersionControl
       string clientRootDirectory = null, currentUserName = null;
 
       string expectedWorkspacesRootDirectory = PathHelper.GetCanonicalDirectoryPath(WorkingDirectory, true);
-      foreach (PythonDictionary info in infomaitonList)
+      foreach (PythonDictionary info in informationList)
       {
         info.TryGetValue("clientRoot", out clientRootDirectory);
         info.TryGetValue("userName", out currentUserName);
@@ -535,11 +535,11 @@ namespace Devart.ReviewAssistant.VersionControl
         return @"tcp:" + result + @":1666";
 
       bool isPortNumber = false;
-      string constingPort = strings[strings.Length - 1];
-      if (constingPort.Length > 0)
+      string portPart = strings[strings.Length - 1];
+      if (portPart.Length > 0)
       {
         isPortNumber = true;
-        foreach (char c in constingPort)
+        foreach (char c in portPart)
           if (!char.IsDigit(c))
           {
             isPortNumber = false;
@@ -554,13 +554,13 @@ namespace Devart.ReviewAssistant.VersionControl
         return result + @":1666";
     }
 
-    private string[] ExtractAllRevisionFilesFromList(IList<PythonDictionary> infomaitonList)
+    private string[] ExtractAllRevisionFilesFromList(IList<PythonDictionary> informationList)
     {
       string relativePath;
       string directory = DecodeFilePath(RepositoryInfo.RemoteDirectory.TrimEnd('.', '/'));
 
       List<string> result = new List<string>();
-      foreach (PythonDictionary info in infomaitonList)
+      foreach (PythonDictionary info in informationList)
       {
         string fieldName = "depotFile";
         relativePath = null;
