@@ -144,14 +144,14 @@ namespace Devart.ReviewAssistant.VersionControl
       // The trailing "..." wildcard and slash are stripped from the depot directory before the
       // relative file path is appended.
       string remoteDirectory = RepositoryInfo.RemoteDirectory.TrimEnd('.').TrimEnd('/');
-      string path_with_sharp =
+      string remoteFilePath =
         CommandLineHelper.GetQuotedURL(remoteDirectory, relativeFilePath);
       Execute(logOnInfo,
         @"-ztag print",
         false, GetIsUnicodeUsing(logOnInfo),
         string.Empty, true,
         "-o", CommandLineHelper.GetQuotedPath(targetFilePath),
-        EncodeFilePath(path_with_sharp) + "#" + CommandLineHelper.GetQuotedParam(revisionId));
+        EncodeFilePath(remoteFilePath) + "#" + CommandLineHelper.GetQuotedParam(revisionId));
     }
 
     protected override VCRevisionChange[] GetChangesInternal(VCLogOnInfo logOnInfo, string[] revisionIds)
