@@ -494,12 +494,12 @@ namespace Devart.ReviewAssistant.VersionControl {
       return RunHgCommand(command, true, true, false, out hasCancel, argsFormat, args);
     }
 
-    private StringReader RunHgCommand(string command, bool escapeToExit2, out bool canceled, string argsFormat, params object[] args)
+    private StringReader RunHgCommand(string command, bool exitByEscape, out bool canceled, string argsFormat, params object[] args)
     {
-      return RunHgCommand(command, true, true, escapeToExit2, out canceled, argsFormat, args);
+      return RunHgCommand(command, true, true, exitByEscape, out canceled, argsFormat, args);
     }
 
-    private StringReader RunHgCommand(string command, bool showCanceled, bool mergeStdOutWithError, bool escapeToExit2, out bool canceled, string argsFormat, params object[] args)
+    private StringReader RunHgCommand(string command, bool showCanceled, bool mergeStdOutWithError, bool exitByEscape, out bool canceled, string argsFormat, params object[] args)
     {
       // args are formatted into argsFormat with the invariant culture, so callers must pass quoted
       // values where paths or names can contain spaces.
@@ -509,7 +509,7 @@ namespace Devart.ReviewAssistant.VersionControl {
         Path = CommandLineClientFullPath,
         CommandStr = fullCommandStr,
         WorkingDirectory = WorkingDirectory,
-        ExitByEscape = escapeToExit2,
+        ExitByEscape = exitByEscape,
         FileNotFoundErrorMessage = ClientNotFoundErrorMessage
       };
       // Output is decoded as UTF-8 only when showCanceled is true. Otherwise the executor's
