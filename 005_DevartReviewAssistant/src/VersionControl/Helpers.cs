@@ -118,12 +118,12 @@ namespace Devart.ReviewAssistant.VersionControl
 			if (index < 0)
 				return null;
 
-			KeyValuePair<string, IList<VCRevisionChange>> pair2 = _items[index];
+			KeyValuePair<string, IList<VCRevisionChange>> entry = _items[index];
 			_items.RemoveAt(index);
 
-			AddItem(pair2, important);
+			AddItem(entry, important);
 
-			return pair2.Value;
+			return entry.Value;
 		}
 
 		private static void AddItem(KeyValuePair<string, IList<VCRevisionChange>> item, bool important)
