@@ -22,7 +22,7 @@ namespace Devart.ReviewAssistant.Store
 
         public static IList<Project> AllActiveProjects(Func<Project, bool> predicate)
         {
-            return new List<Project>(AllActiveProjects0(predicate));
+            return new List<Project>(EnumerateActiveProjects(predicate));
         }
 
         /// <summary>
@@ -31,7 +31,7 @@ namespace Devart.ReviewAssistant.Store
         /// </summary>
         public static bool AnyActiveProject(Func<Project, bool> predicate)
         {
-            foreach (var item in AllActiveProjects0(predicate))
+            foreach (var item in EnumerateActiveProjects(predicate))
             {
                 return true;
             }
@@ -42,7 +42,7 @@ namespace Devart.ReviewAssistant.Store
         /// Iterator: the null check and the filter lookup run only on first enumeration, not when
         /// this method is called.
         /// </summary>
-        private static IEnumerable<Project> AllActiveProjects0(Func<Project, bool> predicate)
+        private static IEnumerable<Project> EnumerateActiveProjects(Func<Project, bool> predicate)
         {
             if (predicate == null)
             {
