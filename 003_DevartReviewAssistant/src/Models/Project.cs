@@ -399,11 +399,11 @@ namespace Devart.ReviewAssistant.Models
 		}
 
 		/// <summary>
-		/// True only if role1 appears in roles. An empty array always gives false.
+		/// True only if role appears in roles. An empty array always gives false.
 		/// </summary>
-		private static bool Contains(ProjectRole role1, ProjectRole[] roles)
+		private static bool Contains(ProjectRole role, ProjectRole[] roles)
 		{
-			return Array.IndexOf(roles, role1) >= 0;
+			return Array.IndexOf(roles, role) >= 0;
 		}
 	}
 }
