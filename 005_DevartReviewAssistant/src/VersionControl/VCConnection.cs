@@ -501,7 +501,7 @@ namespace Devart.ReviewAssistant.VersionControl {
     /// Shared by all connections. A key maps to true once the client check has passed, so later
     /// calls skip the check.
     /// </summary>
-    private static ConcurrentDictionary<string, bool> repositoriesToChecked = new ConcurrentDictionary<string, bool>();
+    private static ConcurrentDictionary<string, bool> checkedRepositories = new ConcurrentDictionary<string, bool>();
 
     /// <exception cref="VCException">Some error occur during the obtaining.</exception>
     private VCOperationResultType ExecuteWithParameters(Action<VCLogOnInfo> action) {
@@ -518,10 +518,10 @@ namespace Devart.ReviewAssistant.VersionControl {
       try {
         CheckVersionControlClient();
         // The outcome is recorded even on failure, so the next call checks again.
-        repositoriesToChecked[repositoryKey] = true;
+        checkedRepositories[repositoryKey] = true;
       }
       catch {
-        repositoriesToChecked[repositoryKey] = false;
+        checkedRepositories[repositoryKey] = false;
         throw;
       }
     }
@@ -539,7 +539,7 @@ namespace Devart.ReviewAssistant.VersionControl {
       bool checkClient;
       // A missing key leaves checkClient false, so the first call for a key always checks the
       // client.
-      repositoriesToChecked.TryGetValue(repositoryKey, out checkClient);
+      checkedRepositories.TryGetValue(repositoryKey, out checkClient);
       try {
         if (!checkClient) {
           CheckClientOrThrow(repositoryKey);
