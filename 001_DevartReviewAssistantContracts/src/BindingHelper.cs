@@ -171,7 +171,7 @@ namespace Devart.ReviewAssistant.Contracts
 
         public static void PerformServerOperation(Uri contractAddress, Action action)
         {
-            var shared100Time = ServicePointManager.Expect100Continue;
+            var savedExpect100Continue = ServicePointManager.Expect100Continue;
             ServicePointManager.Expect100Continue = false;
             ICredentials proxyCredentials = null;
             if (WebRequest.DefaultWebProxy != null)
@@ -203,7 +203,7 @@ namespace Devart.ReviewAssistant.Contracts
             finally
             {
                 ServicePointManager.ServerCertificateValidationCallback = callback;
-                ServicePointManager.Expect100Continue = shared100Time;
+                ServicePointManager.Expect100Continue = savedExpect100Continue;
                 if (WebRequest.DefaultWebProxy != null)
                 {
                     WebRequest.DefaultWebProxy.Credentials = proxyCredentials;
