@@ -326,7 +326,7 @@ namespace Devart.ReviewAssistant.VersionControl {
         //<logentry revision="29">
         var hasLogEntry = ReadToFollowingIgnoreError(log, "logentry");
         while(hasLogEntry) {
-          HashSet<string> revisionFilePathes = null;
+          HashSet<string> revisionFilePaths = null;
           string author = string.Empty;
           string branch = string.Empty;
           string message = "(no message)";
@@ -362,7 +362,7 @@ namespace Devart.ReviewAssistant.VersionControl {
               case "paths": {
                 // The paths element lists the files changed in the revision. It is used to filter
                 // the extra list that follows.
-                revisionFilePathes = new HashSet<string>(ParseChanges(entryLog.ReadSubtree()).ConvertAll(RevisionChangesFileNameConverter));
+                revisionFilePaths = new HashSet<string>(ParseChanges(entryLog.ReadSubtree()).ConvertAll(RevisionChangesFileNameConverter));
                 break;
               }
               case "extra":
@@ -372,7 +372,7 @@ namespace Devart.ReviewAssistant.VersionControl {
                   var changes = ParseChanges(entryConnection);
                   // The filter applies only when paths came before extra in the same entry.
                   // Dictionary.Add throws if a revision appears twice.
-                  if(revisionFilePathes != null) changes.RemoveAll(n => !revisionFilePathes.Contains(n.RelativeFilePath));
+                  if(revisionFilePaths != null) changes.RemoveAll(n => !revisionFilePaths.Contains(n.RelativeFilePath));
                   revisionToChangesDictionary.Add(revision, changes);
                 }
                 break;
