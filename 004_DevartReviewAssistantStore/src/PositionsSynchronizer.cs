@@ -45,7 +45,7 @@ namespace Devart.ReviewAssistant.Store {
                         }
                     }
 
-                    this.ConfirmUnsendedChanges(commentIdsWithChangedPositions);
+                    this.ConfirmUnsentChanges(commentIdsWithChangedPositions);
                 });
 
             ((WeakEvent<EventHandler<ItemChangesEventArgs<Review>>, ItemChangesEventArgs<Review>>)this.Storage.Reviews.Changed).AddHandler(this, this.OnReviewsChanged);
@@ -289,7 +289,7 @@ namespace Devart.ReviewAssistant.Store {
                     }
                 }
 
-                this.ConfirmUnsendedChanges(commentIdsWithChangedPositions);
+                this.ConfirmUnsentChanges(commentIdsWithChangedPositions);
             }
         }
 
@@ -317,7 +317,7 @@ namespace Devart.ReviewAssistant.Store {
             }
         }
 
-        private OperationResult ConfirmUnsendedChanges(HashSet<Guid> commentIds) {
+        private OperationResult ConfirmUnsentChanges(HashSet<Guid> commentIds) {
             // Starts as a failure so any path that does not reach a real send result reports an
             // error.
             OperationResult result = new OperationResult(OperationResultStatus.AccessDenied);
