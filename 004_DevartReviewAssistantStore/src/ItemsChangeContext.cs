@@ -256,7 +256,7 @@ namespace Devart.ReviewAssistant.Store
             return AddedItems.Count(reply => reply.CommentId == commentId);
         }
 
-        public int GetCommitedRepliesCount(Guid commentId)
+        public int GetCommittedRepliesCount(Guid commentId)
         {
             return ((IReplyItemContext)_parentContext).GetReplies(commentId).Count(reply => !reply.IsDeleted);
         }

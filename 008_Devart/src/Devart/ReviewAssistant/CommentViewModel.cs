@@ -136,7 +136,7 @@ namespace Devart.ReviewAssistant
         {
             get
             {
-                var count = ChangeContexts.Replies.GetCommitedRepliesCount(Entity.Id);
+                var count = ChangeContexts.Replies.GetCommittedRepliesCount(Entity.Id);
                 if (count < 1)
                     return string.Empty;
 
