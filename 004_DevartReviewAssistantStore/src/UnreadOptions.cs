@@ -298,7 +298,7 @@ namespace Devart.ReviewAssistant.Store {
 		/// <summary>
 		/// Notifies that synchronization is begun.
 		/// </summary>
-		public void BeginSynchonization() {
+		public void BeginSynchronization() {
 			// The counter is raised before BeginUpdate so changes made inside the update are
 			// already treated as synchronizing.
 			this.synchronizeCount++;
@@ -308,8 +308,8 @@ namespace Devart.ReviewAssistant.Store {
 		/// <summary>
 		/// Notifies that synchronization is complete.
 		/// </summary>
-		public void EndSynchonization() {
-			// The reverse order of BeginSynchonization, so any notifications raised by EndUpdate
+		public void EndSynchronization() {
+			// The reverse order of BeginSynchronization, so any notifications raised by EndUpdate
 			// still count as synchronizing and are not rebroadcast.
 			this.EndUpdate();
 			this.synchronizeCount--;

@@ -204,9 +204,9 @@ namespace ReviewAssistant.Tests
 			Guid repository = Guid.NewGuid();
 			options.ConnectionOptions.ServerUrl = "http://127.0.0.1:85/review_assistant/";
 			options.FilterOptions.ProjectFilter = new ProjectFilter(project);
-			options.UnreadOptions.BeginSynchonization();
+			options.UnreadOptions.BeginSynchronization();
 			options.UnreadOptions.Reviews.SetValue(review, new ItemReadState<DateTime> { Stamp = new DateTime(2024, 5, 1), ReadState = ReadState.IsRead });
-			options.UnreadOptions.EndSynchonization();
+			options.UnreadOptions.EndSynchronization();
 			options.RevisionFilterOptions.GetAuthors(RepositoryType.Git).Add("bob");
 			options.RepositoryOptions.SetWorkingDirectory(repository, "/src/compiler");
 			string file = Path.GetTempFileName();

@@ -686,7 +686,7 @@ namespace Devart.ReviewAssistant
           {
             if (commandsList.Count > 0)
             {
-              ReviewAssistantOptions.Instance.UnreadOptions.BeginSynchonization();
+              ReviewAssistantOptions.Instance.UnreadOptions.BeginSynchronization();
               try
               {
                 UnreadTracker.Instance.BeginUpdate();
@@ -704,7 +704,7 @@ namespace Devart.ReviewAssistant
               }
               finally
               {
-                ReviewAssistantOptions.Instance.UnreadOptions.EndSynchonization();
+                ReviewAssistantOptions.Instance.UnreadOptions.EndSynchronization();
               }
             }
 
