@@ -27,7 +27,7 @@ namespace Devart.ReviewAssistant.Store {
             this.context = context;
             this.commentPositions = new CommentPositions();
 
-            ((WeakEvent<EventHandler<ItemChangesEventArgs<Comment>>, ItemChangesEventArgs<Comment>>)this.Storage.Comments.Changed).AddHandler(
+            this.Storage.Comments.Changed.AddHandler(
                 this, delegate (object sender, ItemChangesEventArgs<Comment> args) {
                     // A removed comment's positions are dropped from both the unconfirmed and the
                     // confirmed set so neither outlives it.
@@ -48,7 +48,7 @@ namespace Devart.ReviewAssistant.Store {
                     this.ConfirmUnsentChanges(commentIdsWithChangedPositions);
                 });
 
-            ((WeakEvent<EventHandler<ItemChangesEventArgs<Review>>, ItemChangesEventArgs<Review>>)this.Storage.Reviews.Changed).AddHandler(this, this.OnReviewsChanged);
+            this.Storage.Reviews.Changed.AddHandler(this, this.OnReviewsChanged);
             // Runs after projects load. An empty storage has nothing to rebind or prune.
             this.Storage.ProjectsLoaded(delegate (object sender, EventArgs args) {
                 if (this.Storage.IsEmpty) {
