@@ -270,8 +270,7 @@ namespace Devart.ReviewAssistant.VersionControl
           description = string.Empty;
         description = description.TrimEnd('\n');
 
-        VCRevision currentRevisionInfo = new VCRevision(id, id, userName, dateTime, description);
-        result.Add(currentRevisionInfo);
+        result.Add(new VCRevision(id, id, userName, dateTime, description));
         // The fields are reset so that a key missing from one entry does not carry over a value
         // from the previous entry.
         id = string.Empty;
