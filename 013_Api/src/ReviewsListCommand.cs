@@ -120,10 +120,10 @@ internal sealed class ReviewsListCommand : CommandBase {
       resultWriter.BeginElement(S.ReviewDefects);
       // The counts use the invariant culture, so the XML is the same whatever the machine locale
       // is.
-      resultWriter.WriteAttribute(S.DefectAttTotal, review.CommentsTotal.ToString(CultureInfo.InvariantCulture));
-      resultWriter.WriteAttribute(S.DefectAttOpen, review.CommentsOpen.ToString(CultureInfo.InvariantCulture));
-      resultWriter.WriteAttribute(S.CommentAttTotal, review.Defects.ToString(CultureInfo.InvariantCulture));
-      resultWriter.WriteAttribute(S.CommentAttOpen, review.DefectsOpen.ToString(CultureInfo.InvariantCulture));
+      resultWriter.WriteAttribute(S.CommentAttTotal, review.CommentsTotal.ToString(CultureInfo.InvariantCulture));
+      resultWriter.WriteAttribute(S.CommentAttOpen, review.CommentsOpen.ToString(CultureInfo.InvariantCulture));
+      resultWriter.WriteAttribute(S.DefectAttTotal, review.Defects.ToString(CultureInfo.InvariantCulture));
+      resultWriter.WriteAttribute(S.DefectAttOpen, review.DefectsOpen.ToString(CultureInfo.InvariantCulture));
       resultWriter.EndElement();
     }
     resultWriter.EndElement();

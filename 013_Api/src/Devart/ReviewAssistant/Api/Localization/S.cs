@@ -61,11 +61,9 @@ Exit codes: 0 success, 1 invalid arguments, 2 other error.";
     public const string RepoAttId = "Id";
     public const string RepoAttName = "Name";
     public const string ReviewDefects = "Counters";
-    // ReviewsListCommand writes the comment counts under the Defect keys and the defect counts
-    // under the Comment keys; each text names the value written under it.
-    public const string DefectAttTotal = "Comments";
-    public const string DefectAttOpen = "CommentsOpen";
-    public const string CommentAttTotal = "Defects";
-    public const string CommentAttOpen = "DefectsOpen";
+    public const string CommentAttTotal = "Comments";
+    public const string CommentAttOpen = "CommentsOpen";
+    public const string DefectAttTotal = "Defects";
+    public const string DefectAttOpen = "DefectsOpen";
   }
 }
