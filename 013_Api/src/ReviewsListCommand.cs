@@ -117,7 +117,7 @@ internal sealed class ReviewsListCommand : CommandBase {
         resultWriter.EndElement();
       }
       resultWriter.EndElement();
-      resultWriter.BeginElement(S.ReviewDefects);
+      resultWriter.BeginElement(S.ReviewCounters);
       // The counts use the invariant culture, so the XML is the same whatever the machine locale
       // is.
       resultWriter.WriteAttribute(S.CommentAttTotal, review.CommentsTotal.ToString(CultureInfo.InvariantCulture));

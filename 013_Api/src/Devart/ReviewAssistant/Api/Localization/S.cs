@@ -60,7 +60,7 @@ Exit codes: 0 success, 1 invalid arguments, 2 other error.";
     public const string ReviewRepo = "Repository";
     public const string RepoAttId = "Id";
     public const string RepoAttName = "Name";
-    public const string ReviewDefects = "Counters";
+    public const string ReviewCounters = "Counters";
     public const string CommentAttTotal = "Comments";
     public const string CommentAttOpen = "CommentsOpen";
     public const string DefectAttTotal = "Defects";
