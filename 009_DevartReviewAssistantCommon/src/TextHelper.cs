@@ -53,21 +53,21 @@ namespace Devart.ReviewAssistant.Common
 			foreach (var style in new[] { FormattedTextStyles.Bold, FormattedTextStyles.Italic })
 			{
 				MatchCollection matches = _styleRegexps[style].Matches(text);
-				foreach (Match matche in matches)
+				foreach (Match match in matches)
 				{
 					// Skips the marker positions, so in " *ab* " only a and b get the
 					// style.
-					for (int j = matche.Index + 1; j < matche.Index + matche.Length - 1; j++)
+					for (int j = match.Index + 1; j < match.Index + match.Length - 1; j++)
 						if (result[j] != FormattedTextStyles.Ignore)
 							result[j] = result[j] | style;
 					// Marker characters are flagged Ignore so that GetPlainText drops them.
-					result[matche.Index] = FormattedTextStyles.Ignore;
-					result[matche.Index + matche.Length - 1] = FormattedTextStyles.Ignore;
+					result[match.Index] = FormattedTextStyles.Ignore;
+					result[match.Index + match.Length - 1] = FormattedTextStyles.Ignore;
 				}
 			}
 
-			MatchCollection matchesTemp = _styleRegexps[FormattedTextStyles.Hyperlink].Matches(text);
-			foreach (Match match in matchesTemp)
+			MatchCollection linkMatches = _styleRegexps[FormattedTextStyles.Hyperlink].Matches(text);
+			foreach (Match match in linkMatches)
 			{
 				var link = ExtractLink(match.Value);
 				if (!string.IsNullOrEmpty(link))
