@@ -29,13 +29,13 @@ using Devart.ReviewAssistant.Api;
          // Version -1 together with a ProjectFilter built with true is the request used to fetch
          // the whole hierarchy in one call.
          Devart.ReviewAssistant.Contracts.DataFilter df = new Devart.ReviewAssistant.Contracts.DataFilter { Version = -1, ProjectFilter = new Devart.ReviewAssistant.Contracts.ProjectFilter(true) }; 
-           Devart.ReviewAssistant.Contracts.OperationResult ret_value_1 = service.GetHierarchyData(loginInfo, df, out Devart.ReviewAssistant.Contracts.HierarchyData allData); 
+           Devart.ReviewAssistant.Contracts.OperationResult result = service.GetHierarchyData(loginInfo, df, out Devart.ReviewAssistant.Contracts.HierarchyData allData); 
          // A failed fetch is returned before BeginDocument, so nothing is written to the output on
          // error.
-         if (!ret_value_1.IsOk) 
+         if (!result.IsOk) 
          { 
            
-            return ret_value_1; 
+            return result; 
          } 
 
          outputWriter.BeginDocument (); 
