@@ -150,14 +150,13 @@ using Devart.ReviewAssistant.Api;
                      usersDictionary.Add(projectUser, users[projectUser.UserId]); 
                  } 
 
-                 System.Collections.Generic.Dictionary<Devart.ReviewAssistant.Models.ProjectUser, Devart.ReviewAssistant.Models.User> projectUsers = usersDictionary; 
                  if (userFullNameSelector == null) 
                  { 
                    userFullNameSelector = new System.Func<System.Collections.Generic.KeyValuePair<Devart.ReviewAssistant.Models.ProjectUser, Devart.ReviewAssistant.Models.User>, string>(GetUserFullName); 
                  } 
 
                  // Members are written in full-name order.
-                 System.Linq.IOrderedEnumerable<System.Collections.Generic.KeyValuePair<Devart.ReviewAssistant.Models.ProjectUser, Devart.ReviewAssistant.Models.User>> orderedUsers = System.Linq.Enumerable.OrderBy<System.Collections.Generic.KeyValuePair<Devart.ReviewAssistant.Models.ProjectUser, Devart.ReviewAssistant.Models.User>, string>(projectUsers, userFullNameSelector); 
+                 System.Linq.IOrderedEnumerable<System.Collections.Generic.KeyValuePair<Devart.ReviewAssistant.Models.ProjectUser, Devart.ReviewAssistant.Models.User>> orderedUsers = System.Linq.Enumerable.OrderBy<System.Collections.Generic.KeyValuePair<Devart.ReviewAssistant.Models.ProjectUser, Devart.ReviewAssistant.Models.User>, string>(usersDictionary, userFullNameSelector); 
                  foreach (System.Collections.Generic.KeyValuePair<Devart.ReviewAssistant.Models.ProjectUser, Devart.ReviewAssistant.Models.User> pu in orderedUsers) 
                    {
                      outputWriter.BeginElement ("User"); 
