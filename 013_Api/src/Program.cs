@@ -12,7 +12,7 @@ using Devart.ReviewAssistant.Api;
 
      { 
          ApiErrorCode return_code = ApiErrorCode.Success; 
-         ICommand uth = null; 
+         ICommand command = null; 
          try 
          { 
            System.Collections.Generic.List<Devart.Common.CommandLineArgument> arguments = Devart.Common.CommandLineParser.Parse(System.Environment.CommandLine); 
@@ -27,8 +27,8 @@ using Devart.ReviewAssistant.Api;
            } 
 
            // The verb match ignores case, so "projects" and "PROJECTS" pick the same command.
-           uth = GetCommandForVerb(arguments[0].ArgumentName); 
-           if (uth == null) 
+           command = GetCommandForVerb(arguments[0].ArgumentName); 
+           if (command == null) 
            { 
 
                throw new Devart.ReviewAssistant.Api.ReviewAssistantApiException(ApiErrorCode.InvalidArgs, "Specified command is not supported."); 
@@ -36,8 +36,8 @@ using Devart.ReviewAssistant.Api;
 
            // The verb is removed so only options reach the binder.
            arguments.RemoveAt(0); 
-           ArgumentBinder.HandleArguments(arguments, uth, System.Globalization.CultureInfo.CurrentCulture); 
-           uth.Execute (); 
+           ArgumentBinder.HandleArguments(arguments, command, System.Globalization.CultureInfo.CurrentCulture); 
+           command.Execute (); 
          } 
          catch (System.Exception e) 
          { 
@@ -62,9 +62,9 @@ using Devart.ReviewAssistant.Api;
              { 
                
                   System.Console.WriteLine(); 
-                 if (uth != null) 
+                 if (command != null) 
                  { 
-                   uth.ShowUsage (); 
+                   command.ShowUsage (); 
                  } 
                  else 
                  {
