@@ -15,7 +15,7 @@ internal sealed class CommandOptionAttribute : Attribute
     /// label.
     /// </summary>
     public CommandOptionAttribute(string label)
-      : this(label, (string)null)
+      : this(label, null)
     {
     }
 
