@@ -169,14 +169,14 @@ namespace Devart.ReviewAssistant.Common
     					{
     						try
     						{
-    							foreach (SearchResult result1 in searcher.FindAll())
+    							foreach (SearchResult searchResult in searcher.FindAll())
     							{
     								if (EscapeHelper.IsEscapePressed())
     									break;
 
-    								DomainUser user = new DomainUser(result1);
+    								DomainUser user = new DomainUser(searchResult);
 
-    								byte[] sidbytes = GetPropertyWithCast<byte[]>(result1, "objectSid");
+    								byte[] sidbytes = GetPropertyWithCast<byte[]>(searchResult, "objectSid");
     								if (sidbytes != null)
     								{
     									SecurityIdentifier resultSid = new SecurityIdentifier(sidbytes, 0);
@@ -282,16 +282,16 @@ namespace Devart.ReviewAssistant.Common
     						// The flag stays true until a first result has been read. An
     						// ArgumentException from the first fetch is swallowed, but one raised
     						// after results have started arriving is rethrown.
-    						bool exceptionCaught = true;
+    						bool noNameRead = true;
     						try
     						{
-    							SearchResultCollection results0 = SafeCall(searcher);
-    							if (results0 != null)
-    								foreach (SearchResult result0 in results0)
+    							SearchResultCollection nameResults = SafeCall(searcher);
+    							if (nameResults != null)
+    								foreach (SearchResult nameResult in nameResults)
     								{
-    									exceptionCaught = false;
+    									noNameRead = false;
 
-    									string nameValue = GetPropertyWithCast<string>(result0, "cn");
+    									string nameValue = GetPropertyWithCast<string>(nameResult, "cn");
     									if (!string.IsNullOrEmpty(nameValue))
     										realNames.Add(nameValue);
     								}
@@ -300,7 +300,7 @@ namespace Devart.ReviewAssistant.Common
     						{
     							// MSDN: If the property is multi-valued, the data set of the results is not guaranteed to be returned null-terminated.
     							// ArgumentException will be thrown if search result actually contains values of some unsupported type.
-    							if (!exceptionCaught)
+    							if (!noNameRead)
     								throw;
     						}
     					}
@@ -321,27 +321,27 @@ namespace Devart.ReviewAssistant.Common
     					filterBuilder.Append(')');
 
     					searcher.Filter = filterBuilder.ToString();
-    					bool exceptionCaught1 = true;
+    					bool noUserRead = true;
     					try
     					{
-    						SearchResultCollection results1 = SafeCall(searcher);
-    						if (results1 != null)
-    							foreach (SearchResult result1 in results1)
+    						SearchResultCollection userResults = SafeCall(searcher);
+    						if (userResults != null)
+    							foreach (SearchResult userResult in userResults)
     							{
-    								exceptionCaught1 = false;
+    								noUserRead = false;
 
     								// escape long search
     								if (EscapeHelper.IsEscapePressed())
     									break;
 
-    								users.Add(new DomainUser(result1));
+    								users.Add(new DomainUser(userResult));
     							}
     					}
     					catch (ArgumentException)
     					{
     						// MSDN: If the property is multi-valued, the data set of the results is not guaranteed to be returned null-terminated.
     						// ArgumentException will be thrown if search result actually contains values of some unsupported type.
-    						if (!exceptionCaught1)
+    						if (!noUserRead)
     							throw;
     					}
     				}
