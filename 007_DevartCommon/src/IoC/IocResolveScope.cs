@@ -24,15 +24,15 @@ public class IocResolveScope : IDisposable
 	/// <param name="container">The container in scope of which service instance
 	/// should stay.</param>
 	/// <param name="externalType">Type of the service.</param>
-	/// <param name="externalInsatnce">The service insatnce.</param>
-	public IocResolveScope(IocContainer container, Type externalType, object externalInsatnce)
+	/// <param name="externalInstance">The service instance.</param>
+	public IocResolveScope(IocContainer container, Type externalType, object externalInstance)
 	{
 		_container = container;
 		_serviceType = externalType;
 
 		// Throws ArgumentException if the type is already registered, so two scopes for the same
 		// type cannot be open on one container at once.
-		container.Add(externalType, externalInsatnce);
+		container.Add(externalType, externalInstance);
 	}
 
 	#region IDisposable Members
