@@ -13,19 +13,19 @@ namespace Devart.Common {
       }
       byte[] buffer = Encoding.Unicode.GetBytes(password);
       byte[] encodedBuffer = null;
-      bool encodeSuccessed = false;
+      bool encodeSucceeded = false;
       try {
         DES des = new DESCryptoServiceProvider();
         ICryptoTransform ct = des.CreateEncryptor(_key, _iv);
         encodedBuffer = ct.TransformFinalBlock(buffer, 0, buffer.Length);
-        encodeSuccessed = true;
+        encodeSucceeded = true;
       }
       catch (CryptographicException) {
         encodedBuffer = buffer;
       }
 
       Array.Resize(ref encodedBuffer, encodedBuffer.Length + 1);
-      encodedBuffer[encodedBuffer.Length - 1] = encodeSuccessed ? (byte)1 : (byte)0;
+      encodedBuffer[encodedBuffer.Length - 1] = encodeSucceeded ? (byte)1 : (byte)0;
       return Convert.ToBase64String(encodedBuffer);
     }
 
