@@ -97,8 +97,8 @@ namespace Devart.Common
 
         try
         {
-          var qmdConfiguration = (SetupConfiguration)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(Constants.SetupConfigurationClsid)));
-          IEnumSetupInstances enumSetupInstances = qmdConfiguration.EnumAllInstances();
+          var setupConfiguration = (SetupConfiguration)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(Constants.SetupConfigurationClsid)));
+          IEnumSetupInstances enumSetupInstances = setupConfiguration.EnumAllInstances();
           // At most 100 instances are fetched in one call; any beyond that are ignored.
           ISetupInstance[] setupInstances = new ISetupInstance[100];
           int setupInstancesFetched;
@@ -202,7 +202,7 @@ namespace Devart.Common
       }
 
       bool keyToCheckExist = false;
-      bool keyNonsenseExist = false;
+      bool discoverKeyExist = false;
       string[] keyNames = RegistryHelper.GetSubKeyNames(registryKey);
       foreach (string s in keyNames)
       {
@@ -214,7 +214,7 @@ namespace Devart.Common
 
         if (val.Contains("discover"))
         {
-          keyNonsenseExist = true;
+          discoverKeyExist = true;
         }
       }
 
@@ -222,7 +222,7 @@ namespace Devart.Common
       // "discover" are required.
       if (keyToCheckExist)
       {
-        return keyNonsenseExist;
+        return discoverKeyExist;
       }
 
       return false;
