@@ -585,7 +585,7 @@ public sealed class SchemaUpgrader
 	{
 		ExecuteScript(ResourceStrings.go(-1121711027));
 		// Keyed by a pair of Guids; for a repeated pair the last row read wins.
-		var attachemntPanels = new Dictionary<Tuple<Guid, Guid>, string>();
+		var attachmentPanels = new Dictionary<Tuple<Guid, Guid>, string>();
 		ExecuteReader(ResourceStrings.go(-1121710999), record =>
 		{
 			if (!record.IsDBNull(0))
@@ -599,7 +599,7 @@ public sealed class SchemaUpgrader
 				if (!string.IsNullOrEmpty(value))
 				{
 					var key = Tuple.Create(record.GetGuid(1), record.GetGuid(2));
-					attachemntPanels[key] = value;
+					attachmentPanels[key] = value;
 				}
 			}
 		});
@@ -616,7 +616,7 @@ public sealed class SchemaUpgrader
 				if (value != null)
 					name = value.ToString();
 				else
-					attachemntPanels.TryGetValue(Tuple.Create(record.GetGuid(1), record.GetGuid(2)), out name);
+					attachmentPanels.TryGetValue(Tuple.Create(record.GetGuid(1), record.GetGuid(2)), out name);
 				// No row is written when no non-empty name was found.
 				if (!string.IsNullOrEmpty(name))
 				{
