@@ -221,10 +221,10 @@ namespace Devart.Common {
           bool isReparsePoint = (fi.FileAttributes & 0x400u) != 0;
           if (isReparsePoint) {
             NativeMethods.WIN32_FIND_DATA dir_fd;
-            IntPtr hFind1 = UnsafeNativeMethods.FindFirstFile(Path.Combine(path, "*"), out dir_fd); 
-            if (hFind1 == new IntPtr(-1))
+            IntPtr hFind = UnsafeNativeMethods.FindFirstFile(Path.Combine(path, "*"), out dir_fd); 
+            if (hFind == new IntPtr(-1))
               return false;
-            UnsafeNativeMethods.FindClose(hFind1);
+            UnsafeNativeMethods.FindClose(hFind);
           }
         }
       }
