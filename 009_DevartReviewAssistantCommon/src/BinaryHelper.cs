@@ -38,7 +38,7 @@ namespace Devart.ReviewAssistant.Common
       const int BinDetectedEndValueAlt = 26;
 
       const int BinDetectedNullSequenceCount = 4;
-      int binDetectedNullSequnceCount = 0;
+      int nullSequenceCount = 0;
 
       int charRead;
       while ((charRead = stream.Read()) != -1)
@@ -46,16 +46,16 @@ namespace Devart.ReviewAssistant.Common
         if (charRead == 0)
         {
           // Five consecutive NUL characters count as binary; the fifth one returns.
-          if (binDetectedNullSequnceCount == BinDetectedNullSequenceCount)
+          if (nullSequenceCount == BinDetectedNullSequenceCount)
           {
             return true;
           }
 
-          ++binDetectedNullSequnceCount;
+          ++nullSequenceCount;
         }
         else
         {
-          binDetectedNullSequnceCount = 0;
+          nullSequenceCount = 0;
 
           // Control characters 1-7 and 14-25 mark binary. Tab, LF, VT, FF, CR and 26 and above are
           // allowed.
