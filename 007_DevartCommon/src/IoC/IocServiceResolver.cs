@@ -36,29 +36,29 @@ public class IocServiceResolver : IIocResolver
 	/// Resolves component instance from a container.
 	/// </summary>
 	/// <param name="container">A container from which to get component instance.</param>
-	/// <param name="registartion">Registration information used for resolution.</param>
+	/// <param name="registration">Registration information used for resolution.</param>
 	/// <returns>Instance of a requests service.</returns>
-	public object Resolve(IocContainer container, IocRegistration registartion)
+	public object Resolve(IocContainer container, IocRegistration registration)
 	{
-		if (registartion.ComponentType == typeof(IServiceProvider)
-			|| registartion.ComponentType == typeof(IServiceContainer)
-			|| registartion.ComponentType == container.GetType())
+		if (registration.ComponentType == typeof(IServiceProvider)
+			|| registration.ComponentType == typeof(IServiceContainer)
+			|| registration.ComponentType == container.GetType())
 		{
 			return this;
 		}
 
 		// we avoid invoking ServiceCreatorCallback on each resolve
 		// but instead call it once for a given service type and then return previously created instance
-		object instance = registartion.Instance;
+		object instance = registration.Instance;
 		// The callback runs once with this container, and its result replaces it in the
 		// registration. A null result is stored as well, and the container's Resolve then reports
 		// the type as not found.
 		if (instance is ServiceCreatorCallback)
 		{
 			instance = ((ServiceCreatorCallback)instance).Invoke(
-				container as IServiceContainer, registartion.ComponentType);
+				container as IServiceContainer, registration.ComponentType);
 
-			registartion.Instance = instance;
+			registration.Instance = instance;
 		}
 
 		return instance;
