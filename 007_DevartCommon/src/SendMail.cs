@@ -27,7 +27,7 @@ namespace Devart.Common {
       strRecipient.lpszAddress = mailToAddr;
       strRecipient.lpszName = mailToName;
 
-      IntPtr ptrZero = IntPtr.Zero;
+      IntPtr ptrFile = IntPtr.Zero;
       IntPtr ptrRec = Marshal.AllocHGlobal(Marshal.SizeOf(strRecipient));
       Marshal.StructureToPtr(strRecipient, ptrRec, false);
 
@@ -48,10 +48,10 @@ namespace Devart.Common {
         // without a position in the body text.
         strFileInfo.nPosition = unchecked((uint)-1);
         strFileInfo.lpszTitle = mailAttachment;
-        ptrZero = Marshal.AllocHGlobal(Marshal.SizeOf(strFileInfo));
-        Marshal.StructureToPtr(strFileInfo, ptrZero, false);
+        ptrFile = Marshal.AllocHGlobal(Marshal.SizeOf(strFileInfo));
+        Marshal.StructureToPtr(strFileInfo, ptrFile, false);
         strMessage.nFileCount = 1;
-        strMessage.ptrFiles = ptrZero;
+        strMessage.ptrFiles = ptrFile;
       }
 
       int nError = -1;
@@ -69,7 +69,7 @@ namespace Devart.Common {
       // recipient block is allocated even when mailToAddr is null and must still be released here.
       Marshal.FreeHGlobal(ptrRec);
       if (mailAttachment != null)
-        Marshal.FreeHGlobal(ptrZero);
+        Marshal.FreeHGlobal(ptrFile);
 
       return (nError == 0);
     }
