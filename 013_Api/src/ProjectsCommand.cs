@@ -29,13 +29,13 @@ using Devart.ReviewAssistant.Api;
          // Version -1 together with a ProjectFilter built with true is the request used to fetch
          // the whole hierarchy in one call.
          Devart.ReviewAssistant.Contracts.DataFilter df = new Devart.ReviewAssistant.Contracts.DataFilter { Version = -1, ProjectFilter = new Devart.ReviewAssistant.Contracts.ProjectFilter(true) }; 
-           Devart.ReviewAssistant.Contracts.OperationResult ret_value_1 = service.GetHierarchyData(loginInfo, df, out Devart.ReviewAssistant.Contracts.HierarchyData allData); 
+           Devart.ReviewAssistant.Contracts.OperationResult result = service.GetHierarchyData(loginInfo, df, out Devart.ReviewAssistant.Contracts.HierarchyData allData); 
          // A failed fetch is returned before BeginDocument, so nothing is written to the output on
          // error.
-         if (!ret_value_1.IsOk) 
+         if (!result.IsOk) 
          { 
            
-            return ret_value_1; 
+            return result; 
          } 
 
          outputWriter.BeginDocument (); 
@@ -150,14 +150,13 @@ using Devart.ReviewAssistant.Api;
                      usersDictionary.Add(projectUser, users[projectUser.UserId]); 
                  } 
 
-                 System.Collections.Generic.Dictionary<Devart.ReviewAssistant.Models.ProjectUser, Devart.ReviewAssistant.Models.User> projectUsers = usersDictionary; 
                  if (userFullNameSelector == null) 
                  { 
                    userFullNameSelector = new System.Func<System.Collections.Generic.KeyValuePair<Devart.ReviewAssistant.Models.ProjectUser, Devart.ReviewAssistant.Models.User>, string>(GetUserFullName); 
                  } 
 
                  // Members are written in full-name order.
-                 System.Linq.IOrderedEnumerable<System.Collections.Generic.KeyValuePair<Devart.ReviewAssistant.Models.ProjectUser, Devart.ReviewAssistant.Models.User>> orderedUsers = System.Linq.Enumerable.OrderBy<System.Collections.Generic.KeyValuePair<Devart.ReviewAssistant.Models.ProjectUser, Devart.ReviewAssistant.Models.User>, string>(projectUsers, userFullNameSelector); 
+                 System.Linq.IOrderedEnumerable<System.Collections.Generic.KeyValuePair<Devart.ReviewAssistant.Models.ProjectUser, Devart.ReviewAssistant.Models.User>> orderedUsers = System.Linq.Enumerable.OrderBy<System.Collections.Generic.KeyValuePair<Devart.ReviewAssistant.Models.ProjectUser, Devart.ReviewAssistant.Models.User>, string>(usersDictionary, userFullNameSelector); 
                  foreach (System.Collections.Generic.KeyValuePair<Devart.ReviewAssistant.Models.ProjectUser, Devart.ReviewAssistant.Models.User> pu in orderedUsers) 
                    {
                      outputWriter.BeginElement ("User"); 
