@@ -89,7 +89,7 @@ namespace Devart.ReviewAssistant.View
         /// One file row in the files list. Check changes are announced through a handler list
         /// updated with a compare-and-swap loop, so no lock is needed.
         /// </summary>
-        private sealed class ChangeItem2
+        private sealed class FileChangeItem
         {
             private bool _isChecked;
             private EventHandler _isCheckedChanged;
@@ -195,7 +195,7 @@ namespace Devart.ReviewAssistant.View
         /// <summary>
         /// The first, empty option means no limit.
         /// </summary>
-        private static readonly FilterOption[] _revisionLimitManagers = { new FilterOption(string.Empty), new FilterOption(ResourceStrings.ie(22555468)), new FilterOption(ResourceStrings.ie(22555477)), new FilterOption(ResourceStrings.ie(22555487)), new FilterOption(ResourceStrings.ie(22555489)) };
+        private static readonly FilterOption[] _revisionLimitOptions = { new FilterOption(string.Empty), new FilterOption(ResourceStrings.ie(22555468)), new FilterOption(ResourceStrings.ie(22555477)), new FilterOption(ResourceStrings.ie(22555487)), new FilterOption(ResourceStrings.ie(22555489)) };
 
         private bool _isCompleteInitializing;
         private IList<VCRevision> _selectedRevisions;
@@ -253,14 +253,14 @@ namespace Devart.ReviewAssistant.View
             // Must run before the grid loads, because RefreshRevisions and the summary label read
             // these ids; null becomes an empty selection.
             SetSelectedRevisionIds(parameters.SelectedRevisionIds ?? new string[0]);
-            changeTypeColumn.Visibility = _repository.Info.Type == RepositoryType.Git
+            branchColumn.Visibility = _repository.Info.Type == RepositoryType.Git
                                           ? Visibility.Visible
                                           : Visibility.Collapsed;
             branchPanel.Visibility = VCConnectionHelper.HasBranches(_repository.Info.Type) ? Visibility.Visible : Visibility.Collapsed;
             _collectionViewSource = new CollectionViewSource();
-            foreach (FilterOption mi in _revisionLimitManagers)
+            foreach (FilterOption limitOption in _revisionLimitOptions)
             {
-                limitComboBox.Items.Add(mi);
+                limitComboBox.Items.Add(limitOption);
             }
             // Fills authors from the saved options only; revision authors are added after the
             // first query.
@@ -293,7 +293,7 @@ namespace Devart.ReviewAssistant.View
             get
             {
                 var changes = new List<VCRevisionChange>();
-                foreach (ChangeItem2 fi in filesList.Items)
+                foreach (FileChangeItem fi in filesList.Items)
                 {
                     if (fi.IsChecked)
                     {
@@ -525,7 +525,7 @@ namespace Devart.ReviewAssistant.View
             Action refreshFilesAction = null;
             var select = selectAll;
             
-            var files = new List<ChangeItem2>();
+            var files = new List<FileChangeItem>();
             var revisionSet = new RevisionSet(_selectedRevisionIds);
             // Set refresh files check mark to true
             selectAllCheckBox.IsChecked = true;
@@ -536,7 +536,7 @@ namespace Devart.ReviewAssistant.View
             // matter, so those files stay unchecked when the list is rebuilt.
             if(filesList.ItemsSource != null && !select)
             {
-                foreach (ChangeItem2 fileItem in filesList.ItemsSource)
+                foreach (FileChangeItem fileItem in filesList.ItemsSource)
                 {
                     if (!fileItem.IsChecked)
                     {
@@ -562,7 +562,7 @@ namespace Devart.ReviewAssistant.View
                         {
                             foreach (VCRevisionChange ch in result.Value)
                             {
-                                var fi = new ChangeItem2();
+                                var fi = new FileChangeItem();
                                 string chFileName = ch.RelativeFilePath.ToUpperInvariant();
                                 fi.IsChecked = @select && _addedFilesPaths.Contains(chFileName)
                                              || !@select && !fileNames.Contains(chFileName);
@@ -604,7 +604,7 @@ namespace Devart.ReviewAssistant.View
             var checkedItemsCount = 0;
             if (filesList.ItemsSource != null)
             {
-                foreach (ChangeItem2 item in filesList.ItemsSource)
+                foreach (FileChangeItem item in filesList.ItemsSource)
                 {
                     ++itemsCount;
                     if (item.IsChecked)
@@ -986,11 +986,11 @@ namespace Devart.ReviewAssistant.View
             {
                 // The value is read after the click, so it is the new checked state.
                 bool selected = selectAllCheckBox.IsChecked.Value;
-                foreach (ChangeItem2 fi in filesList.Items)
+                foreach (FileChangeItem fi in filesList.Items)
                 {
                     fi.IsChecked = selected;
                 }
-                // The items are re-rendered because ChangeItem2 raises no property notifications
+                // The items are re-rendered because FileChangeItem raises no property notifications
                 // for the bound checkboxes.
                 filesList.Items.Refresh();
             }
