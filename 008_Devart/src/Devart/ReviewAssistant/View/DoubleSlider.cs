@@ -19,14 +19,14 @@ namespace Devart.ReviewAssistant.View
 		/// not by the property itself.
 		/// </summary>
 		public static readonly DependencyProperty LeftPositionProperty = DependencyProperty.Register(ResourceStrings.ie(22559648), typeof(int), typeof(DoubleSlider),
-			   new FrameworkPropertyMetadata(0, LeftChanged));
+			   new FrameworkPropertyMetadata(0, PositionChanged));
 
 		/// <summary>
 		/// Shares the LeftPosition callback so either change refreshes both labels and the
 		/// selection line.
 		/// </summary>
 		public static readonly DependencyProperty RightPositionProperty = DependencyProperty.Register(ResourceStrings.ie(22559667), typeof(int), typeof(DoubleSlider),
-					   new FrameworkPropertyMetadata(1, LeftChanged));
+					   new FrameworkPropertyMetadata(1, PositionChanged));
 
 		public static readonly DependencyProperty SelectionLineColorProperty = DependencyProperty.Register(ResourceStrings.ie(22565588), typeof(Brush), typeof(DoubleSlider),
 					   new FrameworkPropertyMetadata(new SolidColorBrush(Color.FromRgb(0x00, 0x7a, 0xcc)),
@@ -189,7 +189,7 @@ namespace Devart.ReviewAssistant.View
 		}
 		#endregion
 
-		private static void LeftChanged(DependencyObject o, DependencyPropertyChangedEventArgs args)
+		private static void PositionChanged(DependencyObject o, DependencyPropertyChangedEventArgs args)
 		{
 			try
 			{
@@ -231,9 +231,9 @@ namespace Devart.ReviewAssistant.View
 				DoubleSlider slider = o as DoubleSlider;
 				if (slider != null)
 				{
-					Brush textSelected = (Brush)args.NewValue;
-					slider.pointLeftTextBox.Foreground = textSelected;
-					slider.pointRightTextBox.Foreground = textSelected;
+					Brush textColor = (Brush)args.NewValue;
+					slider.pointLeftTextBox.Foreground = textColor;
+					slider.pointRightTextBox.Foreground = textColor;
 				}
 			}
 			catch (Exception e)
@@ -298,15 +298,15 @@ namespace Devart.ReviewAssistant.View
 					slider.pointLeftTextBox.Visibility = visibility;
 					slider.pointRightTextBox.Visibility = visibility;
 					// Labels are filled before RightPosition changes; if it does change,
-					// LeftChanged fills them again.
+					// PositionChanged fills them again.
 					slider.SetPointValues();
 
 					// New tick lists always move the right thumb to the last tick; LeftPosition is
 					// left as it was.
-					int minmax = ticksList.Count - 1;
-					if (slider.RightPosition != minmax)
+					int lastTickIndex = ticksList.Count - 1;
+					if (slider.RightPosition != lastTickIndex)
 					{
-						slider.RightPosition = minmax;
+						slider.RightPosition = lastTickIndex;
 					}
 					else
 					{
@@ -442,8 +442,8 @@ namespace Devart.ReviewAssistant.View
 
 			Point point = Mouse.GetPosition(this);
 			// Pointer positions within 11 units of either edge are ignored.
-			double to = 11;
-			if (point.X >= to && point.X <= ActualWidth - to)
+			double edgeMargin = 11;
+			if (point.X >= edgeMargin && point.X <= ActualWidth - edgeMargin)
 			{
 				// Rounds to the nearest tick; e.g. width 222 with 5 ticks gives spacing 50, so x
 				// 130 maps to 2.
@@ -518,34 +518,34 @@ namespace Devart.ReviewAssistant.View
 		/// <param name="oldRightOffset">Старое положение правой границы</param>
 		private void ArrangePoints(double controlWidth, double oldLeftOffset, double oldRightOffset)
 		{
-			var betweenLabelsWidth = pointLeftTextBox.DesiredSize.Width;
-			var betweenRighLabelsWidth = pointRightTextBox.DesiredSize.Width;
+			var leftLabelWidth = pointLeftTextBox.DesiredSize.Width;
+			var rightLabelWidth = pointRightTextBox.DesiredSize.Width;
 
 			// Right edge of the left label if it started at the left tick; used to detect overlap
 			// with the right label.
-			double newLeftLabelX = oldLeftOffset + betweenLabelsWidth;
+			double leftLabelRightEdge = oldLeftOffset + leftLabelWidth;
 			oldLeftOffset -= thumbPanelLeft.Width - 1;
 
-			oldRightOffset -= betweenRighLabelsWidth - thumbPanelRight.Width;
+			oldRightOffset -= rightLabelWidth - thumbPanelRight.Width;
 			double rightLabelEdge = controlWidth - 10;
 
 			// Labels would overlap, so they are spread around their combined centre with a 5-unit
 			// gap, then pushed back inside the insets.
-			if (newLeftLabelX >= oldRightOffset)
+			if (leftLabelRightEdge >= oldRightOffset)
 			{
 				// смещение левой
-				double delta = betweenLabelsWidth + betweenRighLabelsWidth;
-				oldLeftOffset -= (delta - (oldRightOffset + betweenRighLabelsWidth - oldLeftOffset)) / 2;
-				oldRightOffset = oldLeftOffset + betweenLabelsWidth + 5;
+				double delta = leftLabelWidth + rightLabelWidth;
+				oldLeftOffset -= (delta - (oldRightOffset + rightLabelWidth - oldLeftOffset)) / 2;
+				oldRightOffset = oldLeftOffset + leftLabelWidth + 5;
 
 				// если правая граница еще не жмется плотно - смещаем ее
 				if ((oldRightOffset + pointRightTextBox.DesiredSize.Width) > rightLabelEdge)
 				{
 					// Shifts both labels left so the right label ends one unit before the right
 					// inset.
-					double toToldRightOffset = oldLeftOffset + pointLeftTextBox.DesiredSize.Width + pointRightTextBox.DesiredSize.Width - rightLabelEdge + 1;
-					oldLeftOffset -= toToldRightOffset;
-					oldRightOffset -= toToldRightOffset;
+					double overflow = oldLeftOffset + pointLeftTextBox.DesiredSize.Width + pointRightTextBox.DesiredSize.Width - rightLabelEdge + 1;
+					oldLeftOffset -= overflow;
+					oldRightOffset -= overflow;
 				}
 				// если левая граница еще не жмется плотно - смещаем ее
 				else if (oldLeftOffset < 10)
