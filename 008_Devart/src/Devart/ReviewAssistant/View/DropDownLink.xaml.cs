@@ -19,7 +19,7 @@ namespace Devart.ReviewAssistant.View
 		private Key _lastKeyDown;
 		private MouseButton? _mouseDown;
 		private IDropDownItem _singleItem;
-		private int _enabledItems;
+		private int _visibleItemCount;
 		private List<WeakReference> _weakItems = new List<WeakReference>();
 
 		public DropDownLink()
@@ -33,7 +33,7 @@ namespace Devart.ReviewAssistant.View
 				this._mouseDown = b.ChangedButton;
 				// With several visible items a left press opens the menu at once; a single item
 				// runs on release instead.
-				if (this._enabledItems > 1 && b.ChangedButton == MouseButton.Left && this.IsMouseOver)
+				if (this._visibleItemCount > 1 && b.ChangedButton == MouseButton.Left && this.IsMouseOver)
 				{
 					this.ExecuteMenu();
 				}
@@ -130,18 +130,18 @@ namespace Devart.ReviewAssistant.View
 			var oldCollectionChanging = oldItems as INotifyCollectionChanged;
 			if (oldCollectionChanging != null)
 			{
-				oldCollectionChanging.CollectionChanged -= this.NewItems_CollectionChanged;
-				this.OldItems_CollectionChanged();
+				oldCollectionChanging.CollectionChanged -= this.Items_CollectionChanged;
+				this.DetachItems();
 			}
 			var newCollectionChanging = newItems as INotifyCollectionChanged;
 			if (newCollectionChanging != null)
 			{
-				newCollectionChanging.CollectionChanged += this.NewItems_CollectionChanged;
-				this.NewItems_CollectionChanged(newItems);
+				newCollectionChanging.CollectionChanged += this.Items_CollectionChanged;
+				this.AttachItems(newItems);
 			}
 		}
 
-		private void OldItems_CollectionChanged()
+		private void DetachItems()
 		{
 			foreach (var wr in this._weakItems)
 			{
@@ -159,7 +159,7 @@ namespace Devart.ReviewAssistant.View
 			this._weakItems.Clear();
 		}
 
-		private void NewItems_CollectionChanged(IList items)
+		private void AttachItems(IList items)
 		{
 			if (items != null)
 			{
@@ -180,12 +180,12 @@ namespace Devart.ReviewAssistant.View
 			}
 		}
 
-		private void NewItems_CollectionChanged(object sender, EventArgs e)
+		private void Items_CollectionChanged(object sender, EventArgs e)
 		{
 			// Every item is detached and reattached on each change, so no item ends up subscribed
 			// twice.
-			this.OldItems_CollectionChanged();
-			this.NewItems_CollectionChanged(sender as IList);
+			this.DetachItems();
+			this.AttachItems(sender as IList);
 			this.UpdateState();
 		}
 
@@ -208,7 +208,7 @@ namespace Devart.ReviewAssistant.View
 					{
 						this.ExecuteMenu();
 					}
-					else if (this._enabledItems > 1 && e.ChangedButton == MouseButton.Right)
+					else if (this._visibleItemCount > 1 && e.ChangedButton == MouseButton.Right)
 					{
 						this.ExecuteMenu();
 					}
@@ -227,7 +227,7 @@ namespace Devart.ReviewAssistant.View
 			// The field counts visible items, while the local counts enabled ones among them. For
 			// example, three items with two visible and one of those enabled give 2 and 1: the
 			// control stays enabled and the arrow shows.
-			this._enabledItems = 0;
+			this._visibleItemCount = 0;
 			this._singleItem = null;
 			var enabledItems = 0;
 			if (this.Items != null)
@@ -236,10 +236,10 @@ namespace Devart.ReviewAssistant.View
 				{
 					if (item.IsVisible)
 					{
-						this._enabledItems++;
+						this._visibleItemCount++;
 						// The second visible item clears the single-item slot, so it is non-null
 						// only when exactly one item is visible; hidden items are never counted.
-						this._singleItem = this._enabledItems == 1 ? item : null;
+						this._singleItem = this._visibleItemCount == 1 ? item : null;
 						if (item.IsEnabled)
 						{
 							enabledItems++;
@@ -258,14 +258,14 @@ namespace Devart.ReviewAssistant.View
 			{
 				this.displayText.Text = this._singleItem.AlternativeText;
 			}
-			this.arrow.Visibility = (this._enabledItems > 1 && enabledItems > 0) || this.ForceShowDropDown ? Visibility.Visible : Visibility.Collapsed;
+			this.arrow.Visibility = (this._visibleItemCount > 1 && enabledItems > 0) || this.ForceShowDropDown ? Visibility.Visible : Visibility.Collapsed;
 		}
 
 		private void ExecuteMenu()
 		{
 			try
 			{
-				if (this._enabledItems == 0)
+				if (this._visibleItemCount == 0)
 				{
 					return;
 				}
