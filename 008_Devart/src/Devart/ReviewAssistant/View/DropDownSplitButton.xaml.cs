@@ -30,7 +30,7 @@ namespace Devart.ReviewAssistant.View
         return GetValue(ButtonContentProperty);
       }
     }
-    public static readonly DependencyProperty DDTBContextMenuProperty = DependencyProperty.Register("DDTBContextMenu", typeof(ContextMenu), typeof(DropDownSplitButton), new UIPropertyMetadata(null, ImageChanged_Callback));
+    public static readonly DependencyProperty DDTBContextMenuProperty = DependencyProperty.Register("DDTBContextMenu", typeof(ContextMenu), typeof(DropDownSplitButton), new UIPropertyMetadata(null, ContextMenuChanged_Callback));
 
     public ContextMenu DDTBContextMenu
     {
@@ -44,7 +44,7 @@ namespace Devart.ReviewAssistant.View
       }
     }
 
-    private static void ImageChanged_Callback(DependencyObject property, DependencyPropertyChangedEventArgs args)
+    private static void ContextMenuChanged_Callback(DependencyObject property, DependencyPropertyChangedEventArgs args)
     {
       if (property is DropDownSplitButton)
       {
