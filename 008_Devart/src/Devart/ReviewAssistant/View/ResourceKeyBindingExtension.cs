@@ -256,7 +256,7 @@ namespace Devart.ReviewAssistant.View
 						// reference, so the value follows changes to the resource.
 						if (args.NewValue == null)
 						{
-							((FrameworkElement)dp).SetValue(boundProperty, null);
+							dp.SetValue(boundProperty, null);
 						}
 						else
 						{
@@ -285,7 +285,7 @@ namespace Devart.ReviewAssistant.View
 			dp.SetValue(StyleResourceKeyBindingProperty, resourceKey);
 		}
 
-		public static object GetStyleResourceKeyFBinding(DependencyObject dp)
+		public static object GetStyleResourceKeyBinding(DependencyObject dp)
 		{
 			return dp.GetValue(StyleResourceKeyBindingProperty);
 		}
