@@ -121,30 +121,30 @@ namespace Devart.ReviewAssistant.View
 			double high = (ActualHeight - DividerHeight) / 2;
 			double low = high + DividerHeight;
 			// Set after the first Visible child, so no divider is drawn before the first one.
-			bool h = false;
-			FrameworkElement x;
+			bool afterVisibleChild = false;
+			FrameworkElement child;
 			foreach (object o in Children)
 			{
-				x = o as FrameworkElement;
-				if (x != null && x.Visibility != Visibility.Collapsed)
+				child = o as FrameworkElement;
+				if (child != null && child.Visibility != Visibility.Collapsed)
 				{
-					double newLeftMargin = x.Margin.Left;
-					double newRightMargin = x.Margin.Right;
-					double ww = x.ActualWidth;
-					if (x.Visibility == Visibility.Visible)
+					double newLeftMargin = child.Margin.Left;
+					double newRightMargin = child.Margin.Right;
+					double childWidth = child.ActualWidth;
+					if (child.Visibility == Visibility.Visible)
 					{
-						if (h)
+						if (afterVisibleChild)
 						{
 							// Midpoint of the gap between the previous right margin and this left
 							// margin; e.g. left 50, margins 4 and 6 give x 55.
-							double xx = left + (rightMargin + newLeftMargin) / 2;
-							dc.DrawLine(pen, new Point(xx, high), new Point(xx, low));
+							double dividerX = left + (rightMargin + newLeftMargin) / 2;
+							dc.DrawLine(pen, new Point(dividerX, high), new Point(dividerX, low));
 						}
-						h = true;
+						afterVisibleChild = true;
 					}
 					// Hidden children still advance the cursor because they keep their layout
 					// slot.
-					left = left + rightMargin + newLeftMargin + ww;
+					left = left + rightMargin + newLeftMargin + childWidth;
 					rightMargin = newRightMargin;
 				}
 			}
