@@ -69,11 +69,11 @@ namespace Devart.ReviewAssistant.View
             Minimum = 0;
             if (Orientation == System.Windows.Controls.Orientation.Vertical)
             {
-                Binding myValueBinding = new Binding("ScrollableHeight") { Source = this.BoundScrollViewer, Mode = BindingMode.OneWay };
-                Binding myValueBinding1 = new Binding("ViewportHeight") { Source = this.BoundScrollViewer, Mode = BindingMode.OneWay };
+                Binding maximumBinding = new Binding("ScrollableHeight") { Source = this.BoundScrollViewer, Mode = BindingMode.OneWay };
+                Binding viewportSizeBinding = new Binding("ViewportHeight") { Source = this.BoundScrollViewer, Mode = BindingMode.OneWay };
 
-                SetBinding(MaximumProperty, myValueBinding);
-                SetBinding(ViewportSizeProperty, myValueBinding1);
+                SetBinding(MaximumProperty, maximumBinding);
+                SetBinding(ViewportSizeProperty, viewportSizeBinding);
             }
         }
     }
