@@ -39,10 +39,10 @@ namespace Devart.ReviewAssistant.View
                 button.Tag = i;
                 button.Click += (a, b) =>
                 {
-                    var button1 = (Button)a;
+                    var clickedButton = (Button)a;
                     // The cancel button closes without a choice, leaving SelectedIndex at -1.
-                    if (!button1.IsCancel)
-                        this.SelectedIndex = (int)button1.Tag;
+                    if (!clickedButton.IsCancel)
+                        this.SelectedIndex = (int)clickedButton.Tag;
                     this.Close();
                 };
             }
