@@ -11,7 +11,7 @@ namespace Devart.ReviewAssistant.View
 	/// </summary>
 	public partial class UsersControl : DisposableControl
 	{
-		private GuidSelectableItemIdentifier scrollIndentifier;
+		private GuidSelectableItemIdentifier scrollIdentifier;
 
 		public UsersControl()
 		{
@@ -35,11 +35,11 @@ namespace Devart.ReviewAssistant.View
 							int userIndex = model.IndexOf(args.Param);
 							if (userIndex < model.Entities.Count - 1)
 							{
-								scrollIndentifier = new GuidSelectableItemIdentifier(model.Entities[userIndex + 1].Editable.Id);
+								scrollIdentifier = new GuidSelectableItemIdentifier(model.Entities[userIndex + 1].Editable.Id);
 							}
 							else if (userIndex > 0)
 							{
-								scrollIndentifier = new GuidSelectableItemIdentifier(model.Entities[userIndex - 1].Editable.Id);
+								scrollIdentifier = new GuidSelectableItemIdentifier(model.Entities[userIndex - 1].Editable.Id);
 							}
 						}
 						
@@ -49,9 +49,9 @@ namespace Devart.ReviewAssistant.View
 					{
 						// The identifier is never cleared, so after removing the only user the
 						// previously stored neighbour is tried again.
-						if (scrollIndentifier != null)
+						if (scrollIdentifier != null)
 						{
-							UserListBox.Select(scrollIndentifier);
+							UserListBox.Select(scrollIdentifier);
 							UserListBox.ScrollIntoView(UserListBox.SelectedItem);
 						}
 					};
