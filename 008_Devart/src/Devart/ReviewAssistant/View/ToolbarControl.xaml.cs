@@ -128,12 +128,12 @@ namespace Devart.ReviewAssistant.View
 			
 			if (toolBar != null)
 			{
-				FrameworkElement header = toolBar.Template.FindName("OverflowGrid", toolBar) as FrameworkElement;
+				FrameworkElement overflowGrid = toolBar.Template.FindName("OverflowGrid", toolBar) as FrameworkElement;
 				
-				if (header != null)
+				if (overflowGrid != null)
 				{
 					// Hides the overflow button area so the toolbar shows no overflow drop-down.
-					header.Visibility = Visibility.Collapsed;
+					overflowGrid.Visibility = Visibility.Collapsed;
 				}
 			}
 		}
