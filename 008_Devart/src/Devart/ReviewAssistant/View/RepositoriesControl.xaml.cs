@@ -38,11 +38,11 @@ namespace Devart.ReviewAssistant.View
 				if (childrenCount == 0)
 					return;
 
-				DependencyObject repositoryControl = VisualTreeHelper.GetChild(parent, childrenCount - 1);
-				if (repositoryControl == null)
+				DependencyObject lastContainer = VisualTreeHelper.GetChild(parent, childrenCount - 1);
+				if (lastContainer == null)
 					return;
 
-				RepositoryControl child = PanelLocator.FindChild<RepositoryControl>(repositoryControl);
+				RepositoryControl child = PanelLocator.FindChild<RepositoryControl>(lastContainer);
 				if (child == null)
 					return;
 
