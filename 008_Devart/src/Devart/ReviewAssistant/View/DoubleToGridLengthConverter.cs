@@ -35,7 +35,7 @@ namespace Devart.ReviewAssistant.View
 					return -1d;
 				}
 
-				return ((GridLength)value).Value;
+				return length.Value;
 			}
 			return value;
 		}
