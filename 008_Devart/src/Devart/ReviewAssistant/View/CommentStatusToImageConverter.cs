@@ -44,7 +44,7 @@ namespace Devart.ReviewAssistant.View
             }
         }
         
-        public object ConvertBack(object value, Type targetTypes, object parameter, CultureInfo culture)
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
             // One-way converter; writing back is not supported.
             throw new NotImplementedException();
