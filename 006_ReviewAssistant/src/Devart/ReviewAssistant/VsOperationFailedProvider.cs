@@ -137,7 +137,7 @@ namespace Devart.ReviewAssistant
 				// If mailing fails and the user does not save the report, the same exception is
 				// reported again without a caller, so suppression cannot apply and the dialog
 				// reopens.
-				if (!SendException(dialog.AddinitionalInfo, dialog.ErrorContent))
+				if (!SendException(dialog.AdditionalInfo, dialog.ErrorContent))
 				{
 					HandleException(ex);
 				}

@@ -19,7 +19,7 @@ namespace Devart.ReviewAssistant.View
             set { errorTextBox.Text = value; }
         }
 
-        public string AddinitionalInfo
+        public string AdditionalInfo
         {
             get { return additionalInfoTextBox.Text; }
         }
