@@ -5,7 +5,7 @@ namespace Devart.ReviewAssistant.Resources
 	/// </summary>
 	public static class Strings
 	{
-		public const string AddingONewCommentWillChangeTheStateOfTheReviewToInProcess = "Adding a new comment will change the state of the review to In Process.";
+		public const string AddingANewCommentWillChangeTheStateOfTheReviewToInProcess = "Adding a new comment will change the state of the review to In Process.";
 		public const string AllProjects = "All projects";
 		public const string ApplyChanges = "Apply changes?";
 		public const string CancelChangesQuestion = "Cancel the changes?";

@@ -47,7 +47,7 @@ namespace Devart.ReviewAssistant
 				// review to InProcess and commits that first.
 				if (!ReviewWorkflow.CanAddComment(roles, review.Status))
 				{
-					if (MessageWindow.ShowPromptYesNo(Strings.AddingONewCommentWillChangeTheStateOfTheReviewToInProcess))
+					if (MessageWindow.ShowPromptYesNo(Strings.AddingANewCommentWillChangeTheStateOfTheReviewToInProcess))
 					{
 						Review editingReview = ChangeContexts.Reviews.EditItem(review);
 						editingReview.Status = ReviewStatus.Pending;
