@@ -130,20 +130,20 @@ namespace Devart.ReviewAssistant
                     throw new ArgumentException("Arg not valid");
                 }
 
-                bool avoidFixedOptimusVersion = false;
+                bool isFallback = false;
                 // First asks with minor_version=0. If that gives nothing newer, it asks again with
                 // minor_version=1, and a result from that call is marked as a fallback.
                 Version newVersion = GetNewVersion(request, false, request.GetProduct().ProductVersion);
 
                 if (newVersion == null)
                 {
-                    avoidFixedOptimusVersion = true;
+                    isFallback = true;
                     newVersion = GetNewVersion(request, true, request.GetProduct().ProductVersion);
                 }
 
                 if (newVersion != null)
                 {
-                    NotifyUser(newVersion, avoidFixedOptimusVersion, true, null);
+                    NotifyUser(newVersion, isFallback, true, null);
                 }
                 else if (request.IsManual())
                 {
@@ -222,7 +222,7 @@ namespace Devart.ReviewAssistant
             Version newVersion = null;
             if (!string.IsNullOrEmpty(recvString))
             {
-                newVersion = GetVersionFromDeltoid(recvString);
+                newVersion = GetVersionFromReply(recvString);
             }
 
             // A reply equal to or older than the running version counts as no update.
@@ -239,9 +239,9 @@ namespace Devart.ReviewAssistant
         /// must hold status code 0 and the second a version, e.g. "xx0;xx2.1.3" gives 2.1.3. Any
         /// other code or unparsable version returns null.
         /// </summary>
-        private static Version GetVersionFromDeltoid(string deltoid)
+        private static Version GetVersionFromReply(string reply)
         {
-            string[] parameters = deltoid.Split(';');
+            string[] parameters = reply.Split(';');
             if (parameters.Length >= 2)
             {
                 int code = -1;
@@ -274,9 +274,9 @@ namespace Devart.ReviewAssistant
         /// Marshals the result to the UI thread. The check time is recorded only if a main window
         /// exists, but IsChecking is reset in every case.
         /// </summary>
-        private static void NotifyUser(Version newVersion, bool avoidFixedOptimusVersion, bool showDialog, Exception exception)
+        private static void NotifyUser(Version newVersion, bool isFallback, bool showDialog, Exception exception)
         {
-            UpdateResult arg = new UpdateResult(newVersion, avoidFixedOptimusVersion, showDialog, exception);
+            UpdateResult arg = new UpdateResult(newVersion, isFallback, showDialog, exception);
             SafeInvoker.Invoke((Action<UpdateResult>)delegate(UpdateResult data)
                     {
                         try
