@@ -86,10 +86,10 @@ internal sealed class CommentFilter : ViewFilter<Comment>
       return false;
     ++FilteredByParentCount;
     // filter item by search
-    string searhText = ViewOptions.Instance.FilterOptions.SearchText;
-    if (!string.IsNullOrEmpty(searhText))
+    string searchText = ViewOptions.Instance.FilterOptions.SearchText;
+    if (!string.IsNullOrEmpty(searchText))
     {
-      searhText = searhText.ToLower();
+      searchText = searchText.ToLower();
       if (_searchId != null && item.NumericId == _searchId)
         return true;
       if (CheckContainedSearchText(item.Text) ||
@@ -99,7 +99,7 @@ internal sealed class CommentFilter : ViewFilter<Comment>
       if (itemFilePath != null)
       {
         itemFilePath = System.IO.Path.GetFileName(itemFilePath);
-        if (itemFilePath.ToLower().Contains(searhText))
+        if (itemFilePath.ToLower().Contains(searchText))
           return true;
       }
       return checkNew && ChangeContext.IsItemNew(item);
@@ -136,10 +136,10 @@ internal sealed class ReviewFilter : ViewFilter<Review>
       return false;
     ++FilteredByParentCount;
     // filter item by search
-    string searhText = ViewOptions.Instance.FilterOptions.SearchText;
-    if (!string.IsNullOrEmpty(searhText))
+    string searchText = ViewOptions.Instance.FilterOptions.SearchText;
+    if (!string.IsNullOrEmpty(searchText))
     {
-      searhText = searhText.ToLower();
+      searchText = searchText.ToLower();
       if (_searchId != null && item.NumericId == _searchId)
         return true;
       if (CheckContainedSearchText(item.Title) ||
@@ -158,7 +158,7 @@ internal sealed class ReviewFilter : ViewFilter<Review>
           {
             foreach (var revision in edition.Revisions.RevisionIds)
             {
-              if (CheckContainedRevision(revision, searhText))
+              if (CheckContainedRevision(revision, searchText))
                 return true;
             }
           }

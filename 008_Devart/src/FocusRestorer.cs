@@ -14,8 +14,8 @@ internal static class FocusRestorer
     if (focusedElement == null)
       return;
     var curParent = PanelLocator.GetParent(focusedElement) as UIElement;
-    var sendedElement = PanelLocator.GetParent((DependencyObject)sender);
-    if (curParent != sendedElement)
+    var senderParent = PanelLocator.GetParent((DependencyObject)sender);
+    if (curParent != senderParent)
       return;
     while (curParent != null && curParent.IsVisible)
     {

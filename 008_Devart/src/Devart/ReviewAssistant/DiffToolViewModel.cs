@@ -11,7 +11,7 @@ namespace Devart.ReviewAssistant
     public class DiffToolViewModel : StorageEntityViewModelBase<DiffToolOptions>
     {
         private readonly OptionsViewModel optionsViewModel;
-        private bool isWaingTextBoxVisible;
+        private bool isWarningTextBoxVisible;
 
         public DiffToolViewModel(OptionsViewModel optionsViewModel)
             : base(ReviewAssistantOptions.Instance.DiffToolOptions)
@@ -50,12 +50,12 @@ namespace Devart.ReviewAssistant
 
         public bool IsWarningTextBoxVisible
         {
-            get { return isWaingTextBoxVisible; }
+            get { return isWarningTextBoxVisible; }
             set
             {
                 if (IsWarningTextBoxVisible != value)
                 {
-                    isWaingTextBoxVisible = value;
+                    isWarningTextBoxVisible = value;
                     OnPropertyChanged("IsWarningTextBoxVisible");
                 }
             }

@@ -49,8 +49,8 @@ namespace Devart.ReviewAssistant
         /// </summary>
         public int GetLineNumber(string filePath, string revisionId, Guid commentId)
         {
-            int matchLenght;
-            int topMatchLenght = -1;
+            int matchLength;
+            int topMatchLength = -1;
             int lineNumber = -1;
             List<CommentPosition> lastPositions = PositionsSynchronizer.GetCommentPositions(commentId);
             int lastLineNumber;
@@ -69,15 +69,15 @@ namespace Devart.ReviewAssistant
                 foreach (CommentPosition lastDbPosition in lastPositions)
                 {
                     lastLineNumber = lastDbPosition.CodeSnap.AbsoluteStartLine;
-                    matchLenght = 0;
+                    matchLength = 0;
 
                     // A null stored revision and a null argument both compare as empty, so they
                     // match.
                     if ((lastDbPosition.Revision ?? String.Empty) == revisionId)
                     {
-                        matchLenght++;
+                        matchLength++;
                     }
-                    else if (topMatchLenght > 1)
+                    else if (topMatchLength > 1)
                     {
                         continue;
                     }
@@ -91,17 +91,17 @@ namespace Devart.ReviewAssistant
                             // The stored offset is the distance from the anchor line down to the
                             // comment line, so anchor at line 40 with offset 2 gives line 42.
                             lastLineNumber = commentHashLine + pair.Value;
-                            matchLenght += 2;
+                            matchLength += 2;
                             break;
                         }
                     }
-                    if (matchLenght > topMatchLenght)
+                    if (matchLength > topMatchLength)
                     {
                         lineNumber = lastLineNumber;
-                        topMatchLenght = matchLenght;
+                        topMatchLength = matchLength;
 
                         // 3 is the highest score possible: same revision plus an anchor.
-                        if (topMatchLenght == 3)
+                        if (topMatchLength == 3)
                         {
                             break;
                         }
@@ -432,7 +432,7 @@ namespace Devart.ReviewAssistant
         private Tuple<TextSpan, int> GetTextSpanWithWeight(CodeSnap codeSnap, string[] text, int commentStartLineInFile, int commentEndLineInFile)
         {
             int weight = 0;
-            int textLenght;
+            int textLength;
             int commentStartChar, commentEndChar;
             TextPosition commentStartPos, commentEndPos;
 
@@ -442,27 +442,27 @@ namespace Devart.ReviewAssistant
                 text = new[] { string.Empty };
             }
 
-            textLenght = text.Length;
+            textLength = text.Length;
             if (commentStartLineInFile < 0)
             {
                 commentStartLineInFile = 0;
             }
-            else if (commentStartLineInFile < textLenght)
+            else if (commentStartLineInFile < textLength)
             {
                 weight += 2;
             }
             else
             {
-                commentStartLineInFile = textLenght - 1;
+                commentStartLineInFile = textLength - 1;
             }
 
             if (commentEndLineInFile < commentStartLineInFile)
             {
                 commentEndLineInFile = commentStartLineInFile;
             }
-            else if (commentEndLineInFile >= textLenght)
+            else if (commentEndLineInFile >= textLength)
             {
-                commentEndLineInFile = textLenght - 1;
+                commentEndLineInFile = textLength - 1;
                 weight += 2;
             }
             else

@@ -465,13 +465,13 @@ namespace Devart.ReviewAssistant
                         titleBuilder.Append(PathHelper.GetLastPart(operationInfo.BaseFileKey.RelativePath));
                     }
 
-                    int vsVerion = GlobalServiceProvider.GetService<IResourceManager>().GetVsVersion();
+                    int vsVersion = GlobalServiceProvider.GetService<IResourceManager>().GetVsVersion();
 
                     // Comments can be highlighted inside the diff only with integrated CodeCompare
                     // or with CodeCompare shown in the IDE's own diff window (VS version above 10).
                     bool codeCompareIntegrated =
                         ((ReviewAssistantOptions.Instance.DiffToolOptions.ComparisonType == DiffToolOptions.ComparerType.CodeCompare && InstallInfoHelper.IsCodeCompareIntegrated()) ||
-                         (ReviewAssistantOptions.Instance.DiffToolOptions.ComparisonType == DiffToolOptions.ComparerType.CodeCompare && vsVerion > 10));
+                         (ReviewAssistantOptions.Instance.DiffToolOptions.ComparisonType == DiffToolOptions.ComparerType.CodeCompare && vsVersion > 10));
 
                     ICommentHighlighter commentHighlighter = GlobalServiceProvider.GetService<ICommentHighlighter>();
 
@@ -489,11 +489,11 @@ namespace Devart.ReviewAssistant
                     {
                         // New comments go to the current file when it has a path, otherwise to the
                         // base file.
-                        string filePathToHightight = GetValidFilePath(fileInfo.FilePath != null ? fileInfo : baseFileInfo);
+                        string filePathToHighlight = GetValidFilePath(fileInfo.FilePath != null ? fileInfo : baseFileInfo);
 
-                        if (!string.IsNullOrEmpty(filePathToHightight))
+                        if (!string.IsNullOrEmpty(filePathToHighlight))
                         {
-                            commentHighlighter.PerformCustomAction(filePathToHightight, () => CreateComment(filePathToHightight));
+                            commentHighlighter.PerformCustomAction(filePathToHighlight, () => CreateComment(filePathToHighlight));
                         }
                     }
 

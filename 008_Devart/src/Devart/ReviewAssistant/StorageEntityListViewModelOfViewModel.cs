@@ -117,7 +117,7 @@ namespace Devart.ReviewAssistant
 		/// </summary>
 		public sealed override void AddNewEntity()
 		{
-			if (CheckAvaliableToAddNewEntity())
+			if (CheckAvailableToAddNewEntity())
 				ChangeContext.AddItem(CreateEntity());
 		}
 
@@ -208,7 +208,7 @@ namespace Devart.ReviewAssistant
 		/// <summary>
 		/// Checks possibility of adding new entity to the collection
 		/// </summary>
-		protected virtual bool CheckAvaliableToAddNewEntity()
+		protected virtual bool CheckAvailableToAddNewEntity()
 		{
 			return true;
 		}
