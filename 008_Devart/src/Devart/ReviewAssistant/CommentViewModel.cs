@@ -885,7 +885,7 @@ namespace Devart.ReviewAssistant
                 AddReplyViewModel(ChangeContexts.Replies.GetItemById(reply.Id), false);
                 SetRepliesUpdatedProperties();
             }
-            OnPropertyChanged("AreRepliesDirty"); // Exception (#12240) on
+            OnPropertyChanged("AreRepliesDirty"); // Exception on
             OnPropertyChanged("ReplyCountText");  // calling SetRepliesUpdatedProperties()
         }
 
