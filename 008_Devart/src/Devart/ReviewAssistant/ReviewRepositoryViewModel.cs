@@ -1290,14 +1290,14 @@ namespace Devart.ReviewAssistant
 
       var sortedRevisions = idList.ToList();
 
-      var revision2Autor = GetAuthors(idList);
+      var revisionAuthors = GetAuthors(idList);
 
       RevisionSet revisionSet = new RevisionSet(sortedRevisions.ConvertAll(p => p.Id).ToArray());
 
       if (applyChangesetParent)
       {
         this.AddRevisionSet(revisionSet, ancestorRevision, changes);
-        SetGuessedAssignee(connection, this.EndEdition, revision2Autor);
+        SetGuessedAssignee(connection, this.EndEdition, revisionAuthors);
       }
       else
       {
@@ -1311,7 +1311,7 @@ namespace Devart.ReviewAssistant
 
         foreach (var edition in this.Editable.Editions)
         {
-          SetGuessedAssignee(connection, edition, revision2Autor);
+          SetGuessedAssignee(connection, edition, revisionAuthors);
         }
       }
 
@@ -1605,10 +1605,10 @@ namespace Devart.ReviewAssistant
     #endregion ChooseRevisions
 
     #region UpdateLeftRightPosition
-    private void UpdateLeftRightPosition(int? newleftPositon, int? newRightPosition, bool rememberPosition)
+    private void UpdateLeftRightPosition(int? newLeftPosition, int? newRightPosition, bool rememberPosition)
     {
-      if (newleftPositon.HasValue)
-        _leftPosition = Math.Max(newleftPositon.Value, 0);
+      if (newLeftPosition.HasValue)
+        _leftPosition = Math.Max(newLeftPosition.Value, 0);
 
       if (newRightPosition.HasValue)
         _rightPosition = Math.Min(newRightPosition.Value, this.Editable.Editions.Count);

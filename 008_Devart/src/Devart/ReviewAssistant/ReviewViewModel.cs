@@ -1124,13 +1124,13 @@ namespace Devart.ReviewAssistant
                             assignees.Clear();
                             foreach (var user in users)
                             {
-                                var coj = new ReviewAssignee
+                                var assignee = new ReviewAssignee
                                 {
                                     Id = GuidHelper.NewGuid(),
                                     Review = Editable,
                                     User = user,
                                 };
-                                assignees.Add(coj);
+                                assignees.Add(assignee);
                             }
                             // BuildViewModels and UpdateRoleProperties run inside BeginUpdate,
                             // before EndUpdate.
@@ -1647,20 +1647,20 @@ namespace Devart.ReviewAssistant
         /// True when both reviews have the same reviewer user ids. Each id in the second review is
         /// removed once it is found, so repeated ids there make the result false.
         /// </summary>
-        private bool CompareReviewers2(Review review1, Review review2)
+        private bool CompareReviewers(Review review1, Review review2)
         {
-            var dictionary = new HashSet<Guid>();
+            var reviewerIds = new HashSet<Guid>();
             foreach (var reviewer in review1.Reviewers)
             {
-                dictionary.Add(reviewer.UserId);
+                reviewerIds.Add(reviewer.UserId);
             }
             foreach (var reviewer in review2.Reviewers)
             {
-                if (!dictionary.Contains(reviewer.UserId))
+                if (!reviewerIds.Contains(reviewer.UserId))
                     return false;
-                dictionary.Remove(reviewer.UserId);
+                reviewerIds.Remove(reviewer.UserId);
             }
-            return dictionary.Count == 0;
+            return reviewerIds.Count == 0;
         }
 
         private void UpdateDependentProperties()
