@@ -32,7 +32,7 @@ namespace Devart.ReviewAssistant
 				// Upper-invariant on both sides makes the domain match culture-independent.
 				string[] domainNames = Array.ConvertAll(domains, (d) => d.ToUpperInvariant());
 
-				return ((IEnumerable<IntegrationLocation>)((IntegrationLocation)DomainUtils.RootUnit).Children).ToArray().Where(unit => domainNames.Contains(unit.Name.ToUpperInvariant())).ToArray();
+				return DomainUtils.RootUnit.Children.ToArray().Where(unit => domainNames.Contains(unit.Name.ToUpperInvariant())).ToArray();
 			}
 			return null;
 		}

@@ -86,7 +86,7 @@ namespace Devart.ReviewAssistant
 						return false;
 
 					string projectName = string.Empty;
-					foreach (Project p in (IEnumerable<Project>)Storage.Instance.Projects.Items)
+					foreach (Project p in Storage.Instance.Projects.Items)
 					{
 						if (!p.IsReadOnly)
 						{
