@@ -55,21 +55,20 @@ internal sealed class ResourceLookupConverter: IMultiValueConverter
     if (values.Length < 2)
       return null;
     var frameworkElement = values[0] as FrameworkElement;
-    var count = values[1];
+    var resourceKey = values[1];
     if (GetConverter() != null)
     {
-      count = GetConverter().Convert(count, targetType, GetConverterParameter(), culture);
+      resourceKey = GetConverter().Convert(resourceKey, targetType, GetConverterParameter(), culture);
     }
-    else if (GetStringFormat() != null && count is string)
+    else if (GetStringFormat() != null && resourceKey is string)
     {
-      count = string.Format(GetStringFormat(), count);
+      resourceKey = string.Format(GetStringFormat(), resourceKey);
     }
 
-    if (count == null)
+    if (resourceKey == null)
       return null;
 
-    var result = frameworkElement.TryFindResource(count);
-    return result;
+    return frameworkElement.TryFindResource(resourceKey);
   }
 
   public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)

@@ -40,8 +40,7 @@ namespace Devart.ReviewAssistant
                     userNames.Add(user.FullName);
                 }
                 userNames.Sort();
-                string users = string.Join(@", ", userNames.ToArray());
-                return users;
+                return string.Join(@", ", userNames.ToArray());
             }
         }
 
