@@ -14,7 +14,7 @@ namespace Devart.ReviewAssistant
 	{
 		readonly RepositoryInfo repositoryInfo;
 		private readonly VCLogOnInfo loginInfo;
-		private List<string> authentiationModes;
+		private List<string> authenticationModes;
 		private string selectedAuthentication;
 
 
@@ -38,15 +38,15 @@ namespace Devart.ReviewAssistant
 		{
 			get
 			{
-				if (authentiationModes == null)
+				if (authenticationModes == null)
 				{
 					// Built once per view model. The Visual Studio authentication option is
 					// removed when the VS version is below 14.
-					authentiationModes = new List<string>(typeof (AuthenticationMode).GetEnumDescriptions());
+					authenticationModes = new List<string>(typeof (AuthenticationMode).GetEnumDescriptions());
 					if (GlobalServiceProvider.GetService<IResourceManager>().GetVsVersion() < 14)
-						authentiationModes.Remove(AuthenticationMode.VisualStudioAuthentication.GetEnumDescription());
+						authenticationModes.Remove(AuthenticationMode.VisualStudioAuthentication.GetEnumDescription());
 				}
-				return authentiationModes;
+				return authenticationModes;
 			}
 		}
 
