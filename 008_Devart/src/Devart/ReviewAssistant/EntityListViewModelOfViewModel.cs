@@ -47,27 +47,27 @@ namespace Devart.ReviewAssistant
         {
             add
             {
-                EventHandler handler2;
+                EventHandler snapshot;
                 EventHandler handler = this.changedHandler;
                 do
                 {
-                    handler2 = handler;
-                    EventHandler handler3 = (EventHandler) Delegate.Combine(handler2, value);
-                    handler = Interlocked.CompareExchange<EventHandler>(ref this.changedHandler, handler3, handler2);
+                    snapshot = handler;
+                    EventHandler updated = (EventHandler) Delegate.Combine(snapshot, value);
+                    handler = Interlocked.CompareExchange<EventHandler>(ref this.changedHandler, updated, snapshot);
                 }
-                while (handler != handler2);
+                while (handler != snapshot);
             }
             remove
             {
-                EventHandler handler2;
+                EventHandler snapshot;
                 EventHandler handler = this.changedHandler;
                 do
                 {
-                    handler2 = handler;
-                    EventHandler handler3 = (EventHandler) Delegate.Remove(handler2, value);
-                    handler = Interlocked.CompareExchange<EventHandler>(ref this.changedHandler, handler3, handler2);
+                    snapshot = handler;
+                    EventHandler updated = (EventHandler) Delegate.Remove(snapshot, value);
+                    handler = Interlocked.CompareExchange<EventHandler>(ref this.changedHandler, updated, snapshot);
                 }
-                while (handler != handler2);
+                while (handler != snapshot);
             }
         }
 
@@ -78,27 +78,27 @@ namespace Devart.ReviewAssistant
         {
             add
             {
-                EventHandler handler2;
+                EventHandler snapshot;
                 EventHandler handler = this.isDirtyChangedHandler;
                 do
                 {
-                    handler2 = handler;
-                    EventHandler handler3 = (EventHandler) Delegate.Combine(handler2, value);
-                    handler = Interlocked.CompareExchange<EventHandler>(ref this.isDirtyChangedHandler, handler3, handler2);
+                    snapshot = handler;
+                    EventHandler updated = (EventHandler) Delegate.Combine(snapshot, value);
+                    handler = Interlocked.CompareExchange<EventHandler>(ref this.isDirtyChangedHandler, updated, snapshot);
                 }
-                while (handler != handler2);
+                while (handler != snapshot);
             }
             remove
             {
-                EventHandler handler2;
+                EventHandler snapshot;
                 EventHandler handler = this.isDirtyChangedHandler;
                 do
                 {
-                    handler2 = handler;
-                    EventHandler handler3 = (EventHandler) Delegate.Remove(handler2, value);
-                    handler = Interlocked.CompareExchange<EventHandler>(ref this.isDirtyChangedHandler, handler3, handler2);
+                    snapshot = handler;
+                    EventHandler updated = (EventHandler) Delegate.Remove(snapshot, value);
+                    handler = Interlocked.CompareExchange<EventHandler>(ref this.isDirtyChangedHandler, updated, snapshot);
                 }
-                while (handler != handler2);
+                while (handler != snapshot);
             }
         }
 
