@@ -34,7 +34,7 @@ namespace ReviewAssistant.Tests
 			var uri = new Uri(ReviewUriHandler.GetReviewUri(comment.Review.NumericId, comment.Project.Name, comment.NumericId));
 			ReviewStatusData status = storage.GetReviewStatus(uri.Project(), uri.ReviewId(), uri.CommentId());
 
-			Assert.Equal(CommandNames.Review, uri.CommandName().ToUpperInvariant());
+			Assert.Equal(CommandNames.Comment, uri.CommandName().ToUpperInvariant());
 			Assert.Equal(new[] { 1, 2 }, new[] { uri.ReviewId(), uri.CommentId() });
 			Assert.Equal(comment.Id, status.CommentId);
 		}

@@ -61,7 +61,7 @@ namespace ReviewAssistant.Tests
 			var uri = new Uri(ReviewUriHandler.GetReviewUri(details.ReviewId, details.ProjectId.ToString()));
 			ReviewStatusData status = storage.GetReviewStatus(uri.Project(), uri.ReviewId(), uri.CommentId());
 
-			Assert.Equal(CommandNames.Review, uri.CommandName().ToUpperInvariant());
+			Assert.Equal(CommandNames.Comment, uri.CommandName().ToUpperInvariant());
 			Assert.Equal(new Uri(standIn.Url), new UriBuilder(Uri.UriSchemeHttp, uri.Host, uri.Port, uri.ServiceName() + "/").Uri);
 			Assert.Equal(storage.Reviews.Items.Single(r => r.Title == "Parser tests").Id, status.ReviewId);
 			Assert.Equal(DataFilterType.MyReviews, status.FilterType);

@@ -8,6 +8,6 @@ namespace Devart.ReviewAssistant
         /// <summary>
         /// A link to a review or to a comment of it; the links name it "comment".
         /// </summary>
-        public const string Review = "COMMENT";
+        public const string Comment = "COMMENT";
     }
 }

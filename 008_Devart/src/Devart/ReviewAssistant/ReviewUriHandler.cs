@@ -32,7 +32,7 @@ namespace Devart.ReviewAssistant
 
             // Only the review command is handled; the name is upper-cased before comparing, so the
             // link's command is case-insensitive.
-            if (reviewUri.CommandName().ToUpperInvariant() != CommandNames.Review)
+            if (reviewUri.CommandName().ToUpperInvariant() != CommandNames.Comment)
                 return false;
 
             // A second link arriving during a navigation is dropped rather than queued.
