@@ -44,7 +44,7 @@ namespace Devart.ReviewAssistant
 			IAction res;
 			if (!Instance._actions.TryGetValue(typeof(TAction), out res))
 			{
-				res = (IAction)(createInstance != null ? (TAction)createInstance() : CreateAction<TAction>());
+				res = createInstance != null ? (TAction)createInstance() : CreateAction<TAction>();
 				Instance._actions[typeof(TAction)] = res;
 			}
 			return (TAction)res;
