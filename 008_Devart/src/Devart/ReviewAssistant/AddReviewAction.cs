@@ -73,10 +73,10 @@ namespace Devart.ReviewAssistant
 					return false;
 
 				Project project = null;
-				IList<Project> ps = this.GetWritableProjects();
-				if (ps.Count > 0)
+				IList<Project> writableProjects = this.GetWritableProjects();
+				if (writableProjects.Count > 0)
 				{
-					project = ProjectSelector.SelectCurrentProject(ps, Strings.SelectProject);
+					project = ProjectSelector.SelectCurrentProject(writableProjects, Strings.SelectProject);
 				}
 				else
 				{

@@ -315,8 +315,8 @@ namespace Devart.ReviewAssistant
 
             TextPosition startPosition = prevPosition.StartPosition;
             int lineIndex = startPosition.LineIndex;
-            TextPosition ep = prevPosition.EndPosition;
-            int endLineIndex = ep.LineIndex;
+            TextPosition endPosition = prevPosition.EndPosition;
+            int endLineIndex = endPosition.LineIndex;
             CodeSnap codeSnap = new CodeSnap(lineIndex, this.GetLineHashFromText(text, lineIndex), prevPosition.StartPosition.ColumnIndex - this.GetIndentFromText(text, lineIndex), new KeyValuePair<int, int>[0], endLineIndex, this.GetLineHashFromText(text, endLineIndex), prevPosition.EndPosition.ColumnIndex - this.GetIndentFromText(text, endLineIndex), new KeyValuePair<int, int>[0]);
             prevPosition = this.GetTextSpanWithWeight(codeSnap, text, lineIndex, endLineIndex).Item1;
 
