@@ -40,7 +40,7 @@ namespace Devart.ReviewAssistant
         private bool isChangingState;
         private bool isReviewTitleSetManually;
         private bool isDescriptionSetManually;
-        private List<RevisionGroup> reviewUserInfo = new List<RevisionGroup>();
+        private List<RevisionGroup> revisionGroups = new List<RevisionGroup>();
         private bool isTextSetting;
 
         public ReviewViewModel(BoardViewModel boardViewModel, Review review)
@@ -1043,18 +1043,18 @@ namespace Devart.ReviewAssistant
                 return;
             // One group per repository. Importing a repository again replaces its earlier group
             // rather than adding to it, so revisions picked earlier are forgotten.
-            var userInfoIndex = this.reviewUserInfo.FindIndex(coh => coh.GetReviewId() == repoId);
-            var reviewUserInfo = new RevisionGroup(repoId);
-            if (userInfoIndex >= 0)
-                this.reviewUserInfo[userInfoIndex] = reviewUserInfo;
+            var groupIndex = this.revisionGroups.FindIndex(revisionGroup => revisionGroup.GetRepositoryId() == repoId);
+            var importedGroup = new RevisionGroup(repoId);
+            if (groupIndex >= 0)
+                this.revisionGroups[groupIndex] = importedGroup;
             else
-                this.reviewUserInfo.Add(reviewUserInfo);
+                this.revisionGroups.Add(importedGroup);
 
             foreach (var r in revisions)
             {
                 var author = r.Author;
-                if (!string.IsNullOrEmpty(author) && !reviewUserInfo.GetAuthors().Contains(author))
-                    reviewUserInfo.GetAuthors().Add(author);
+                if (!string.IsNullOrEmpty(author) && !importedGroup.GetAuthors().Contains(author))
+                    importedGroup.GetAuthors().Add(author);
 
                 // Shelvesets without a description fall back to their display id, so they still
                 // give a title line.
@@ -1064,18 +1064,18 @@ namespace Devart.ReviewAssistant
                     description = r.DisplayId;
                 }
 
-                if (!string.IsNullOrWhiteSpace(description) && !reviewUserInfo.GetDescriptions().Contains(description))
-                    reviewUserInfo.GetDescriptions().Add(description);
+                if (!string.IsNullOrWhiteSpace(description) && !importedGroup.GetDescriptions().Contains(description))
+                    importedGroup.GetDescriptions().Add(description);
             }
 
             List<string> descriptions = new List<string>();
             List<string> userNames;
             {
                 userNames = new List<string>();
-                foreach (var coh in this.reviewUserInfo)
+                foreach (var revisionGroup in this.revisionGroups)
                 {
-                    descriptions.AddRange(coh.GetDescriptions());
-                    userNames.AddRange(coh.GetAuthors());
+                    descriptions.AddRange(revisionGroup.GetDescriptions());
+                    userNames.AddRange(revisionGroup.GetAuthors());
                 }
 
                 // Descriptions and authors are merged over all repositories without duplicates,
@@ -1185,7 +1185,7 @@ namespace Devart.ReviewAssistant
             // itself calls Apply.
             if (this.isSetReviewers && !isChangingState && !IsNew)
             {
-                if (Entity.Reviewers.Any(coh => coh.Status != ReviewerStatus.Waiting))
+                if (Entity.Reviewers.Any(reviewer => reviewer.Status != ReviewerStatus.Waiting))
                 {
                     PerformTransition(ReviewTransitionType.Reopen);
                     if (Status == ReviewStatus.Rejected)
@@ -1257,15 +1257,15 @@ namespace Devart.ReviewAssistant
             Editable.Watchers.BeginUpdate();
             try
             {
-                foreach (var coh in Editable.Reviewers)
+                foreach (var reviewer in Editable.Reviewers)
                 {
-                    var watcher = Editable.Watchers.FirstOrDefault(t => t.UserId == coh.UserId);
+                    var watcher = Editable.Watchers.FirstOrDefault(t => t.UserId == reviewer.UserId);
                     if (watcher != null)
                         Editable.Watchers.Remove(watcher);
                 }
-                foreach (var coh in Editable.Assignees)
+                foreach (var assignee in Editable.Assignees)
                 {
-                    var watcher = Editable.Watchers.FirstOrDefault(t => t.UserId == coh.UserId);
+                    var watcher = Editable.Watchers.FirstOrDefault(t => t.UserId == assignee.UserId);
                     if (watcher != null)
                         Editable.Watchers.Remove(watcher);
                 }
@@ -1479,8 +1479,8 @@ namespace Devart.ReviewAssistant
                     {
 
                         var anyCommentsNeedRework = Storage.Instance.Comments.Items
-                            .Any(coh => !coh.IsDeleted && coh.ReviewId == Editable.Id &&
-                                coh.Status == CommentStatus.Open);
+                            .Any(comment => !comment.IsDeleted && comment.ReviewId == Editable.Id &&
+                                comment.Status == CommentStatus.Open);
 
                         bool closeDialog = false;
                         if (anyCommentsNeedRework)
@@ -1687,25 +1687,25 @@ namespace Devart.ReviewAssistant
 
         private sealed class RevisionGroup
         {
-            private Guid reviewId;
+            private Guid repositoryId;
             private List<string> descriptions;
             private List<string> authors;
 
-            public RevisionGroup(Guid reviewId)
+            public RevisionGroup(Guid repositoryId)
             {
-                SetReviewId(reviewId);
+                SetRepositoryId(repositoryId);
                 SetDescriptions(new List<string>());
                 SetAuthors(new List<string>());
             }
 
-            public Guid GetReviewId()
+            public Guid GetRepositoryId()
             {
-                return reviewId;
+                return repositoryId;
             }
 
-            private void SetReviewId(Guid value)
+            private void SetRepositoryId(Guid value)
             {
-                reviewId = value;
+                repositoryId = value;
             }
 
             public List<string> GetDescriptions()
