@@ -809,10 +809,10 @@ namespace Devart.ReviewAssistant
         }
       }
 
-      List<string> currentCommitedRevisions = new List<string>();
+      List<string> reviewFilePaths = new List<string>();
       foreach (ReviewEdition edition in this.Editable.Editions)
       {
-        currentCommitedRevisions.AddRange(Array.ConvertAll(edition.FileItems.ToArray(), p => p.RelativePath));
+        reviewFilePaths.AddRange(Array.ConvertAll(edition.FileItems.ToArray(), p => p.RelativePath));
       }
 
       ChooseFilesDialog filesDialog = null;
@@ -829,7 +829,7 @@ namespace Devart.ReviewAssistant
             }
             filesDialog = new ChooseFilesDialog();
             filesDialog.Title = Resources.Strings.ReviewAddFilesDialogTitle;
-            var filesLoaded = filesDialog.LoadContentRecursively(provider, this.Editable.Repository.GetDisplayRootFolder(), currentCommitedRevisions);
+            var filesLoaded = filesDialog.LoadContentRecursively(provider, this.Editable.Repository.GetDisplayRootFolder(), reviewFilePaths);
             if (filesLoaded == false)
             {
               return null;
@@ -1025,7 +1025,7 @@ namespace Devart.ReviewAssistant
     private bool ApplyChangeSetToReviewEditions(bool addRevisions, Guid currentRepositoryId, Dictionary<Guid, VCRevisionChangeSet> dictionary)
     {
       bool result = true;
-      var revisedRepositoryIds = new List<ReviewRepository>();
+      var addedRepositories = new List<ReviewRepository>();
       try
       {
         foreach (var reviewRepositoryId in dictionary.Keys)
@@ -1034,7 +1034,7 @@ namespace Devart.ReviewAssistant
           if (reviewRepositoryViewModel == null)
           {
             var rrvm = this.Review.AddRepositoryViewModel(reviewRepositoryId, false);
-            revisedRepositoryIds.Add(rrvm.Editable);
+            addedRepositories.Add(rrvm.Editable);
           }
         }
         foreach (var dictionaryItem in dictionary)
@@ -1068,7 +1068,7 @@ namespace Devart.ReviewAssistant
       finally
       {
         if (result == false)
-          this.Review.RemoveRepositories(revisedRepositoryIds);
+          this.Review.RemoveRepositories(addedRepositories);
       }
       return result;
     }
