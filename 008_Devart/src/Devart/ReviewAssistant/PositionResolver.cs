@@ -197,8 +197,8 @@ namespace Devart.ReviewAssistant
             }
             
             DateTime currentTime = DateTimeHelper.Now;
-            int numberWhiteSpaceStart;
-            int numberWhiteSpaceEnd;
+            int startLineHash;
+            int endLineHash;
             Guid commentId;
             TextSpan textSpan;
             int lineIndex;
@@ -258,24 +258,22 @@ namespace Devart.ReviewAssistant
                     }
                 }
 
-                numberWhiteSpaceStart = numberWhiteSpaceEnd = 0;
+                startLineHash = endLineHash = 0;
 
                 if (text.Length > 0)
                 {
-                    // Despite its name this holds the start line's hash, stored as the snapshot's
-                    // StartLineHash.
-                    numberWhiteSpaceStart = this.GetLineHashFromText(text, lineIndex);
+                    startLineHash = this.GetLineHashFromText(text, lineIndex);
                     TextPosition cp = textSpan.StartPosition;
                     // Columns are stored relative to indentation so that reindenting a line keeps
                     // the column; GetTextSpanWithWeight adds the current indentation back.
                     int startLinePosition = cp.ColumnIndex - GetNumberWhiteSpace(text[lineIndex]);
-                    numberWhiteSpaceEnd = this.GetLineHashFromText(text, commentEndLine);
+                    endLineHash = this.GetLineHashFromText(text, commentEndLine);
                     int endLinePosition = textSpan.EndPosition.ColumnIndex - GetNumberWhiteSpace(text[commentEndLine]);
-                    codeSnap = new CodeSnap(lineIndex, numberWhiteSpaceStart, startLinePosition, startHashLinePairs.ToArray(), commentEndLine, numberWhiteSpaceEnd, endLinePosition, endHashLinePairs.ToArray());
+                    codeSnap = new CodeSnap(lineIndex, startLineHash, startLinePosition, startHashLinePairs.ToArray(), commentEndLine, endLineHash, endLinePosition, endHashLinePairs.ToArray());
                 }
                 else
                 {
-                    codeSnap = new CodeSnap(lineIndex, numberWhiteSpaceStart, 0, startHashLinePairs.ToArray(), commentEndLine, numberWhiteSpaceEnd, 0, endHashLinePairs.ToArray());
+                    codeSnap = new CodeSnap(lineIndex, startLineHash, 0, startHashLinePairs.ToArray(), commentEndLine, endLineHash, 0, endHashLinePairs.ToArray());
                 }
 
                 commentPosition = new CommentPosition
