@@ -19,7 +19,7 @@ namespace Devart.ReviewAssistant
 {
     public class CommentViewModel : StorageEntityViewModel<Comment>, IReviewCommentHost
     {
-        #region Canges handlers
+        #region Changes handlers
 
         private readonly Dictionary<CommentStatus, ICommand> _commands;
         private readonly Dictionary<CommentStatus, Func<bool>> _canExecuters;
@@ -238,14 +238,14 @@ namespace Devart.ReviewAssistant
                 if (_assignees != null)
                     _assignees.CurrentChanged -= OnCurrentAssigneeChanged;
 
-                bool hasAssignee = CanModifyEntity;
+                bool canModify = CanModifyEntity;
                 Func<Guid, bool> canBeAssignee;
                 var review = Editable.Review;
                 // If the user cannot modify the comment, no one passes this check, and the list
                 // falls back to the current assignee only. With no review, everyone who has the
                 // comment-modify role qualifies.
-                if (review == null || !hasAssignee)
-                    canBeAssignee = _ => hasAssignee;
+                if (review == null || !canModify)
+                    canBeAssignee = _ => canModify;
                 else
                 {
                     // Within a review, the moderator, the assignees and the reviewers are
@@ -914,7 +914,7 @@ namespace Devart.ReviewAssistant
 
         #endregion
 
-        #region Canges updators
+        #region Changes updaters
 
         private void SetRepliesUpdatedProperties()
         {

@@ -12,7 +12,7 @@ namespace Devart.ReviewAssistant
     /// </summary>
     public class DelegateCommand : ICommand
     {
-        #region Fiels
+        #region Fields
 
         /// <summary>
         /// Kept in a static field so the handler attached to the static RequerySuggested event

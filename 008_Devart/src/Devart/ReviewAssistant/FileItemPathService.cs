@@ -146,10 +146,10 @@ namespace Devart.ReviewAssistant
                             if (workingDirectory[workingDirectory.Length - 1] == '\\')
                                 workingDirectory = workingDirectory.Substring(0, workingDirectory.Length - 1);
 
-                            int descriptionShiftIndex = workingDirectory.LastIndexOf('\\');
-                            if (descriptionShiftIndex > 0)
+                            int lastSlashIndex = workingDirectory.LastIndexOf('\\');
+                            if (lastSlashIndex > 0)
                             {
-                                string foundFolder = workingDirectory.Substring(descriptionShiftIndex + 1);
+                                string foundFolder = workingDirectory.Substring(lastSlashIndex + 1);
                                 if (string.Equals(foundFolder, rootFolder, StringComparison.OrdinalIgnoreCase))
                                 {
                                     relativePath = path.Substring(pathStartIndex + 1);

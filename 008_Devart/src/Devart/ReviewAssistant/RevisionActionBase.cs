@@ -241,7 +241,7 @@ namespace Devart.ReviewAssistant
         }
         #endregion
 
-        #region Non-public methoods
+        #region Non-public methods
         private bool ShowTempFiles(OperationInfo operationInfo)
         {
             // The flag passed equals whether the files were last shown as a forced diff, so
