@@ -49,8 +49,8 @@ namespace Devart.ReviewAssistant
         /// </summary>
         public int GetLineNumber(string filePath, string revisionId, Guid commentId)
         {
-            int matchLenght;
-            int topMatchLenght = -1;
+            int matchLength;
+            int topMatchLength = -1;
             int lineNumber = -1;
             List<CommentPosition> lastPositions = PositionsSynchronizer.GetCommentPositions(commentId);
             int lastLineNumber;
@@ -69,15 +69,15 @@ namespace Devart.ReviewAssistant
                 foreach (CommentPosition lastDbPosition in lastPositions)
                 {
                     lastLineNumber = lastDbPosition.CodeSnap.AbsoluteStartLine;
-                    matchLenght = 0;
+                    matchLength = 0;
 
                     // A null stored revision and a null argument both compare as empty, so they
                     // match.
                     if ((lastDbPosition.Revision ?? String.Empty) == revisionId)
                     {
-                        matchLenght++;
+                        matchLength++;
                     }
-                    else if (topMatchLenght > 1)
+                    else if (topMatchLength > 1)
                     {
                         continue;
                     }
@@ -91,17 +91,17 @@ namespace Devart.ReviewAssistant
                             // The stored offset is the distance from the anchor line down to the
                             // comment line, so anchor at line 40 with offset 2 gives line 42.
                             lastLineNumber = commentHashLine + pair.Value;
-                            matchLenght += 2;
+                            matchLength += 2;
                             break;
                         }
                     }
-                    if (matchLenght > topMatchLenght)
+                    if (matchLength > topMatchLength)
                     {
                         lineNumber = lastLineNumber;
-                        topMatchLenght = matchLenght;
+                        topMatchLength = matchLength;
 
                         // 3 is the highest score possible: same revision plus an anchor.
-                        if (topMatchLenght == 3)
+                        if (topMatchLength == 3)
                         {
                             break;
                         }
@@ -197,8 +197,8 @@ namespace Devart.ReviewAssistant
             }
             
             DateTime currentTime = DateTimeHelper.Now;
-            int numberWhiteSpaceStart;
-            int numberWhiteSpaceEnd;
+            int startLineHash;
+            int endLineHash;
             Guid commentId;
             TextSpan textSpan;
             int lineIndex;
@@ -258,24 +258,22 @@ namespace Devart.ReviewAssistant
                     }
                 }
 
-                numberWhiteSpaceStart = numberWhiteSpaceEnd = 0;
+                startLineHash = endLineHash = 0;
 
                 if (text.Length > 0)
                 {
-                    // Despite its name this holds the start line's hash, stored as the snapshot's
-                    // StartLineHash.
-                    numberWhiteSpaceStart = this.GetLineHashFromText(text, lineIndex);
+                    startLineHash = this.GetLineHashFromText(text, lineIndex);
                     TextPosition cp = textSpan.StartPosition;
                     // Columns are stored relative to indentation so that reindenting a line keeps
                     // the column; GetTextSpanWithWeight adds the current indentation back.
                     int startLinePosition = cp.ColumnIndex - GetNumberWhiteSpace(text[lineIndex]);
-                    numberWhiteSpaceEnd = this.GetLineHashFromText(text, commentEndLine);
+                    endLineHash = this.GetLineHashFromText(text, commentEndLine);
                     int endLinePosition = textSpan.EndPosition.ColumnIndex - GetNumberWhiteSpace(text[commentEndLine]);
-                    codeSnap = new CodeSnap(lineIndex, numberWhiteSpaceStart, startLinePosition, startHashLinePairs.ToArray(), commentEndLine, numberWhiteSpaceEnd, endLinePosition, endHashLinePairs.ToArray());
+                    codeSnap = new CodeSnap(lineIndex, startLineHash, startLinePosition, startHashLinePairs.ToArray(), commentEndLine, endLineHash, endLinePosition, endHashLinePairs.ToArray());
                 }
                 else
                 {
-                    codeSnap = new CodeSnap(lineIndex, numberWhiteSpaceStart, 0, startHashLinePairs.ToArray(), commentEndLine, numberWhiteSpaceEnd, 0, endHashLinePairs.ToArray());
+                    codeSnap = new CodeSnap(lineIndex, startLineHash, 0, startHashLinePairs.ToArray(), commentEndLine, endLineHash, 0, endHashLinePairs.ToArray());
                 }
 
                 commentPosition = new CommentPosition
@@ -315,8 +313,8 @@ namespace Devart.ReviewAssistant
 
             TextPosition startPosition = prevPosition.StartPosition;
             int lineIndex = startPosition.LineIndex;
-            TextPosition ep = prevPosition.EndPosition;
-            int endLineIndex = ep.LineIndex;
+            TextPosition endPosition = prevPosition.EndPosition;
+            int endLineIndex = endPosition.LineIndex;
             CodeSnap codeSnap = new CodeSnap(lineIndex, this.GetLineHashFromText(text, lineIndex), prevPosition.StartPosition.ColumnIndex - this.GetIndentFromText(text, lineIndex), new KeyValuePair<int, int>[0], endLineIndex, this.GetLineHashFromText(text, endLineIndex), prevPosition.EndPosition.ColumnIndex - this.GetIndentFromText(text, endLineIndex), new KeyValuePair<int, int>[0]);
             prevPosition = this.GetTextSpanWithWeight(codeSnap, text, lineIndex, endLineIndex).Item1;
 
@@ -432,7 +430,7 @@ namespace Devart.ReviewAssistant
         private Tuple<TextSpan, int> GetTextSpanWithWeight(CodeSnap codeSnap, string[] text, int commentStartLineInFile, int commentEndLineInFile)
         {
             int weight = 0;
-            int textLenght;
+            int textLength;
             int commentStartChar, commentEndChar;
             TextPosition commentStartPos, commentEndPos;
 
@@ -442,27 +440,27 @@ namespace Devart.ReviewAssistant
                 text = new[] { string.Empty };
             }
 
-            textLenght = text.Length;
+            textLength = text.Length;
             if (commentStartLineInFile < 0)
             {
                 commentStartLineInFile = 0;
             }
-            else if (commentStartLineInFile < textLenght)
+            else if (commentStartLineInFile < textLength)
             {
                 weight += 2;
             }
             else
             {
-                commentStartLineInFile = textLenght - 1;
+                commentStartLineInFile = textLength - 1;
             }
 
             if (commentEndLineInFile < commentStartLineInFile)
             {
                 commentEndLineInFile = commentStartLineInFile;
             }
-            else if (commentEndLineInFile >= textLenght)
+            else if (commentEndLineInFile >= textLength)
             {
-                commentEndLineInFile = textLenght - 1;
+                commentEndLineInFile = textLength - 1;
                 weight += 2;
             }
             else
