@@ -14,7 +14,7 @@ namespace Devart.ReviewAssistant
     public static class VsLanguageServiceUtils
     {
         // Service provider
-        private static IServiceProvider _serviceProviderr;
+        private static IServiceProvider _serviceProvider;
 
         // Dictionary contains language services registered for extensions: <extension, List<languageServiceGuid>>
         private static Dictionary<string, List<Guid>> _langServicesByExt;
@@ -232,7 +232,7 @@ namespace Devart.ReviewAssistant
             // This must run before the first lookup, because each lazy init reads the registry
             // root through this provider. The caches are filled once and never rebuilt, so calling
             // this again does not refresh them.
-            _serviceProviderr = srvProvider;
+            _serviceProvider = srvProvider;
         }
 
         // Get editor guids for language extension
@@ -407,7 +407,7 @@ namespace Devart.ReviewAssistant
             const string NewProjectTemplatesKeyName = @"\NewProjectTemplates\TemplateDirs\";
             const string VSTemplates = @"\VSTemplates\Item";
 
-            ILocalRegistry2 localRegistry = _serviceProviderr.GetService(typeof(SLocalRegistry)) as ILocalRegistry2;
+            ILocalRegistry2 localRegistry = _serviceProvider.GetService(typeof(SLocalRegistry)) as ILocalRegistry2;
             string rootKey;
             localRegistry.GetLocalRegistryRoot(out rootKey);
 
@@ -512,7 +512,7 @@ namespace Devart.ReviewAssistant
             const string LogicalViewsKey = @"\LogicalViews";
             const string ExtensionsKey = @"\Extensions";
 
-            ILocalRegistry2 localRegistry = _serviceProviderr.GetService(typeof(SLocalRegistry)) as ILocalRegistry2;
+            ILocalRegistry2 localRegistry = _serviceProvider.GetService(typeof(SLocalRegistry)) as ILocalRegistry2;
             string rootKey;
             localRegistry.GetLocalRegistryRoot(out rootKey);
 
