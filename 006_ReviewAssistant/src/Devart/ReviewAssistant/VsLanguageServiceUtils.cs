@@ -296,15 +296,15 @@ namespace Devart.ReviewAssistant
         public static Guid GetLanguageServiceGuidByExtension(string languageExt, string filePath, out bool isRegistered)
         {
             isRegistered = true;
-            bool isLast;
+            bool isExtensionRegistered;
             // The out flag filled here is the registration flag of the list overload. An unknown
             // ".xml" still reports registered, so the caller gets the text service with
             // isRegistered true. Any other unknown extension, or an empty cached list, gives the
             // text service with isRegistered false.
-            List<Guid> langServices = GetLanguageServiceGuidsByExtension(languageExt, out isLast);
+            List<Guid> langServices = GetLanguageServiceGuidsByExtension(languageExt, out isExtensionRegistered);
             if (langServices.Count > 0)
             {
-                if (isLast)
+                if (isExtensionRegistered)
                     return langServices[langServices.Count - 1];
             }
             isRegistered = false;
@@ -313,8 +313,8 @@ namespace Devart.ReviewAssistant
 
         public static List<Guid> GetLanguageServiceGuidsByExtension(string languageExt)
         {
-            bool isLast;
-            return GetLanguageServiceGuidsByExtension(languageExt, out isLast);
+            bool isRegistered;
+            return GetLanguageServiceGuidsByExtension(languageExt, out isRegistered);
         }
 
         public static List<Guid> GetLanguageServiceGuidsByExtension(string languageExt, out bool isRegistered)
@@ -546,11 +546,11 @@ namespace Devart.ReviewAssistant
                                     editorInfo.SetPriority((int)editorKey.GetValue(ext));
                                     editorInfo.SetLogicalView(VSConstants.LOGVIEWID_Primary);
 
-                                    using (RegistryKey score = mainKey.OpenSubKey(item + LogicalViewsKey))
+                                    using (RegistryKey viewsKey = mainKey.OpenSubKey(item + LogicalViewsKey))
                                     {
-                                        if (score != null)
+                                        if (viewsKey != null)
                                         {
-                                            string[] logicalViews = score.GetValueNames();
+                                            string[] logicalViews = viewsKey.GetValueNames();
                                             // An empty value name maps to Guid.Empty instead of
                                             // throwing. Any other name that is not a Guid throws,
                                             // and the catch drops this editor's remaining
