@@ -147,14 +147,14 @@ namespace Devart.ReviewAssistant {
 
       // Comparing the document cookies before and after opening finds the new diff frame,
       // confirmed by its tooltip.
-      var idealCookies = VsDocumentUtils.GetOpenedDocumentCoockies();
+      var previousCookies = VsDocumentUtils.GetOpenedDocumentCookies();
       ShowDocumentDifferences(baseFile.FilePath, file.FilePath, diffTitle, diffToolTip, baseFile.Title, file.Title);
-      var freshCookies = VsDocumentUtils.GetOpenedDocumentCoockies();
+      var freshCookies = VsDocumentUtils.GetOpenedDocumentCookies();
 
-      freshCookies.ExceptWith(idealCookies); // contains a new cookie.
+      freshCookies.ExceptWith(previousCookies); // contains a new cookie.
 
       foreach (uint cookie in freshCookies) {
-        IVsWindowFrame diffFrame = VsDocumentUtils.GetFrameByCoockie(cookie);
+        IVsWindowFrame diffFrame = VsDocumentUtils.GetFrameByCookie(cookie);
         if (diffFrame != null && VsDocumentUtils.GetDocumentToolTip(diffFrame) == diffToolTip) {
           foreach (string canonicalPath in canonicalPaths) {
             internalDiffFramesCache.Add(canonicalPath, diffFrame);

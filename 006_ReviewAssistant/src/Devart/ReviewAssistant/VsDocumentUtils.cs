@@ -36,15 +36,15 @@ namespace Devart.ReviewAssistant {
     static readonly Guid CodeCompareEditorFactoryGuid = new Guid(ReviewAssistantConstants.CodeCompareEditorFactoryGuid);
     static IServiceProvider serviceProvider;
     static EnvDTE._DTE dte;
-    static int? vsVerion;
+    static int? vsVersion;
     static string vsEdition;
     /// <summary>
     /// Resolved once on first use of ThemeDIBits. Null when the version is 10 or lower or the type
     /// or method is not found.
     /// </summary>
-    static Lazy<MethodInfo> swbPopulateList = new Lazy<MethodInfo>(() => {
-        int vsVerion = GetVSVersion();
-        if (vsVerion > 10) {
+    static Lazy<MethodInfo> themeDIBitsMethod = new Lazy<MethodInfo>(() => {
+        int vsVersion = GetVSVersion();
+        if (vsVersion > 10) {
           Type vsUIHelperType = Type.GetType("Microsoft.VisualStudio.Shell.VSUIHelper", false);
           if (vsUIHelperType != null) {
             return vsUIHelperType.GetMethod("ThemeDIBits");
@@ -160,7 +160,7 @@ namespace Devart.ReviewAssistant {
     }
 
     public static int GetVSVersion() {
-      if (!vsVerion.HasValue) {
+      if (!vsVersion.HasValue) {
         EnvDTE._DTE baseDteInstance = GetBaseDteInstance();
         if (baseDteInstance != null) {
           string vsVersionStr = baseDteInstance.Version;
@@ -175,20 +175,20 @@ namespace Devart.ReviewAssistant {
             vsVersionStr = vsVersionStr.Substring(0, i);
             int result;
             if (Int32.TryParse(vsVersionStr, out result)) {
-              vsVerion = result;
+              vsVersion = result;
             }
           }
         }
         // Falls back to the major file version of the host executable when no DTE is available or
         // its Version has no leading number.
-        if (!vsVerion.HasValue) {
+        if (!vsVersion.HasValue) {
           string appPath = Process.GetCurrentProcess().MainModule.FileName;
-          vsVerion = FileVersionInfo.GetVersionInfo(appPath).FileMajorPart;
+          vsVersion = FileVersionInfo.GetVersionInfo(appPath).FileMajorPart;
         }
         // Clamped to at least 10, so a parsed 9 reports 10. The result is cached for the process.
-        vsVerion = Math.Max(10, vsVerion.Value);
+        vsVersion = Math.Max(10, vsVersion.Value);
       }
-      return vsVerion.Value;
+      return vsVersion.Value;
     }
 
     public static string GetVSEdition() {
@@ -212,7 +212,7 @@ namespace Devart.ReviewAssistant {
     }
 
     public static void ThemeDIBits(uint dwBitmapLength, byte[] pBitmap, uint dwPixelWidth, uint dwPixelHeight, bool fIsTopDownBitmap, uint crBackground) {
-      MethodInfo themeDIBits = swbPopulateList.Value;
+      MethodInfo themeDIBits = themeDIBitsMethod.Value;
       // With no resolved method, theming is a silent no-op.
       if (themeDIBits == null) {
         return;
@@ -824,7 +824,7 @@ namespace Devart.ReviewAssistant {
       return document;
     }
 
-    public static IVsWindowFrame GetFrameByCoockie(uint docCookie) {
+    public static IVsWindowFrame GetFrameByCookie(uint docCookie) {
       IVsRunningDocumentTable runningDocTable = serviceProvider.GetService(typeof(IVsRunningDocumentTable)) as IVsRunningDocumentTable;
       if (runningDocTable == null) {
         return null;
@@ -851,7 +851,7 @@ namespace Devart.ReviewAssistant {
       return result;
     }
 
-    public static ISet<uint> GetOpenedDocumentCoockies() {
+    public static ISet<uint> GetOpenedDocumentCookies() {
       HashSet<uint> result = new HashSet<uint>();
       IVsRunningDocumentTable runningDocTable = serviceProvider.GetService(typeof(IVsRunningDocumentTable)) as IVsRunningDocumentTable;
       uint[] cookie = new uint[1];
