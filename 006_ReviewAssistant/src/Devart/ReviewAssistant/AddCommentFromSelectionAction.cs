@@ -107,7 +107,7 @@ namespace Devart.ReviewAssistant
       }
 
       string operation = Resources.ActionGetCurrentDocument;
-      ITextDocument document2 = null;
+      ITextDocument textDocument = null;
       try
       {
         var wpfView = EditorServices.Instance.GetActiveTextView();
@@ -118,16 +118,16 @@ namespace Devart.ReviewAssistant
           return false;
         }
 
-        document2 = VsDocumentUtils.GetDocumentFromWpfView(wpfView);
+        textDocument = VsDocumentUtils.GetDocumentFromWpfView(wpfView);
 
         if (!saveCommentAnchoring)
         {
-          if (document2 == null)
+          if (textDocument == null)
           {
             return false;
           }
           // A path taken from the active view replaces any path passed in parameters.
-          document = document2.FilePath;
+          document = textDocument.FilePath;
         }
 
         var boardViewModel = Common.GlobalServiceProvider.GetService<BoardViewModel>();
@@ -157,7 +157,7 @@ namespace Devart.ReviewAssistant
         // When the filter names a review and the document lies in one of its repositories, only
         // that repository's project is offered.
         var allowedReview = ViewOptions.Instance.FilterOptions.CommentParentId.Review;
-        var flagCheck = false;
+        var isInAllowedReview = false;
         if (allowedReview != null)
         {
           var findItem = FileItemPathService.Instance.GetFileItemPath(allowedReview.Project, document, false);
@@ -167,13 +167,13 @@ namespace Devart.ReviewAssistant
             {
               if (rep.RepositoryId == findItem.Repository.Id)
               {
-                flagCheck = true;
+                isInAllowedReview = true;
                 break;
               }
             }
           }
 
-          if (flagCheck)
+          if (isInAllowedReview)
           {
             projList = new List<Models.Project> { findItem.Repository.Project };
           }
@@ -186,7 +186,7 @@ namespace Devart.ReviewAssistant
         };
 
         // Otherwise every active project whose working folder contains the document is offered.
-        if (!flagCheck)
+        if (!isInAllowedReview)
         {
           projList = AccessHelper.AllActiveProjects(isMatchingProject);
         }
@@ -343,14 +343,14 @@ namespace Devart.ReviewAssistant
         Models.Repository repository = fileItemPath.Repository;
 
         // The filter's review is used here only when the filter type is Review.
-        var allowedReview2 = ViewOptions.Instance.FilterOptions.CommentParentId.Type == CommentParentType.Review ? ViewOptions.Instance.FilterOptions.CommentParentId.Review : null;
+        var filterReview = ViewOptions.Instance.FilterOptions.CommentParentId.Type == CommentParentType.Review ? ViewOptions.Instance.FilterOptions.CommentParentId.Review : null;
 
         // If comment cannot be added to current review from active document (review may not meet review status filtering,
         // or not of the Current type), it is displayed a warning stating that a comment can be added,
         // since not all parameters meet the filtering. We have to ask the user: If a comment should
         // be added, review could be changed automatically (AllReviews) or work item could be changed
         // (for Task Lists).
-        if (review == null && allowedReview2 != null)
+        if (review == null && filterReview != null)
         {
           string fullPath = PathHelper.GetCanonicalFilePath(
             string.IsNullOrEmpty(fileItemPath.AbsoluteFilePath) ? document : fileItemPath.AbsoluteFilePath,
@@ -361,7 +361,7 @@ namespace Devart.ReviewAssistant
           // Example: if roots of lengths 6 and 10 both contain the file, the length-10 root is
           // kept.
           int maxWorkingFolder = -1;
-          foreach (var currRepository in allowedReview2.Repositories)
+          foreach (var currRepository in filterReview.Repositories)
           {
             string repositoryRoot = currRepository.Repository.WorkingDirectory ?? string.Empty;
 
@@ -373,7 +373,7 @@ namespace Devart.ReviewAssistant
                 operation = Resources.ActionCheckProjectRootLocated;
                 if (PathHelper.IsPathInDirectory(fullPath, repositoryRoot) && repositoryRoot.Length > maxWorkingFolder)
                 {
-                  review = allowedReview2;
+                  review = filterReview;
                   repository = currRepository.Repository;
                   maxWorkingFolder = repositoryRoot.Length;
                 }
@@ -393,7 +393,7 @@ namespace Devart.ReviewAssistant
                     // later repository can still replace the match.
                     if (absoluteItemPath == fullPath)
                     {
-                      review = allowedReview2;
+                      review = filterReview;
                       repository = currRepository.Repository;
                       maxWorkingFolder = repositoryRoot.Length;
                       break;
@@ -409,9 +409,9 @@ namespace Devart.ReviewAssistant
             operation = Resources.ActionProcessProhibitedReview;
 
             // A document the user already accepted for this review is reused without prompting.
-            if (ObservedDocumentsScope.GetInstance().IsObserved(document, allowedReview2.Id))
+            if (ObservedDocumentsScope.GetInstance().IsObserved(document, filterReview.Id))
             {
-              review = allowedReview2;
+              review = filterReview;
             }
             else
             {
@@ -423,7 +423,7 @@ namespace Devart.ReviewAssistant
                 MessageIconType.Question,
                 string.Format(
                   Resources.CommentActionAllPromptMessageUseCurrent,
-                  Common.TextHelper.GetBriefText(allowedReview2.Title, 40)),
+                  Common.TextHelper.GetBriefText(filterReview.Title, 40)),
                 MessageBoxButton.YesNoCancel);
 
               if (result == MessageBoxResult.Cancel)
@@ -433,8 +433,8 @@ namespace Devart.ReviewAssistant
               else if (result == MessageBoxResult.Yes)
               {
                 // Remember the document for this review
-                ObservedDocumentsScope.GetInstance().StartObserving(document, allowedReview2.Id);
-                review = allowedReview2;
+                ObservedDocumentsScope.GetInstance().StartObserving(document, filterReview.Id);
+                review = filterReview;
               }
               else
               {
