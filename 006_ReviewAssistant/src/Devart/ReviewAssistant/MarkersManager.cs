@@ -33,7 +33,7 @@ namespace Devart.ReviewAssistant
         private int loadRefCount;
         private uint runningDocTableCookie;
         private IVsRunningDocumentTable runningDocTable;
-        private bool lookoutFilePath;
+        private bool isFilePathLookedUp;
         private FileItemPath fileItemPath;
         private Guid lookoutProjectId;
         private volatile Thread loadThread;
@@ -68,7 +68,7 @@ namespace Devart.ReviewAssistant
             this.TextView.Closed += this.OnClosed;
             this.TextView.LayoutChanged += this.OnLayoutChanged;
             this.TextView.TextBuffer.Changed += this.OnTextBufferChanged;
-            this.TextView.GotAggregateFocus += this.TextViwGotAggregateFocus;
+            this.TextView.GotAggregateFocus += this.TextViewGotAggregateFocus;
 
             EditorServices.Instance.Add(this.FilePath, this.TextView);
 
@@ -144,14 +144,14 @@ namespace Devart.ReviewAssistant
         }
 
         /// <summary>
-        /// The file lookup runs once and its result, even null, is reused until lookoutFilePath is
+        /// The file lookup runs once and its result, even null, is reused until isFilePathLookedUp is
         /// cleared by a save under a new name, a storage update or a project change.
         /// </summary>
         private FileItemPath GetCurrentFilePath()
         {
-            if (!this.lookoutFilePath)
+            if (!this.isFilePathLookedUp)
             {
-                this.lookoutFilePath = true;
+                this.isFilePathLookedUp = true;
 
                 this.fileItemPath = FileItemPathService.Instance.GetFileItemPath(this.lookoutProjectId, this.FilePath, true);
                 if (this.fileItemPath != null)
@@ -177,7 +177,7 @@ namespace Devart.ReviewAssistant
                     EditorServices.Instance.Add(this.FilePath, this.TextView);
                     this.lastFilePath = this.FilePath;
 
-                    this.lookoutFilePath = false;
+                    this.isFilePathLookedUp = false;
 
                     this.Load();
                 }
@@ -348,14 +348,14 @@ namespace Devart.ReviewAssistant
                     && this.TextView.Properties.PropertyList.Any(kv => kv.Key != null && kv.Key.ToString().Contains("SnapshotMap")));
         }
 
-        private void TextViwGotAggregateFocus(object sender, EventArgs e)
+        private void TextViewGotAggregateFocus(object sender, EventArgs e)
         {
             EditorServices.Instance.SetActiveView(this.TextView, true);
         }
 
         private void OnCurrentProjectChanged(object sender, EventArgs e)
         {
-            this.lookoutFilePath = false;
+            this.isFilePathLookedUp = false;
             var project = Storage.Instance.CurrentProject;
             if (project != null)
             {
@@ -759,7 +759,7 @@ namespace Devart.ReviewAssistant
 
         private void OnStorageUpdated(object sender, EventArgs e)
         {
-            this.lookoutFilePath = false;
+            this.isFilePathLookedUp = false;
             this.Load();
         }
 
@@ -1037,7 +1037,7 @@ namespace Devart.ReviewAssistant
             this.TextView.ViewportHeightChanged -= this.OnViewportUpdated;
             this.TextView.ViewportWidthChanged -= this.OnViewportUpdated;
             this.TextView.LayoutChanged -= this.OnLayoutChanged;
-            this.TextView.GotAggregateFocus -= this.TextViwGotAggregateFocus;
+            this.TextView.GotAggregateFocus -= this.TextViewGotAggregateFocus;
 
             EditorServices.Instance.SetActiveView(this.TextView, false);
 
