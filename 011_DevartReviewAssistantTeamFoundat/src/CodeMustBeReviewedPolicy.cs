@@ -112,7 +112,7 @@ namespace Devart.ReviewAssistant.TeamFoundation
 				// progress will raise Updated by itself.
 				if (!Storage.Instance.IsAuthenticated || Storage.Instance.IsInUpdate)
 					{
-						Storage.Instance.Updated.AddHandler(this, Storage_Updated1);
+						Storage.Instance.Updated.AddHandler(this, Storage_UpdatedAfterActivate);
 						if (!Storage.Instance.IsAuthenticated)
 							Storage.Instance.GetData(false);
 					}
@@ -203,7 +203,7 @@ namespace Devart.ReviewAssistant.TeamFoundation
 
 		private static void FillFileHashes(Dictionary<string, byte[]> files, PendingChange[] changes)
 		{
-			String[] paths = changes.Where(projectIsTfs).Select(SelectPath).ToArray();
+			String[] paths = changes.Where(isUndeletedLocalFileChange).Select(SelectPath).ToArray();
 			ReviewCache.FillFileHashes(files, paths);
 		}
 
@@ -238,10 +238,10 @@ namespace Devart.ReviewAssistant.TeamFoundation
 				return repositories;
 
 			// Filter TFS changes
-			List<PendingChange> tfsChanges = base.PendingCheckin.PendingChanges.CheckedPendingChanges.Where(projectIsTfs2).ToList();
+			List<PendingChange> tfsChanges = base.PendingCheckin.PendingChanges.CheckedPendingChanges.Where(isFileChangeWithServerAndLocalItem).ToList();
 
 			// Filter repositories with local working directory set
-			var workingRepositories = project.Repositories.Where(repositoryIsTfs).
+			var workingRepositories = project.Repositories.Where(isTfsRepositoryWithWorkingDirectory).
 				OrderByDescending(item => item.Info.RemoteDirectory.Length);
 						
 			foreach (Repository repository in workingRepositories)
@@ -304,16 +304,16 @@ namespace Devart.ReviewAssistant.TeamFoundation
 				return;
 			}
 			pendingChanges = base.PendingCheckin.PendingChanges.CheckedPendingChanges;
-			var changeSet = new VCRevisionChangeSet(new List<VCRevision>(),pendingChanges.Where(projectIsTfs3).Select(item =>
+			var changeSet = new VCRevisionChangeSet(new List<VCRevision>(),pendingChanges.Where(isFileChangeWithServerItem).Select(item =>
 				TfsConnection.GetChange(repository.Info.RemoteDirectory, item.ServerItem, item.ChangeType)).ToList());
 
-			List<Repository> repositories = project.Repositories.Where(repositoryIsTfs2).ToList();
+			List<Repository> repositories = project.Repositories.Where(isTfsRepository).ToList();
 
 			// The changes are partitioned among the project's TFS repositories, with repository.Id
 			// passed as the primary one. The resulting Guid keys are then mapped back to
 			// Repository objects.
 			Dictionary<Guid, VCRevisionChangeSet> splitChangeSet = changeSet.SplitByRepositories(repository.Id, repositories);
-			Dictionary<Repository, VCRevisionChangeSet> splitChangeSet2 = splitChangeSet.ToDictionary(item => project.Repositories.Find(repo => repo.Id == item.Key), item => item.Value);
+			Dictionary<Repository, VCRevisionChangeSet> changeSetByRepository = splitChangeSet.ToDictionary(item => project.Repositories.Find(repo => repo.Id == item.Key), item => item.Value);
 
 			workspace = base.PendingCheckin.PendingChanges.Workspace;
 			// The name holds only the day, so ShelvingOptions.Replace below overwrites a shelveset
@@ -321,7 +321,7 @@ namespace Devart.ReviewAssistant.TeamFoundation
 			shelveset = new Shelveset(workspace.VersionControlServer, "CodeReviewAssistant " + DateTime.Now.ToString("dd.MM.yy", CultureInfo.InvariantCulture), workspace.OwnerName);
 			shelveset.WorkItemInfo = base.PendingCheckin.WorkItems.CheckedWorkItems;
 
-			TeamFoundationReviewEditionWizard wizard = new TeamFoundationReviewEditionWizard(splitChangeSet2, shelveset);
+			TeamFoundationReviewEditionWizard wizard = new TeamFoundationReviewEditionWizard(changeSetByRepository, shelveset);
 				
 			// Shelving happens only when the wizard can run, and always before Execute, so the
 			// review is built against the shelved changes.
@@ -354,7 +354,7 @@ namespace Devart.ReviewAssistant.TeamFoundation
 			var projectId = repository.ProjectId;
 			var repositoryId = repository.Id;
 			// If the current project filter excludes the target project, the filter is switched
-			// first. The window then opens from Storage_Updated2 once storage reloads.
+			// first. The window then opens from Storage_UpdatedAfterFilterChange once storage reloads.
 			if (filterOptions.ProjectFilter.FilterType == ProjectFilterType.All ||
 				filterOptions.ProjectFilter.ProjectId == projectId)
 			{
@@ -364,7 +364,7 @@ namespace Devart.ReviewAssistant.TeamFoundation
 			{
 				// The handler is attached before the filter changes so the Updated event raised by
 				// EndUpdate is not missed.
-				Storage.Instance.Updated.AddHandler(this, Storage_Updated2);
+				Storage.Instance.Updated.AddHandler(this, Storage_UpdatedAfterFilterChange);
 				filterOptions.BeginUpdate();
 				try
 				{
@@ -378,11 +378,11 @@ namespace Devart.ReviewAssistant.TeamFoundation
 			}
 		}
 
-		private void Storage_Updated2(object sender, StorageChangeEventArgs args)
+		private void Storage_UpdatedAfterFilterChange(object sender, StorageChangeEventArgs args)
 		{
 			// One-shot handler. It opens the window for whatever CurrentProject is after the
 			// reload, using the stored repository id.
-			Storage.Instance.Updated.RemoveHandler(this, Storage_Updated2);
+			Storage.Instance.Updated.RemoveHandler(this, Storage_UpdatedAfterFilterChange);
 			if (_repositoryIdForNewReview != null && 
 				ReviewAssistantOptions.Instance.FilterOptions.ProjectFilter.FilterType == ProjectFilterType.Specified)
 			{
@@ -391,9 +391,9 @@ namespace Devart.ReviewAssistant.TeamFoundation
 			_repositoryIdForNewReview = null;
 		}
 
-		private void Storage_Updated1(object sender, StorageChangeEventArgs args)
+		private void Storage_UpdatedAfterActivate(object sender, StorageChangeEventArgs args)
 		{
-			Storage.Instance.Updated.RemoveHandler(this, Storage_Updated1);
+			Storage.Instance.Updated.RemoveHandler(this, Storage_UpdatedAfterActivate);
 			ShowCodeReviewWindow();
 		}
 
@@ -419,7 +419,7 @@ namespace Devart.ReviewAssistant.TeamFoundation
 		{
 			// ToDictionary throws if two checked changes normalise to the same upper-cased server
 			// path.
-			Dictionary<String, String> localPathsByServerPath = changes.ToDictionary(projectToUpper, localToUpper);
+			Dictionary<String, String> localPathsByServerPath = changes.ToDictionary(serverPathToUpper, selectLocalItem);
 			HashSet<String> localPaths = new HashSet<String>();
 			foreach (ReviewRepository reviewRepository in review.Repositories)
 			{
@@ -453,7 +453,7 @@ namespace Devart.ReviewAssistant.TeamFoundation
 		{
 			return item.Id;
 		}
-		private static Boolean projectIsTfs(PendingChange item)
+		private static Boolean isUndeletedLocalFileChange(PendingChange item)
 		{
 			return item.ItemType == ItemType.File && item.ChangeType != ChangeType.Delete && !String.IsNullOrEmpty(item.LocalItem);
 		}
@@ -462,12 +462,12 @@ namespace Devart.ReviewAssistant.TeamFoundation
 			return item.LocalItem;
 		}
 
-		private static Boolean projectIsTfs2(PendingChange item)
+		private static Boolean isFileChangeWithServerAndLocalItem(PendingChange item)
 		{
 			return item.ItemType == ItemType.File && !String.IsNullOrEmpty(item.ServerItem) && !String.IsNullOrEmpty(item.LocalItem);
 		}
 
-		private static Boolean repositoryIsTfs(Repository repository)
+		private static Boolean isTfsRepositoryWithWorkingDirectory(Repository repository)
 		{
 			return !repository.IsDeleted && repository.Info.Type == RepositoryType.TFS && !String.IsNullOrEmpty(repository.Info.RemoteDirectory) && !String.IsNullOrEmpty(repository.WorkingDirectory);
 		}
@@ -487,23 +487,23 @@ namespace Devart.ReviewAssistant.TeamFoundation
 			// wins.
 			return b.Value <= a.Value ? a : b;
 		}
-		private static Boolean projectIsTfs3(PendingChange item)
+		private static Boolean isFileChangeWithServerItem(PendingChange item)
 		{
 			return item.ItemType == ItemType.File && !String.IsNullOrEmpty(item.ServerItem);
 		}
-		private static Boolean repositoryIsTfs2(Repository repository)
+		private static Boolean isTfsRepository(Repository repository)
 		{
 			return !repository.IsDeleted && repository.Info.Type == RepositoryType.TFS;
 		}
-		private static VCRevisionChangeSet SelectRevisions(KeyValuePair<Guid, VCRevisionChangeSet> fagments)
+		private static VCRevisionChangeSet SelectRevisions(KeyValuePair<Guid, VCRevisionChangeSet> fragments)
 		{
-			return fagments.Value;
+			return fragments.Value;
 		}
-		private static String projectToUpper(PendingChange item)
+		private static String serverPathToUpper(PendingChange item)
 		{
 			return item.ServerItem.Replace('/', '\\').ToUpperInvariant();
 		}
-		private static String localToUpper(PendingChange item)
+		private static String selectLocalItem(PendingChange item)
 		{
 			return item.LocalItem;
 		}
