@@ -87,7 +87,7 @@ namespace Devart.ReviewAssistant.TeamFoundation
 				// Touching the type forces the client assembly to load; NoInlining keeps that load
 				// inside this try, so a missing client surfaces as NotSupported instead of failing
 				// the caller before the try runs.
-				StaticTftCheckMethod();
+				StaticTfsCheckMethod();
 			}
 			catch
 			{
@@ -330,7 +330,7 @@ namespace Devart.ReviewAssistant.TeamFoundation
 		}
 
 		[MethodImpl(MethodImplOptions.NoOptimization | MethodImplOptions.NoInlining)]
-		private static void StaticTftCheckMethod()
+		private static void StaticTfsCheckMethod()
 		{
 			var x = typeof(TfsTeamProjectCollection);
 			x.GetConstructors();

@@ -160,8 +160,8 @@ namespace Devart.ReviewAssistant.TeamFoundation {
             if(gInfos != null && gInfos.Length > 0) {
                 TeamFoundationIdentity[] groupIdentities = managementService.ReadIdentities(Array.ConvertAll<TeamFoundationIdentity, Guid>(gInfos, x => x.TeamFoundationId), MembershipQuery.Expanded);
                 if(groupIdentities != null && groupIdentities.Length > 0) {
-                    foreach(TeamFoundationIdentity identtofy in groupIdentities) {
-                        orphanMembers.AddRange(EnumerateMembers(managementService, identtofy, ignoreIds));
+                    foreach(TeamFoundationIdentity groupIdentity in groupIdentities) {
+                        orphanMembers.AddRange(EnumerateMembers(managementService, groupIdentity, ignoreIds));
                     }
                 }
             }
