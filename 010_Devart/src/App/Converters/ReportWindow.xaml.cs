@@ -377,7 +377,7 @@ namespace App.Converters
                 {
                     Name = Properties.Strings.ID_AllProjects
                 };
-                allAvailableProjects.Sort((first, second) => PreformSortOperation(first, second));
+                allAvailableProjects.Sort((first, second) => PerformSortOperation(first, second));
                 // It is inserted after sorting so that it always stays first.
                 allAvailableProjects.Insert(0, allProject);
                 this.Projects = new ListCollectionView(allAvailableProjects);
@@ -385,11 +385,11 @@ namespace App.Converters
                 // Id, because the list holds new instances after a reload.
                 if (projectFilterType == ProjectFilterType.All && actualCurrentProject != null)
                 {
-                    foreach (Project currentProject1 in allAvailableProjects)
+                    foreach (Project availableProject in allAvailableProjects)
                     {
-                        if (currentProject1.Id == actualCurrentProject.Id)
+                        if (availableProject.Id == actualCurrentProject.Id)
                         {
-                            currentTFSProject = currentProject1;
+                            currentTFSProject = availableProject;
                             break;
                         }
                     }
@@ -429,8 +429,8 @@ namespace App.Converters
                 ReportParameters parameters = new ReportParameters();
                 if (reportType == ReportType.CodeCoverage)
                 {
-                    CodeCoverageReportParameters parameters1 = new CodeCoverageReportParameters();
-                    parameters = parameters1;
+                    CodeCoverageReportParameters codeCoverageParameters = new CodeCoverageReportParameters();
+                    parameters = codeCoverageParameters;
                     Dictionary<Guid, List<RevisionData>> repositoriesAndRevisions = null;
                     try
                     {
@@ -449,7 +449,7 @@ namespace App.Converters
                     }
                     else
                     {
-                        parameters1.RepositoriesAndRevisions = repositoriesAndRevisions;
+                        codeCoverageParameters.RepositoriesAndRevisions = repositoriesAndRevisions;
                     }
                 }
 
@@ -678,7 +678,7 @@ namespace App.Converters
             SetMaxDateValues();
         }
 
-        private static int PreformSortOperation(Project first, Project second)
+        private static int PerformSortOperation(Project first, Project second)
         {
             // Projects are sorted by name using the current culture's rules.
             return string.Compare(first.Name, second.Name, StringComparison.CurrentCulture);
