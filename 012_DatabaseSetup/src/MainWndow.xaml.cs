@@ -20,7 +20,7 @@ namespace DatabaseSetup
 	/// </summary>
 	public sealed partial class DatabaseSettingsWindow : Window
 	{
-		const string tester = "отойди, не мешай работать";
+		const string parentWindowClassName = "отойди, не мешай работать";
 
 		ServerSettings newConfig;
 
@@ -35,7 +35,7 @@ namespace DatabaseSetup
 		{
 			// Keep the previous override cursor and restore it in finally, so nested calls and
 			// exceptions leave the cursor as it was.
-			Cursor tempCarsor = Mouse.OverrideCursor;
+			Cursor previousCursor = Mouse.OverrideCursor;
 			Mouse.OverrideCursor = Cursors.Wait;
 			try
 			{
@@ -43,7 +43,7 @@ namespace DatabaseSetup
 			}
 			finally
 			{
-				Mouse.OverrideCursor = tempCarsor;
+				Mouse.OverrideCursor = previousCursor;
 			}
 		}
 
@@ -59,7 +59,7 @@ namespace DatabaseSetup
 				{
 					StringBuilder className = new StringBuilder(256);
 					UnsafeNativeMethods.GetClassName(hWnd, className, className.Capacity);
-					if (className.ToString() == tester)
+					if (className.ToString() == parentWindowClassName)
 					{
 						parentWindowHandle = hWnd;
 						// Returning false stops enumerating that thread's windows once a window
@@ -141,9 +141,9 @@ namespace DatabaseSetup
 					ConnectionStringTextBox.Text = ConstHelper.DefaultServerHint;
 				}
 			}
-			catch (Exception loadSettinsException)
+			catch (Exception loadSettingsException)
 			{
-				MessageBox.Show(loadSettinsException.Message, Title, MessageBoxButton.OK, MessageBoxImage.Error);
+				MessageBox.Show(loadSettingsException.Message, Title, MessageBoxButton.OK, MessageBoxImage.Error);
 			}
 		}
 
