@@ -181,7 +181,7 @@ namespace Devart.ReviewAssistant
 
             if (operationResult.Status != OperationResultStatus.EmptyUserPassword)
             {
-              ProcessSuccessResponce(string.Format(
+              ProcessSuccessResponse(string.Format(
                 CultureInfo.InvariantCulture, @"{0}: {1}", Strings.Panel_LastOperationError, EnumDescription.GetText(operationResult.Status)));
             }
 
@@ -759,7 +759,7 @@ namespace Devart.ReviewAssistant
       // A non-empty storage clears the status bar text and refreshes hidden files.
       if (!Storage.Instance.IsEmpty)
       {
-        ProcessSuccessResponce(null);
+        ProcessSuccessResponse(null);
         ReviewRepositoryViewModel.UpdateHiddenFiles();
       }
     }
@@ -775,7 +775,7 @@ namespace Devart.ReviewAssistant
     /// <summary>
     /// Shows the given text in the status bar.
     /// </summary>
-    private void ProcessSuccessResponce(string response)
+    private void ProcessSuccessResponse(string response)
     {
       try
       {
