@@ -251,7 +251,7 @@ namespace DatabaseSetup
 					// and nothing is saved.
 					if (MsSqlDatabaseHelper.HasTables(ConnectionStringTextBox.Text) && !MsSqlDatabaseHelper.CheckFirstMigration(ConnectionStringTextBox.Text))
 					{
-						string errorMessage = string.Format(TypedHelper.DBContainsDataButNoTableWereFound.ToString(), conn.Database);
+						string errorMessage = string.Format(TypedHelper.DBContainsDataButNoTableWereFound, conn.Database);
 						MessageBox.Show(errorMessage, Title, MessageBoxButton.OK, MessageBoxImage.Error);
 						return;
 					}
@@ -265,11 +265,11 @@ namespace DatabaseSetup
 			}
 			catch (Exception connectToDBException)
 			{
-				string currentConnectionString = connectToDBException.Message + ConstHelper.ConnectionShouldBeSqlServer;
+				string connectionErrorMessage = connectToDBException.Message + ConstHelper.ConnectionShouldBeSqlServer;
 				// No is the default button; choosing Yes saves the settings even though the
 				// connection check failed.
-				MessageBoxResult currentConnectionStringButton = MessageBox.Show(currentConnectionString, Title, MessageBoxButton.YesNo, MessageBoxImage.Error, MessageBoxResult.No);
-				if (currentConnectionStringButton == MessageBoxResult.Yes)
+				MessageBoxResult saveAnywayResult = MessageBox.Show(connectionErrorMessage, Title, MessageBoxButton.YesNo, MessageBoxImage.Error, MessageBoxResult.No);
+				if (saveAnywayResult == MessageBoxResult.Yes)
 				{
 					UpdateDatabaseVersion();
 				}
