@@ -123,7 +123,7 @@ namespace Devart.ShellInstaller
         _downloadingProduct.InstallerSize = total;
 
       foreach (var product in _productsToDownload)
-        if ((object)product != (object)_downloadingProduct)
+        if (product != _downloadingProduct)
         {
           if (product.State == ProductState.Downloaded)
             downloaded += product.InstallerSize;
