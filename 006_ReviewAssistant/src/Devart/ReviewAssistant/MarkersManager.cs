@@ -930,7 +930,7 @@ namespace Devart.ReviewAssistant
         {
             IDictionary<Guid, Comment> comments = this.GetCommentDictionaryFromFile();
 
-            this.GuardedOperation(Name.tagsChangedMethod,
+            this.GuardedOperation(Name.textBufferChangedMethod,
                 delegate
                 {
                     // It's really good point to determine if file is reverted and update comments properly

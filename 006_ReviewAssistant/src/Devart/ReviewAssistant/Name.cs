@@ -9,7 +9,7 @@ namespace Devart.ReviewAssistant
     public const string view = "view";
     public const string comment = "comment";
     public const string updateGlyphsMethod = "UpdateGlyphs";
-    public const string tagsChangedMethod = "OnTextBufferChanged";
+    public const string textBufferChangedMethod = "OnTextBufferChanged";
     public const string onTextViewClosedMethod = "OnClosed";
   }
 }
