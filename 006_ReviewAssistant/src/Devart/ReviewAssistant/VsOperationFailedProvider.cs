@@ -87,7 +87,7 @@ namespace Devart.ReviewAssistant
 		/// Grows for the life of the process and is never cleared, so a suppressed failure stays
 		/// suppressed until restart. It is not locked, so calls are expected on the UI thread.
 		/// </summary>
-		private static List<FailureKey> exceptionHash = new List<FailureKey>();
+		private static List<FailureKey> reportedFailures = new List<FailureKey>();
 
 		#endregion
 
@@ -117,13 +117,13 @@ namespace Devart.ReviewAssistant
 			if (!string.IsNullOrEmpty(caller))
 			{
 				FailureKey item = new FailureKey(caller, ex);
-				if (exceptionHash.Contains(item))
+				if (reportedFailures.Contains(item))
 				{
 					return;
 				}
 				else
 				{
-					exceptionHash.Add(item);
+					reportedFailures.Add(item);
 				}
 			}
 
@@ -195,10 +195,10 @@ namespace Devart.ReviewAssistant
 		/// Returns true when the mail went out, or when the file was saved and the contact page
 		/// opened. Returns false in every other case, and the caller then shows the report again.
 		/// </summary>
-		private static bool SendException(string addinitionalInfo, string mailBody)
+		private static bool SendException(string additionalInfo, string mailBody)
 		{
 			#region Error Report MailBody
-			if (!string.IsNullOrEmpty(addinitionalInfo))
+			if (!string.IsNullOrEmpty(additionalInfo))
 			{
 				// Puts the user's text above the report. The second format argument is not used by
 				// the format string.
@@ -206,7 +206,7 @@ namespace Devart.ReviewAssistant
 @"AdditionalInfo
 ----------------------
 {0}
-" + Environment.NewLine, addinitionalInfo, Environment.NewLine));
+" + Environment.NewLine, additionalInfo, Environment.NewLine));
 			}
 			#endregion
 
