@@ -560,18 +560,18 @@ namespace Devart.ReviewAssistant
         return () => tracker.Reviews.SynchronizeReadState(synchronizeCommand.ReviewId, reviewReadState);
       }
 
-      var attachmentCommand = command as IpcCommentReadStateCommand;
-      if (attachmentCommand != null)
+      var commentCommand = command as IpcCommentReadStateCommand;
+      if (commentCommand != null)
       {
         UnreadTracker tracker = UnreadTracker.Instance;
-        ItemReadState<DatePair> commentReadState = attachmentCommand.IsSet
+        ItemReadState<DatePair> commentReadState = commentCommand.IsSet
             ? new ItemReadState<DatePair>
               {
-                Stamp = new DatePair { Date1 = attachmentCommand.Date1, Date2 = attachmentCommand.Date2 },
-                ReadState = attachmentCommand.ReadState
+                Stamp = new DatePair { Date1 = commentCommand.Date1, Date2 = commentCommand.Date2 },
+                ReadState = commentCommand.ReadState
               }
             : null;
-        return () => tracker.Comments.SynchronizeReadState(attachmentCommand.CommentId, commentReadState);
+        return () => tracker.Comments.SynchronizeReadState(commentCommand.CommentId, commentReadState);
       }
 
       var fileItemCommand = command as IpcFileItemReadStateCommand;
