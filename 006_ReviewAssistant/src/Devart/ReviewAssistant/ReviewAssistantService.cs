@@ -181,7 +181,7 @@ namespace Devart.ReviewAssistant
 
             if (operationResult.Status != OperationResultStatus.EmptyUserPassword)
             {
-              ProcessSuccessResponce(string.Format(
+              ProcessSuccessResponse(string.Format(
                 CultureInfo.InvariantCulture, @"{0}: {1}", Strings.Panel_LastOperationError, EnumDescription.GetText(operationResult.Status)));
             }
 
@@ -560,18 +560,18 @@ namespace Devart.ReviewAssistant
         return () => tracker.Reviews.SynchronizeReadState(synchronizeCommand.ReviewId, reviewReadState);
       }
 
-      var attachmentCommand = command as IpcCommentReadStateCommand;
-      if (attachmentCommand != null)
+      var commentCommand = command as IpcCommentReadStateCommand;
+      if (commentCommand != null)
       {
         UnreadTracker tracker = UnreadTracker.Instance;
-        ItemReadState<DatePair> commentReadState = attachmentCommand.IsSet
+        ItemReadState<DatePair> commentReadState = commentCommand.IsSet
             ? new ItemReadState<DatePair>
               {
-                Stamp = new DatePair { Date1 = attachmentCommand.Date1, Date2 = attachmentCommand.Date2 },
-                ReadState = attachmentCommand.ReadState
+                Stamp = new DatePair { Date1 = commentCommand.Date1, Date2 = commentCommand.Date2 },
+                ReadState = commentCommand.ReadState
               }
             : null;
-        return () => tracker.Comments.SynchronizeReadState(attachmentCommand.CommentId, commentReadState);
+        return () => tracker.Comments.SynchronizeReadState(commentCommand.CommentId, commentReadState);
       }
 
       var fileItemCommand = command as IpcFileItemReadStateCommand;
@@ -759,7 +759,7 @@ namespace Devart.ReviewAssistant
       // A non-empty storage clears the status bar text and refreshes hidden files.
       if (!Storage.Instance.IsEmpty)
       {
-        ProcessSuccessResponce(null);
+        ProcessSuccessResponse(null);
         ReviewRepositoryViewModel.UpdateHiddenFiles();
       }
     }
@@ -775,7 +775,7 @@ namespace Devart.ReviewAssistant
     /// <summary>
     /// Shows the given text in the status bar.
     /// </summary>
-    private void ProcessSuccessResponce(string response)
+    private void ProcessSuccessResponse(string response)
     {
       try
       {
