@@ -1,5 +1,5 @@
 // Stand-in for DevExpress.Xpf.Core (themes, floating containers), which is not served: only the
-// members that 008 and 010 use. Themes are kept by name; nothing is restyled. See Xmlns.cs.
+// members that Devart.ReviewAssistant and Devart.ReviewAssistant.Reports use. Themes are kept by name; nothing is restyled. See Xmlns.cs.
 using System;
 using System.Linq;
 using System.Windows;

@@ -1,5 +1,5 @@
 // Stand-in for DevExpress.Data (sorting, summaries, filter criteria), which is not served: only the
-// members that 010 uses. See Xmlns.cs.
+// members that Devart.ReviewAssistant.Reports uses. See Xmlns.cs.
 namespace DevExpress.Data
 {
     public enum ColumnSortOrder

@@ -1,5 +1,5 @@
 // Stand-in for DevExpress.Xpf.Editors (date and combo box editors, edit settings, the filter
-// control), which is not served: only the members that 010 uses. See Xmlns.cs.
+// control), which is not served: only the members that Devart.ReviewAssistant.Reports uses. See Xmlns.cs.
 using System;
 using System.Collections.Generic;
 using System.Windows;

@@ -1,5 +1,5 @@
 // Stand-in for DevExpress.Xpf.Grid (the data grid, its table view, columns and summaries), which is
-// not served: only the members that 010 uses and the XAML tag dxg:GridControl. What needs the real
+// not served: only the members that Devart.ReviewAssistant.Reports uses and the XAML tag dxg:GridControl. What needs the real
 // grid (columns from data, sorting, grouping, summaries, best fit) throws NotSupportedException.
 // See Xmlns.cs.
 using System;

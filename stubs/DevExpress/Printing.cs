@@ -1,5 +1,5 @@
 // Stand-in for DevExpress printing and reports (DevExpress.Xpf.Printing, DevExpress.XtraPrinting,
-// DevExpress.XtraReports), which are not served: only the members that 010 uses. Reports keep their
+// DevExpress.XtraReports), which are not served: only the members that Devart.ReviewAssistant.Reports uses. Reports keep their
 // data source and member, parameters, filter and bands (with their controls and data bindings);
 // building, previewing and exporting documents throw NotSupportedException. See Xmlns.cs.
 using System;

@@ -1,5 +1,5 @@
 // Stand-in for the DevExpress tree list (DevExpress.Xpf.Grid), which is not served: only the
-// members that 008's file chooser uses and the XAML tags dxg:TreeListControl, dxg:TreeListColumn and
+// members that Devart.ReviewAssistant's file chooser uses and the XAML tags dxg:TreeListControl, dxg:TreeListColumn and
 // dxg:TreeListView. What needs the real tree (nodes from data, rows, best fit) throws
 // NotSupportedException. See Xmlns.cs.
 using System;

@@ -1,6 +1,6 @@
 // Stand-in for the DevExpress WPF libraries (grid, editors, printing, reports), which are commercial
 // and not served here. It holds only the types, members, events and XAML tags that the reports
-// screen (010) and the file chooser of the add-in (008) use, so that their code and XAML compile:
+// screen (Devart.ReviewAssistant.Reports) and the file chooser of the add-in (Devart.ReviewAssistant) use, so that their code and XAML compile:
 // WPF does not run here, and nothing of it draws, prints or exports (those members throw
 // NotSupportedException). The XAML namespaces map to the CLR namespaces below.
 using System;

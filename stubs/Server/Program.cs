@@ -1,5 +1,5 @@
 // Stand-in for the Review Assistant server, which is not part of this code. It hosts the
-// service contract IReviewAssistantService (001) under WCF with BindingHelper.CreateCompatibleBinding
+// service contract IReviewAssistantService (Devart.ReviewAssistant.Contracts) under WCF with BindingHelper.CreateCompatibleBinding
 // and serves the users, projects and reviews of an XML data file (see ServerData.cs, data.xml).
 using System;
 using System.ServiceModel;

@@ -1,5 +1,5 @@
 // Stand-in for the Review Assistant server's reports, which are not part of this code: the report
-// types of the reports screen (010), computed from the reviews of ServerData. Reviews count in a
+// types of the reports screen (Devart.ReviewAssistant.Reports), computed from the reviews of ServerData. Reviews count in a
 // period by their creation date; the project histories take every review, the full one of every
 // project.
 using System;

@@ -1,6 +1,6 @@
 // Stand-in for Microsoft.TeamFoundation.Client (and the team service of
 // Microsoft.TeamFoundation.Client's TfsTeamService): the collection connection, the Team Explorer
-// context, the project picker and teams, as far as 011 uses them. Everything that would talk to a
+// context, the project picker and teams, as far as Devart.ReviewAssistant.VisualStudio.StandardVcs uses them. Everything that would talk to a
 // server throws NotSupportedException.
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 // Stand-in for Microsoft.TeamFoundation.Framework.Client and .Framework.Common: identities and the
-// identity service, as far as 011 reads them. Identities only come from a server, so the service
+// identity service, as far as Devart.ReviewAssistant.VisualStudio.StandardVcs reads them. Identities only come from a server, so the service
 // and the attribute lookup throw NotSupportedException.
 using System;
 

@@ -1,5 +1,5 @@
 // Stand-in for Microsoft.VisualStudio.Services.Common: the credentials a collection connection is
-// made with, and LinkingUtilities, which 011 names in this namespace (the published client has it
+// made with, and LinkingUtilities, which Devart.ReviewAssistant.VisualStudio.StandardVcs names in this namespace (the published client has it
 // in Microsoft.TeamFoundation). DecodeUri splits an artifact link "vstfs:///Tool/Type/Id"; it
 // needs no server.
 using System;

@@ -1,5 +1,5 @@
 // Stand-in for Microsoft.TeamFoundation.Common / Client (namespace Microsoft.TeamFoundation): the
-// server exceptions that 011 catches.
+// server exceptions that Devart.ReviewAssistant.VisualStudio.StandardVcs catches.
 using System;
 
 namespace Microsoft.TeamFoundation

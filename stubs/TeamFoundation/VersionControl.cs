@@ -1,5 +1,5 @@
 // Stand-in for Microsoft.TeamFoundation.VersionControl.Client: the version control service, its
-// items, changesets, shelvesets and pending changes, and the check-in policy base, as far as 011
+// items, changesets, shelvesets and pending changes, and the check-in policy base, as far as Devart.ReviewAssistant.VisualStudio.StandardVcs
 // uses them. The service and workspace come only from a server, so their members and every
 // download throw NotSupportedException.
 using System;

@@ -1,8 +1,8 @@
 // Stand-in for Microsoft.VisualStudio.TeamFoundation.WorkItemTracking and
 // Microsoft.VisualStudio.TeamFoundation.VersionControl, the Team Explorer parts that ship with the
-// IDE: its work item documents and its History window, as far as 011 uses them. They exist only
+// IDE: its work item documents and its History window, as far as Devart.ReviewAssistant.VisualStudio.StandardVcs uses them. They exist only
 // inside the IDE, so the document service throws NotSupportedException and there is no History
-// window (VersionControlExt.Instance, which 011 reads by reflection, is null).
+// window (VersionControlExt.Instance, which Devart.ReviewAssistant.VisualStudio.StandardVcs reads by reflection, is null).
 using System;
 
 namespace Microsoft.VisualStudio.TeamFoundation.WorkItemTracking

@@ -1,5 +1,5 @@
 // Stand-in for Microsoft.TeamFoundation.WorkItemTracking.Client and .Controls: the work item
-// store, work items and their links, and the host that shows a work item, as far as 011 uses them.
+// store, work items and their links, and the host that shows a work item, as far as Devart.ReviewAssistant.VisualStudio.StandardVcs uses them.
 // Work items only come from a server, so the store throws NotSupportedException.
 using System;
 using System.Collections.Generic;

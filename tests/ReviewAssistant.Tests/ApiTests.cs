@@ -13,7 +13,7 @@ using Xunit;
 namespace ReviewAssistant.Tests
 {
 	/// <summary>
-	/// Runs the command-line client (013) as a program against the stand-in server, hosted here on
+	/// Runs the command-line client (Devart.ReviewAssistant.Api) as a program against the stand-in server, hosted here on
 	/// a free local port over stubs/Server/data.xml.
 	/// </summary>
 	public class ApiTests : IClassFixture<ApiTests.StandInServer>

@@ -12,7 +12,7 @@ using Xunit;
 namespace ReviewAssistant.Tests
 {
 	/// <summary>
-	/// The board's view models and actions (008) over the client store and the stand-in server.
+	/// The board's view models and actions (Devart.ReviewAssistant) over the client store and the stand-in server.
 	/// Under Mono there is no PresentationCore, so no path here makes a DelegateCommand: the review
 	/// and comment view models make theirs when they are built.
 	/// </summary>

@@ -15,7 +15,7 @@ using Xunit;
 namespace ReviewAssistant.Tests
 {
 	/// <summary>
-	/// The reports of the reports screen (010) and their review links, through the client store
+	/// The reports of the reports screen (Devart.ReviewAssistant.Reports) and their review links, through the client store
 	/// against the stand-in server, hosted here over stubs/Server/data.xml.
 	/// </summary>
 	[Collection("Storage")]

@@ -15,7 +15,7 @@ using Xunit;
 namespace ReviewAssistant.Tests
 {
 	/// <summary>
-	/// The TFS side: the connection (011) on the TFS stand-in and the review cache (004) of the
+	/// The TFS side: the connection (Devart.ReviewAssistant.VisualStudio.StandardVcs) on the TFS stand-in and the review cache (Devart.ReviewAssistant.Store) of the
 	/// check-in policy over the data of the stand-in server.
 	/// </summary>
 	[Collection("Storage")]
