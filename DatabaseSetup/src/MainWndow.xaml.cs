@@ -55,7 +55,7 @@ namespace DatabaseSetup
 			if (parentProcess != null)
 			{
 				IntPtr parentWindowHandle = IntPtr.Zero;
-				UnsafeNativeMethods.EnumWindowsCallback3 windowHandler = (hWnd, lParam) =>
+				UnsafeNativeMethods.EnumThreadWindowsCallback windowHandler = (hWnd, lParam) =>
 				{
 					StringBuilder className = new StringBuilder(256);
 					UnsafeNativeMethods.GetClassName(hWnd, className, className.Capacity);

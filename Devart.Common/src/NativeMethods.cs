@@ -169,7 +169,7 @@ namespace Devart.Common
 	{
 		public delegate IntPtr WndProc(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
 
-		public delegate bool EnumWindowsCallback3(IntPtr hWnd, IntPtr lParam);
+		public delegate bool EnumThreadWindowsCallback(IntPtr hWnd, IntPtr lParam);
 
 		[DllImport("user32.dll")]
 		public static extern bool IsWindowUnicode(IntPtr hWnd);
@@ -226,7 +226,7 @@ namespace Devart.Common
 		public static extern bool ShowWindow(IntPtr hWnd, int nCmdShow);
 
 		[DllImport("user32.dll")]
-		public static extern bool EnumThreadWindows(int dwThreadId, EnumWindowsCallback3 lpfn, IntPtr lParam);
+		public static extern bool EnumThreadWindows(int dwThreadId, EnumThreadWindowsCallback lpfn, IntPtr lParam);
 
 		[DllImport("user32.dll", CharSet = CharSet.Auto)]
 		public static extern int GetClassName(IntPtr hWnd, StringBuilder lpClassName, int nMaxCount);
