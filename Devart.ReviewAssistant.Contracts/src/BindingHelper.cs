@@ -218,7 +218,7 @@ namespace Devart.ReviewAssistant.Contracts
             Devart.Common.RegistryHelper.SaveUserValue(Devart.ReviewAssistant.Common.ProductPaths.RegistryKey, "LocalConnection", !BindingHelper.IsLocalUrl(serverUrl));
             Devart.Common.RegistryHelper.SaveUserValue(Devart.ReviewAssistant.Common.ProductPaths.RegistryKey, "ServerContractVersion", contractVersion);
 
-            if (contractVersion != 48)
+            if (contractVersion != ContractInfo.ContractVersion)
             {
                 var message = string.Format(System.Globalization.CultureInfo.InvariantCulture, "Server version is {0}, but Review Assistant version is {1}", 
                                     contractVersion > 12 ? reviewAssistantService.GetProductVersion() : "less than 3.6.277.0", InstallInfoHelper.ReviewAssistantVersion);
