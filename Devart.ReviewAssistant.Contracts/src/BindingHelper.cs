@@ -189,11 +189,6 @@ namespace Devart.ReviewAssistant.Contracts
                                                                       {
                                                                           return true;
                                                                       }
-                                                                      var request = sender as HttpWebRequest;
-                                                                      if (request != null && request.Address != null && request.Address.Equals(contractAddress))
-                                                                      {
-                                                                          return true;
-                                                                      }
                                                                       return callback != null && callback(sender, certificate, chain, sslPolicyErrors);
                                                                   };
             try

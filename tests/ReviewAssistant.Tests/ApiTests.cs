@@ -2,11 +2,13 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
 using System.ServiceModel;
 using System.Xml.Linq;
 using Devart.Common;
 using Devart.ReviewAssistant.Api;
+using Devart.ReviewAssistant.Contracts;
 using Devart.ReviewAssistant.Store;
 using Xunit;
 
@@ -141,6 +143,18 @@ namespace ReviewAssistant.Tests
 
 			Assert.Equal(ApiErrorCode.OtherError, code);
 			Assert.Contains("EndpointNotFoundException", output);
+		}
+
+		[Fact]
+		public void CertificateErrorsOfTheServerAreNotIgnored()
+		{
+			var address = new Uri("https://127.0.0.1:8443/review_assistant/reviewassistant.svc");
+			bool accepted = true;
+
+			BindingHelper.PerformServerOperation(address, () => accepted = ServicePointManager.ServerCertificateValidationCallback(
+				WebRequest.Create(address), null, null, SslPolicyErrors.RemoteCertificateChainErrors));
+
+			Assert.False(accepted);
 		}
 	}
 }
