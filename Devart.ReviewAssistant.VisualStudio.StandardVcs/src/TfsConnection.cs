@@ -5,6 +5,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Runtime.CompilerServices;
 using System.Xml;
 using Devart.Common;
@@ -619,15 +620,15 @@ namespace Devart.ReviewAssistant.TeamFoundation
 					{
 						VssCredentials credentials = null;
 						// HTTPS hosts get a service identity credential and other schemes get
-						// basic credentials; Windows authentication or a blank user falls back to
-						// default credentials.
+						// Windows (NTLM) credentials, which send no password in the clear; Windows
+						// authentication or a blank user falls back to default credentials.
 						if (uri.Scheme.ToLowerInvariant() == "https")
 						{
 							credentials = new VssCredentials(new VssServiceIdentityCredential(logOnInfo.User, logOnInfo.Password));
 						}
 						else
 						{
-							credentials = new VssCredentials(new VssBasicCredential(logOnInfo.User, logOnInfo.Password));
+							credentials = new VssCredentials(new WindowsCredential(new NetworkCredential(logOnInfo.User, logOnInfo.Password)));
 						}
 						pc = new TfsTeamProjectCollection(uri, credentials);
 					}

@@ -3,6 +3,7 @@
 // in Microsoft.TeamFoundation). DecodeUri splits an artifact link "vstfs:///Tool/Type/Id"; it
 // needs no server.
 using System;
+using System.Net;
 
 namespace Microsoft.VisualStudio.Services.Common
 {
@@ -16,16 +17,16 @@ namespace Microsoft.VisualStudio.Services.Common
 	{
 	}
 
-	public sealed class VssBasicCredential : FederatedCredential
+	public sealed class VssServiceIdentityCredential : FederatedCredential
 	{
-		public VssBasicCredential(string userName, string password)
+		public VssServiceIdentityCredential(string userName, string password)
 		{
 		}
 	}
 
-	public sealed class VssServiceIdentityCredential : FederatedCredential
+	public sealed class WindowsCredential
 	{
-		public VssServiceIdentityCredential(string userName, string password)
+		public WindowsCredential(ICredentials credentials)
 		{
 		}
 	}
@@ -37,6 +38,10 @@ namespace Microsoft.VisualStudio.Services.Common
 		}
 
 		public VssCredentials(FederatedCredential federatedCredential)
+		{
+		}
+
+		public VssCredentials(WindowsCredential windowsCredential)
 		{
 		}
 
