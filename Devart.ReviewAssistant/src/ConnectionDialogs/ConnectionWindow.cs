@@ -2,6 +2,8 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
+using Devart.Common;
+using Devart.ReviewAssistant;
 using Devart.ReviewAssistant.Contracts;
 using Devart.ReviewAssistant.Models;
 using Devart.ReviewAssistant.Store;
@@ -44,8 +46,8 @@ namespace ConnectionDialogs
 
         public static void ConfigureToggle(ToggleComboBox comboBox)
         {
-            comboBox.FalseText = UIStrings.AllProjects;
-            comboBox.TrueText = UIStrings.MyProjectsOnly;
+            comboBox.FalseText = AuthenticationMode.BasicAuthentication.GetEnumDescription();
+            comboBox.TrueText = AuthenticationMode.WindowsAuthentication.GetEnumDescription();
             comboBox.TrueFirst = true;
         }
 
