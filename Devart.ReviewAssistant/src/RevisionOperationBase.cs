@@ -95,8 +95,8 @@ internal abstract class RevisionOperationBase : RevisionActionBase
 
       leftRevision = firstEdition.BaseRevision;
 
-      // The parent lookup only serves to check that the first revision is reachable; on failure
-      // the whole operation gets null, while on success leftRevision stays empty.
+      // Without a stored base revision the parent of the first revision is the base; a failed
+      // lookup gives the whole operation null.
       if (string.IsNullOrEmpty(leftRevision)
         && !string.IsNullOrEmpty(firstEdition.Revisions.FirstRevision)
         && info.VCConnection != null)
@@ -108,6 +108,7 @@ internal abstract class RevisionOperationBase : RevisionActionBase
         {
           return null;
         }
+        leftRevision = result.Value;
       }
     }
     else
