@@ -41,6 +41,16 @@ namespace ReviewAssistant.Tests
 		}
 
 		[Fact]
+		public void UnreadableFileIsReportedAndKept()
+		{
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(path, "<ServerSettings><Url>");
+
+			Assert.ThrowsAny<InvalidOperationException>(() => ServerSettings.Instance.Load());
+			Assert.Equal("<ServerSettings><Url>", File.ReadAllText(path));
+		}
+
+		[Fact]
 		public void ChangedSettingIsSavedInTheFile()
 		{
 			ServerSettings.Instance.Load();

@@ -258,7 +258,8 @@ namespace Devart.ReviewAssistant.Server
 					using(FileStream reader = new FileStream(ConfigPath, FileMode.Open))
 						value = (ServerSettings)serializer.Deserialize(new XmlTextReader(reader));
 				}
-				catch { } // ignore exceptions
+				catch(FileNotFoundException) { } // a missing file gets the defaults
+				catch(DirectoryNotFoundException) { }
 
 				LicenseInfo license = null;
 				string oldLicenseKey = null;
