@@ -340,7 +340,7 @@ namespace Devart.ReviewAssistant
         if (File.Exists(frameworkFileName))
         {
           FileVersionInfo info = FileVersionInfo.GetVersionInfo(frameworkFileName);
-          if (!versionChecking || info.FileVersion == parts[1].Replace("Version=", string.Empty))
+          if (!versionChecking || info.FileVersion == parts[1].Trim().Replace("Version=", string.Empty))
           {
             Assembly result = Assembly.LoadFrom(frameworkFileName);
             if (result != null)
