@@ -44,6 +44,7 @@ namespace Devart.ReviewAssistant.Models
 			{
 				if (File.Exists(fileName))
 					File.Delete(fileName);
+				throw;
 			}
 		}
 
