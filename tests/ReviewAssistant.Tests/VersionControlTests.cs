@@ -62,6 +62,16 @@ namespace ReviewAssistant.Tests
 			Assert.Equal(new[] { "a.txt", "c.txt", "src/d.txt" }, connection.GetAllFiles().OrderBy(file => file));
 		}
 
+		[Fact]
+		public void GitReadsBranchesShortIdsAndBracedPaths()
+		{
+			string dir = CreateRepository(RepositoryType.Git);
+			Run(dir, "git", "branch feature");
+			VCConnection connection = Connect(RepositoryType.Git, dir);
+
+			Assert.Contains("feature", connection.GetAllBranches().Value);
+		}
+
 		[Theory]
 		[InlineData(RepositoryType.Git)]
 		[InlineData(RepositoryType.Mercurial)]

@@ -498,7 +498,7 @@ namespace Devart.ReviewAssistant.VersionControl
 		{
 			StringReader outputReader = ExecuteStringReader(
 				"-c color.ui=false",
-				string.Empty);
+				"branch");
 
 			var result = new List<string>();
 
