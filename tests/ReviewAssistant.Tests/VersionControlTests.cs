@@ -67,9 +67,13 @@ namespace ReviewAssistant.Tests
 		{
 			string dir = CreateRepository(RepositoryType.Git);
 			Run(dir, "git", "branch feature");
+			Run(dir, "git", "mv a.txt e{1}.txt");
+			Run(dir, "git", "-c user.name=Tester -c user.email=tester@example.com commit -m fourth");
 			VCConnection connection = Connect(RepositoryType.Git, dir);
+			string fourth = connection.GetRevisions(new VCRevisionsFilter(string.Empty)).Value.Single(revision => revision.Description == "fourth").Id;
 
 			Assert.Contains("feature", connection.GetAllBranches().Value);
+			Assert.Equal(fourth, connection.GetRevisionId(fourth.Substring(0, 7)).Value);
 		}
 
 		[Theory]

@@ -315,7 +315,7 @@ namespace Devart.ReviewAssistant.VersionControl
 			{
 				var outputReader = ExecuteStringReader(
 					"-c color.ui=false",
-					"cat-file --batch-check",
+					"rev-parse --verify {0}",
 					CommandLineHelper.GetQuotedParam(displayRevisionId));
 				string result = outputReader.ReadToEnd();
 				string[] revisionSplit = result.Split(new[] { "\r", "\n" }, StringSplitOptions.RemoveEmptyEntries);
