@@ -74,6 +74,9 @@ namespace ReviewAssistant.Tests
 
 			Assert.Contains("feature", connection.GetAllBranches().Value);
 			Assert.Equal(fourth, connection.GetRevisionId(fourth.Substring(0, 7)).Value);
+			string target = Path.Combine(root, "e-fourth.txt");
+			Assert.Equal(VCOperationResultType.Success, connection.DownloadFileTo("e{1}.txt", fourth, target));
+			Assert.Equal("three", File.ReadAllText(target).Trim());
 		}
 
 		[Theory]

@@ -157,7 +157,7 @@ namespace Devart.ReviewAssistant.VersionControl
 					CommandLineHelper.GetQuotedPath(relativeFilePath.Replace('\\', '/')));
 
 				// Raw bytes are written unchanged, so binary files survive the download.
-				byte[] file = CheckRawExecute("-c color.ui=false", true, filterParams);
+				byte[] file = CheckRawExecute("-c color.ui=false", true, "{0}", filterParams);
 
 				File.WriteAllBytes(targetFilePath, file);
 			}
