@@ -79,6 +79,17 @@ namespace ReviewAssistant.Tests
 			Assert.Equal("three", File.ReadAllText(target).Trim());
 		}
 
+		[Fact]
+		public void MercurialLimitsARangeAndReadsChangesOfSeveralRevisions()
+		{
+			VCConnection connection = Connect(RepositoryType.Mercurial, CreateRepository(RepositoryType.Mercurial));
+			VCRevision[] revisions = connection.GetRevisions(new VCRevisionsFilter(string.Empty)).Value;
+
+			VCOperationResult<VCRevision[]> limited = connection.GetRevisions(new VCRevisionsFilter(string.Empty, revisions[1].Id, 1));
+			Assert.Equal(VCOperationResultType.Success, limited.ResultType);
+			Assert.Single(limited.Value);
+		}
+
 		[Theory]
 		[InlineData(RepositoryType.Git)]
 		[InlineData(RepositoryType.Mercurial)]

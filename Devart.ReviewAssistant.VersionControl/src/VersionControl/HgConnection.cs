@@ -224,7 +224,7 @@ namespace Devart.ReviewAssistant.VersionControl {
 
       string filterOptions = string.Format(CultureInfo.InvariantCulture,
         "{0} {1}{2}{3}{4}{5} {6}", CommandLineHelper.GetQuotedPath(filter.RelativePath), revisionRange,
-        (filter.MaxCount > 0 && filter.MaxCount != int.MaxValue) ? "-l " + filter.MaxCount : string.Empty,
+        (filter.MaxCount > 0 && filter.MaxCount != int.MaxValue) ? " -l " + filter.MaxCount : string.Empty,
         !string.IsNullOrEmpty(filter.Branch) ? " -b " + CommandLineHelper.GetQuotedParam(filter.Branch) : string.Empty,
         !string.IsNullOrEmpty(filter.Author) ? " -u " + CommandLineHelper.GetQuotedParam(filter.Author) : string.Empty,
         !string.IsNullOrEmpty(date) ? " " + CommandLineHelper.GetQuotedParam(date) : string.Empty,
