@@ -88,6 +88,9 @@ namespace ReviewAssistant.Tests
 			VCOperationResult<VCRevision[]> limited = connection.GetRevisions(new VCRevisionsFilter(string.Empty, revisions[1].Id, 1));
 			Assert.Equal(VCOperationResultType.Success, limited.ResultType);
 			Assert.Single(limited.Value);
+
+			var changes = connection.GetChanges(revisions[2].Id, revisions[1].Id).Value.OrderBy(change => change.RelativeFilePath);
+			Assert.Equal(new[] { "a.txt", "b.txt", "c.txt" }, changes.Select(change => change.RelativeFilePath));
 		}
 
 		[Theory]

@@ -125,7 +125,7 @@ namespace Devart.ReviewAssistant.VersionControl {
       if(nonCachedRevisions.Length > 0)
         try {
           var textReader = RunHgCommand("log", false, true, true, out var canceled, @"--style xml --verbose --rev {0} {1}",
-            string.Join(" ", nonCachedRevisions), GetTemplateStyleFilePath());
+            string.Join(" --rev ", nonCachedRevisions), GetTemplateStyleFilePath());
           if(canceled) throw VCException.CreateOperationCanceledException();
           // The XML parse fills revisionToChangesDictionary for the queried revisions. The result
           // is then merged in the order of revisionIds.
