@@ -227,7 +227,7 @@ namespace Devart.ReviewAssistant.VersionControl {
         (filter.MaxCount > 0 && filter.MaxCount != int.MaxValue) ? " -l " + filter.MaxCount : string.Empty,
         !string.IsNullOrEmpty(filter.Branch) ? " -b " + CommandLineHelper.GetQuotedParam(filter.Branch) : string.Empty,
         !string.IsNullOrEmpty(filter.Author) ? " -u " + CommandLineHelper.GetQuotedParam(filter.Author) : string.Empty,
-        !string.IsNullOrEmpty(date) ? " " + CommandLineHelper.GetQuotedParam(date) : string.Empty,
+        !string.IsNullOrEmpty(date) ? " " + date : string.Empty,
         GetTemplateStyleFilePath());
 
       try {
