@@ -456,14 +456,14 @@ namespace Devart.ReviewAssistant.VersionControl
     {
       bool result;
       // The result is cached per host in a static dictionary shared by all connections. A host is
-      // treated as Unicode when "monitor show" returns at least one entry with a "pid" key.
+      // treated as Unicode when "info" returns an entry whose "unicode" key is "enabled".
       string hostKey = RepositoryInfo.Host ?? string.Empty;
       if (!unicodeHostsCache.TryGetValue(hostKey, out result))
       {
         IList<PythonDictionary> serversList = Execute(logOnInfo,
-          @"-ztag monitor show -e", true, false, string.Empty, true);
+          @"-ztag info", true, false, string.Empty, true);
         foreach (PythonDictionary pd in serversList)
-          if (pd.ContainsKey("pid"))
+          if (pd.ContainsKey("unicode") && pd["unicode"] == "enabled")
           {
             result = true;
             break;
