@@ -62,6 +62,37 @@ namespace ReviewAssistant.Tests
 			Assert.Equal(new[] { "a.txt", "c.txt", "src/d.txt" }, connection.GetAllFiles().OrderBy(file => file));
 		}
 
+		[Fact]
+		public void GitReadsBranchesShortIdsAndBracedPaths()
+		{
+			string dir = CreateRepository(RepositoryType.Git);
+			Run(dir, "git", "branch feature");
+			Run(dir, "git", "mv a.txt e{1}.txt");
+			Run(dir, "git", "-c user.name=Tester -c user.email=tester@example.com commit -m fourth");
+			VCConnection connection = Connect(RepositoryType.Git, dir);
+			string fourth = connection.GetRevisions(new VCRevisionsFilter(string.Empty)).Value.Single(revision => revision.Description == "fourth").Id;
+
+			Assert.Contains("feature", connection.GetAllBranches().Value);
+			Assert.Equal(fourth, connection.GetRevisionId(fourth.Substring(0, 7)).Value);
+			string target = Path.Combine(root, "e-fourth.txt");
+			Assert.Equal(VCOperationResultType.Success, connection.DownloadFileTo("e{1}.txt", fourth, target));
+			Assert.Equal("three", File.ReadAllText(target).Trim());
+		}
+
+		[Fact]
+		public void MercurialLimitsARangeAndReadsChangesOfSeveralRevisions()
+		{
+			VCConnection connection = Connect(RepositoryType.Mercurial, CreateRepository(RepositoryType.Mercurial));
+			VCRevision[] revisions = connection.GetRevisions(new VCRevisionsFilter(string.Empty)).Value;
+
+			VCOperationResult<VCRevision[]> limited = connection.GetRevisions(new VCRevisionsFilter(string.Empty, revisions[1].Id, 1));
+			Assert.Equal(VCOperationResultType.Success, limited.ResultType);
+			Assert.Single(limited.Value);
+
+			var changes = connection.GetChanges(revisions[2].Id, revisions[1].Id).Value.OrderBy(change => change.RelativeFilePath);
+			Assert.Equal(new[] { "a.txt", "b.txt", "c.txt" }, changes.Select(change => change.RelativeFilePath));
+		}
+
 		[Theory]
 		[InlineData(RepositoryType.Git)]
 		[InlineData(RepositoryType.Mercurial)]

@@ -157,7 +157,7 @@ namespace Devart.ReviewAssistant.VersionControl
 					CommandLineHelper.GetQuotedPath(relativeFilePath.Replace('\\', '/')));
 
 				// Raw bytes are written unchanged, so binary files survive the download.
-				byte[] file = CheckRawExecute("-c color.ui=false", true, filterParams);
+				byte[] file = CheckRawExecute("-c color.ui=false", true, "{0}", filterParams);
 
 				File.WriteAllBytes(targetFilePath, file);
 			}
@@ -315,7 +315,7 @@ namespace Devart.ReviewAssistant.VersionControl
 			{
 				var outputReader = ExecuteStringReader(
 					"-c color.ui=false",
-					"cat-file --batch-check",
+					"rev-parse --verify {0}",
 					CommandLineHelper.GetQuotedParam(displayRevisionId));
 				string result = outputReader.ReadToEnd();
 				string[] revisionSplit = result.Split(new[] { "\r", "\n" }, StringSplitOptions.RemoveEmptyEntries);
@@ -498,7 +498,7 @@ namespace Devart.ReviewAssistant.VersionControl
 		{
 			StringReader outputReader = ExecuteStringReader(
 				"-c color.ui=false",
-				string.Empty);
+				"branch");
 
 			var result = new List<string>();
 

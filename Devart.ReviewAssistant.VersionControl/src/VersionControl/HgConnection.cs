@@ -125,7 +125,7 @@ namespace Devart.ReviewAssistant.VersionControl {
       if(nonCachedRevisions.Length > 0)
         try {
           var textReader = RunHgCommand("log", false, true, true, out var canceled, @"--style xml --verbose --rev {0} {1}",
-            string.Join(" ", nonCachedRevisions), GetTemplateStyleFilePath());
+            string.Join(" --rev ", nonCachedRevisions), GetTemplateStyleFilePath());
           if(canceled) throw VCException.CreateOperationCanceledException();
           // The XML parse fills revisionToChangesDictionary for the queried revisions. The result
           // is then merged in the order of revisionIds.
@@ -224,10 +224,10 @@ namespace Devart.ReviewAssistant.VersionControl {
 
       string filterOptions = string.Format(CultureInfo.InvariantCulture,
         "{0} {1}{2}{3}{4}{5} {6}", CommandLineHelper.GetQuotedPath(filter.RelativePath), revisionRange,
-        (filter.MaxCount > 0 && filter.MaxCount != int.MaxValue) ? "-l " + filter.MaxCount : string.Empty,
+        (filter.MaxCount > 0 && filter.MaxCount != int.MaxValue) ? " -l " + filter.MaxCount : string.Empty,
         !string.IsNullOrEmpty(filter.Branch) ? " -b " + CommandLineHelper.GetQuotedParam(filter.Branch) : string.Empty,
         !string.IsNullOrEmpty(filter.Author) ? " -u " + CommandLineHelper.GetQuotedParam(filter.Author) : string.Empty,
-        !string.IsNullOrEmpty(date) ? " " + CommandLineHelper.GetQuotedParam(date) : string.Empty,
+        !string.IsNullOrEmpty(date) ? " " + date : string.Empty,
         GetTemplateStyleFilePath());
 
       try {
