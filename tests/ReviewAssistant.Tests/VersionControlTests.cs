@@ -80,7 +80,7 @@ namespace ReviewAssistant.Tests
 		}
 
 		[Fact]
-		public void MercurialLimitsARangeAndReadsChangesOfSeveralRevisions()
+		public void MercurialLimitsARangeFiltersByDateAndReadsChangesOfSeveralRevisions()
 		{
 			VCConnection connection = Connect(RepositoryType.Mercurial, CreateRepository(RepositoryType.Mercurial));
 			VCRevision[] revisions = connection.GetRevisions(new VCRevisionsFilter(string.Empty)).Value;
@@ -88,6 +88,9 @@ namespace ReviewAssistant.Tests
 			VCOperationResult<VCRevision[]> limited = connection.GetRevisions(new VCRevisionsFilter(string.Empty, revisions[1].Id, 1));
 			Assert.Equal(VCOperationResultType.Success, limited.ResultType);
 			Assert.Single(limited.Value);
+			VCOperationResult<VCRevision[]> since = connection.GetRevisions(new VCRevisionsFilter(DateTime.Now.AddDays(-1), null));
+			Assert.Equal(VCOperationResultType.Success, since.ResultType);
+			Assert.Equal(3, since.Value.Length);
 
 			var changes = connection.GetChanges(revisions[2].Id, revisions[1].Id).Value.OrderBy(change => change.RelativeFilePath);
 			Assert.Equal(new[] { "a.txt", "b.txt", "c.txt" }, changes.Select(change => change.RelativeFilePath));

@@ -204,9 +204,9 @@ namespace Devart.ReviewAssistant.VersionControl {
       // Dates use the invariant culture, so a local calendar or digit set cannot change the -d
       // argument. Both dates give a closed range, one date an open-ended one.
       if(filter.StartDate != null && filter.EndDate != null) 
-        date = string.Format(CultureInfo.InvariantCulture, "-d \"{0} to {1}\"", filter.StartDate.Value.ToString(@"yyyy-MM-dd HH:mm tt z", CultureInfo.InvariantCulture), filter.EndDate.Value.ToString(@"yyyy-MM-dd HH:mm tt z", CultureInfo.InvariantCulture));
-      else if (filter.StartDate != null) date = string.Format(CultureInfo.InvariantCulture, "-d \">{0}\"", filter.StartDate.Value.ToString(@"yyyy-MM-dd HH:mm tt z", CultureInfo.InvariantCulture));
-      else if(filter.EndDate != null) date = string.Format(CultureInfo.InvariantCulture, "-d \"<{0}\"", filter.EndDate.Value.ToString(@"yyyy-MM-dd HH:mm tt z", CultureInfo.InvariantCulture));
+        date = string.Format(CultureInfo.InvariantCulture, "-d \"{0} to {1}\"", filter.StartDate.Value.ToString(@"yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture), filter.EndDate.Value.ToString(@"yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture));
+      else if (filter.StartDate != null) date = string.Format(CultureInfo.InvariantCulture, "-d \">{0}\"", filter.StartDate.Value.ToString(@"yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture));
+      else if(filter.EndDate != null) date = string.Format(CultureInfo.InvariantCulture, "-d \"<{0}\"", filter.EndDate.Value.ToString(@"yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture));
       else date = string.Empty;
       string revisionRange;
       if(!string.IsNullOrEmpty(filter.ParentRevisionId)) {
